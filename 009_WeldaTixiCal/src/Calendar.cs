@@ -58,7 +58,7 @@ namespace WeldaTix.iCal
                         currentEvent.StartDateTime = startDateTime;
                     }
 
-                    if (DateTime.TryParseExact(GetPropertyFromEvent(eventMatch.Value, "DTSTART;VALUE=DATE"), shortFormat, null, DateTimeStyles.AssumeUniversal, out startDateTime))
+                    if (DateTime.TryParseExact(GetPropertyFromEvent(eventMatch.Value, "DTSTART;VALUE=DATE"), shortFormat, null, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out startDateTime))
                     {
                         currentEvent.StartDateTime = startDateTime;
                     }
@@ -68,7 +68,7 @@ namespace WeldaTix.iCal
                         currentEvent.EndDateTime = endDateTime;
                     }
 
-                    if (DateTime.TryParseExact(GetPropertyFromEvent(eventMatch.Value, "DTEND;VALUE=DATE"), shortFormat, null, DateTimeStyles.AssumeUniversal, out endDateTime))
+                    if (DateTime.TryParseExact(GetPropertyFromEvent(eventMatch.Value, "DTEND;VALUE=DATE"), shortFormat, null, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out endDateTime))
                     {
                         currentEvent.EndDateTime = endDateTime;
                     }
