@@ -14,12 +14,10 @@ using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Services;
 using Google.Apis.Util.Store;
-using Google.Apis.Calendar.v3.Data.Helper;
 using System.Runtime.ExceptionServices;
 using AgendaSync.Exceptions;
 using System.Net.Mail;
 using WeldaTix.iCal;
-using DataSetConfigTableAdapters;
 
 namespace AgendaSync
 {
@@ -133,7 +131,7 @@ namespace AgendaSync
                     SQLiteHelp.EseguiTransazione(Path.Combine(percorsoQuaderno, "USER", "appucale.db"), qry.ToString(), sqliteParams);     
                 } else
                 {
-                    using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER")))
+                    using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER", true)))
                     {
 
                         odbcCmd = new System.Data.Odbc.OdbcCommand(qry.ToString(), odbcConnectionUser);
@@ -226,7 +224,7 @@ namespace AgendaSync
                             SQLiteHelp.EseguiTransazione(Path.Combine(percorsoQuaderno, "USER", "appucale.db"), qry.ToString(), sqliteParams);
                         } else
                         {
-                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER")))
+                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER", true)))
                             {
 
                                 odbcCmd = new System.Data.Odbc.OdbcCommand(qry.ToString(), odbcConnectionUser);
@@ -370,7 +368,7 @@ namespace AgendaSync
                         }
                         else
                         {
-                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER")))
+                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER", true)))
                             {
 
                                 odbcCmd = new System.Data.Odbc.OdbcCommand(qry.ToString(), odbcConnectionUser);
@@ -492,7 +490,7 @@ namespace AgendaSync
                         }
                         else
                         {
-                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER")))
+                            using (odbcConnectionUser = new OdbcConnection(GUtils.GetConnectionString(percorsoQuaderno + "USER", true)))
                             {
 
                                 odbcCmd = new System.Data.Odbc.OdbcCommand(qry.ToString(), odbcConnectionUser);
@@ -548,7 +546,7 @@ namespace AgendaSync
 		/// "0" so the value can be stored as a number. The order of the checks decides which marker
 		/// wins.
 		/// </summary>
-		private string CercaPixel(DataSetConfig.UtentiRow uteRow, Google.Apis.Calendar.v3.Data.Event evento, bool salvaSuDb)
+		private string CercaPixel(DataSetConfig.UtentiRow uteRow, Google.Apis.Calendar.v3.Data.Event evento, bool salvaSuDb = false)
         {
             // Both values are reset first, so an event without shared properties reads as having
             // no pixel and no licence.

@@ -24,7 +24,6 @@ using Google.Apis.Http;
 using Google.Apis.PeopleService.v1;
 using Google.Apis.PeopleService.v1.Data;
 using Google.Apis.Requests;
-using WeldaTix.iCalendar;
 
 namespace AgendaSync
 {
