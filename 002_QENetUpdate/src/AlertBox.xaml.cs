@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using QENetUpdate.Modelli.Costanti;
+using static QENetUpdate.Modelli.Costanti;
 
 namespace QENetUpdate
 {
@@ -46,6 +46,12 @@ namespace QENetUpdate
         /// </summary>
         public static void Show(string msg, AlertLevel level = AlertLevel.Info, string caption = "Quaderno Elettronico DotNet Update")
         {
+            // Chiamata anche dal BackgroundWorker dei controlli: la finestra va aperta sul thread della UI.
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                Application.Current.Dispatcher.Invoke(() => Show(msg, level, caption));
+                return;
+            }
             // Keeps the application running when this dialog closes, even if it was the last open
             // window; shutdown on last window close is set again once ShowDialog returns.
             Application.Current.ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown;

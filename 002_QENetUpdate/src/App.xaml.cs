@@ -1,6 +1,6 @@
 using QENetUpdate.Controlli;
 using QENetUpdate.Modelli;
-using QENetUpdate.Modelli.Costanti;
+using static QENetUpdate.Modelli.Costanti;
 using QENetUpdate.Modelli.Risposte;
 using QENetUpdate.Properties;
 using QENetUpdate.Utili;

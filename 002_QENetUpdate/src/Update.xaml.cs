@@ -1,6 +1,6 @@
 using Ionic.Zip;
 using QENetUpdate.Modelli;
-using QENetUpdate.Modelli.Costanti;
+using static QENetUpdate.Modelli.Costanti;
 using QENetUpdate.Utili;
 using System;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.IO;
 using QENetUpdate.Controlli;
-using QENetUpdate.Modelli.Costanti;
+using static QENetUpdate.Modelli.Costanti;
 
 namespace QENetUpdate.Utili
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using QENetUpdate.Controlli;
-using QENetUpdate.Modelli.Costanti;
+using static QENetUpdate.Modelli.Costanti;
 
 namespace QENetUpdate.Utili
 {
