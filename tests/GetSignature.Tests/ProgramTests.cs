@@ -1,0 +1,111 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using iTextSharp.text.pdf;
+using Xunit;
+
+namespace GetSignature.Tests
+{
+    /// <summary>Runs GetSignature.exe under Mono on HTML files written here, as the suite starts it.</summary>
+    public class ProgramTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "getsignature-" + Guid.NewGuid().ToString("N"));
+
+        public ProgramTests() { Directory.CreateDirectory(dir); }
+
+        public void Dispose() { Directory.Delete(dir, true); }
+
+        private int Run(string capture, params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GetSignature.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            start.EnvironmentVariables["SIGNATUREPAD_CAPTURE"] = capture;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
+
+        private string Write(string name, string body)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, "<html><head><meta charset=\"utf-8\"></head><body>" + body + "</body></html>");
+            return path;
+        }
+
+        // The first page's content stream: its text and the images it draws.
+        private static string PageContent(string pdf)
+        {
+            PdfReader reader = new PdfReader(pdf);
+            try { return Encoding.GetEncoding("ISO-8859-1").GetString(reader.GetPageContent(1)); }
+            finally { reader.Close(); }
+        }
+
+        [Fact]
+        public void MetaPlacesOnPageGiveOnePdfWithBothSignatures()
+        {
+            string source = Write("consenso.html", "<div class=\"page\"><p>Consenso informato del paziente</p>" +
+                "<meta name=\"firma\" content=\"who:Mario Rossi#why:Consenso#width:200#height:80#hpos:50#vpos:700#pag:1\">" +
+                "<meta name=\"firma\" content=\"who:Anna Bianchi#why:Medico#width:200#height:80#hpos:300#vpos:700#pag:1\"></div>");
+
+            Assert.Equal(0, Run(null, "-in", source, "-a", "Studio", "-t", "Consenso"));
+
+            string content = PageContent(Path.Combine(dir, "consenso.pdf"));
+            Assert.Contains("Consenso informato del paziente", content);
+            Assert.Equal(2, Regex.Matches(content, @"/\w+ Do").Count);
+            Assert.True(File.Exists(source));
+            string[] left = Array.ConvertAll(Directory.GetFiles(dir), Path.GetFileName);
+            Array.Sort(left);
+            Assert.Equal(new[] { "consenso.html", "consenso.pdf" }, left);
+        }
+
+        [Fact]
+        public void DivPlaceGivesPdfAtOutAndDeletesSourceWithDs()
+        {
+            string source = Write("lettera.html", "<p>Lettera di incarico</p><div name=\"firma\" who=\"Mario Rossi\" why=\"Incarico\" style=\"width:240px;height:90px\"></div>");
+            string output = Path.Combine(dir, "firmato.pdf");
+
+            Assert.Equal(0, Run(null, "-in", source, "-out", output, "-p", "A5", "-ds"));
+
+            string content = PageContent(output);
+            Assert.Contains("Lettera di incarico", content);
+            Assert.Single(Regex.Matches(content, @"/\w+ Do"));
+            Assert.False(File.Exists(source));
+        }
+
+        [Fact]
+        public void MissingSourceExits3AndMissingDestinationFolderExits4()
+        {
+            Assert.Equal(3, Run(null, "-in", Path.Combine(dir, "assente.html")));
+
+            string source = Write("doc.html", "<p>Testo</p>");
+            Assert.Equal(4, Run(null, "-in", source, "-out", Path.Combine(dir, "assente", "doc.pdf")));
+        }
+
+        [Fact]
+        public void DivWithoutWhoExits2BeforeAnySignature()
+        {
+            string source = Write("doc.html", "<div name=\"firma\" why=\"Consenso\" style=\"width:200px;height:80px\"></div>");
+
+            Assert.Equal(2, Run(null, "-in", source));
+            Assert.False(File.Exists(Path.Combine(dir, "doc.pdf")));
+        }
+
+        [Fact]
+        public void CancelledCaptureExits2WithoutPdf()
+        {
+            string source = Write("doc.html", "<div name=\"firma\" who=\"Mario Rossi\" why=\"Consenso\" style=\"width:200px;height:80px\"></div>");
+
+            Assert.Equal(2, Run("DynCaptCancel", "-in", source));
+            Assert.False(File.Exists(Path.Combine(dir, "doc.pdf")));
+        }
+    }
+}
