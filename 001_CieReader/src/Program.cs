@@ -178,7 +178,8 @@ namespace CieReader
 
             if (Mode == ReadMode.TS)
             {
-                EsciConErrore("Modalità TS non implementata. Utilizzare la modalità CIE.");
+                sc = HandleTS(sc);
+                ChiudiApplicazione(0, "lettura della tessera sanitaria completata");
             }
             else if (Mode == ReadMode.Cie)
             {
@@ -363,7 +364,8 @@ namespace CieReader
         private static SmartCard HandleTS(SmartCard sc)
         {
             SmartCardClass.SmartCardClass smartCardObj = new SmartCardClass.SmartCardClass();
-            smartCardObj.GetDataFromSmartCard();
+            foreach (string dato in smartCardObj.GetDataFromSmartCard())
+                ConsoleHelper.WriteInfo(dato);
             return sc;
         }
 
