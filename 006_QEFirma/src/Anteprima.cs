@@ -1,7 +1,6 @@
 using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Forms;
-using WPFError;
 using CalbeVia.Modelli;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
