@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using System.IO;
 using Util_USB_LowLevel.Classi;
 using Util_USB_LowLevel;
-using Util_USB_LowLevel.ListaEccezioni;
 using Utility.Serialization;
 namespace UsbChanger.Viste
 {
@@ -41,8 +40,8 @@ namespace UsbChanger.Viste
             // Calcolo signature
             Dictionary<Util_USB_LowLevel.Drive_Win32Util.PropietàStiaticheDisco, string> FromWin32 = Util_USB_LowLevel.Drive_Win32Util.GetSignatureFromLetter(this.DiskToConf.Name.Replace("\\", ""));
 
-            CalculatedSignature = FromWin32[Util_USB_LowLevel.Drive_Win32Util.PropietàStiaticheDisco.SIGNATURE];
-            CalculatedSerialNubmer = FromWin32[Util_USB_LowLevel.Drive_Win32Util.PropietàStiaticheDisco.SERIALNUMBER];
+            CalculatedSignature = FromWin32[Util_USB_LowLevel.Drive_Win32Util.PropietàStiaticheDisco.Signature];
+            CalculatedSerialNubmer = FromWin32[Util_USB_LowLevel.Drive_Win32Util.PropietàStiaticheDisco.SerialNumber];
             // Signature is the key. If this disk is already configured, its saved letter
             // preselects the list item, and the colon is stripped to match the Lettere entries.
             if(  this.Conf.Where(x => x.Signature == CalculatedSignature).Count() > 0  )
@@ -68,7 +67,7 @@ namespace UsbChanger.Viste
             string eas= Util_USB_LowLevel.Drive_Win32Util.GetLetterFromSignature(CalculatedSignature);
             // A new signature adds a Drive entry, and a known one only has its DesiredLetter
             // updated, so each signature keeps at most one entry.
-            if ( Conf.Where(x => x.Signature == FromWin32[Drive_Win32Util.PropietàStiaticheDisco.SIGNATURE]).Count() == 0)
+            if ( Conf.Where(x => x.Signature == FromWin32[Drive_Win32Util.PropietàStiaticheDisco.Signature]).Count() == 0)
                 Conf.Add(new Drive() { Handled_Drive = DiskToConf, Signature = CalculatedSignature, Serial= CalculatedSerialNubmer, DesiredLetter = SelectedLetter + ":", Label = DiskToConf.VolumeLabel, CurrentLetter = DiskToConf.Name });
             else
             {
