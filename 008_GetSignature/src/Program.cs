@@ -375,7 +375,9 @@ namespace GetSignature
 
             //save temporary html file
             String tmpHtmlFilePath = destinationFilePath + ConstData.DefaultHtmlFileName;
-             htmlDoc.Save(tmpHtmlFilePath);
+             // Written in the charset the document declares; without one, in UTF-8 rather than the
+             // UTF-7 it was read in, which the converter would show as text.
+             htmlDoc.Save(tmpHtmlFilePath, htmlDoc.DeclaredEncoding ?? System.Text.Encoding.UTF8);
 
              System.Console.WriteLine(ConstData.TmpHtmlFileSaved);
 

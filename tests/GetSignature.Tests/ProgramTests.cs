@@ -37,7 +37,7 @@ namespace GetSignature.Tests
         private string Write(string name, string body)
         {
             string path = Path.Combine(dir, name);
-            File.WriteAllText(path, "<html><head><meta charset=\"utf-8\"></head><body>" + body + "</body></html>");
+            File.WriteAllText(path, "<html><body>" + body + "</body></html>");
             return path;
         }
 
