@@ -54,5 +54,14 @@ namespace AgendaSync.Properties {
                 return ((bool)(this["IsOnline"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://www.google.com/")]
+        public string TestConnessione {
+            get {
+                return ((string)(this["TestConnessione"]));
+            }
+        }
     }
 }
