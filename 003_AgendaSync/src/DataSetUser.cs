@@ -1053,7 +1053,7 @@ namespace AgendaSync {
 namespace AgendaSync.DataSetUserTableAdapters {
 
     /// <summary>
-    /// APPUNTA: ricerca per codice e per giorno; Update cancella le righe eliminate dalla tabella.
+    /// APPUNTA: ricerca per codice e per giorno; Update cancella le righe eliminate dalla tabella con l'ora della cancellazione in db_datatim, così la cancellazione arriva anche su Calendar.
     /// </summary>
     [DesignerCategory("code")]
     public partial class appuntaTableAdapter : Component {
@@ -1108,9 +1108,10 @@ namespace AgendaSync.DataSetUserTableAdapters {
             this._adapter = new OdbcDataAdapter();
             this._adapter.DeleteCommand = new OdbcCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM appunta WHERE db_xxcode = ?";
+            this._adapter.DeleteCommand.CommandText = "UPDATE appunta SET db_datatim = DATETIME() WHERE db_xxcode = ?; DELETE FROM appunta WHERE db_xxcode = ?";
             this._adapter.DeleteCommand.CommandType = CommandType.Text;
             this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_xxcode", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_xxcode", DataRowVersion.Original, null));
+            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_xxcode1", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_xxcode", DataRowVersion.Original, null));
         }
 
         private void InitConnection() {
