@@ -116,7 +116,7 @@ namespace QEFirma
                     this.Shutdown();
                     return;
                 }
-                ControlloTipoFirma();
+                if (!ControlloTipoFirma()) return;
                 AlertLab aw = new AlertLab(args[2]);
                 aw.Show();
                 return;
@@ -150,7 +150,7 @@ namespace QEFirma
                 return;
             }
 
-            ControlloTipoFirma();
+            if (!ControlloTipoFirma()) return;
 
             parametri = new Parametri();
 
@@ -406,7 +406,7 @@ namespace QEFirma
         /// <summary>
         /// Controlla se la firma è a tavoletta o firma elettronica semplice
         /// </summary>
-        private void ControlloTipoFirma()
+        private Boolean ControlloTipoFirma()
         {
             // The first line selects the mode: 1 stepover, 4 FEA, 5 online; any other value leaves
             // the pad path. A fourth line of 0 enables stamp signing independently of the first
@@ -440,8 +440,9 @@ namespace QEFirma
             {
                 System.Windows.MessageBox.Show("Controlla la configurazione per la firma da Quaderno->Add-On->Configura->Firma Elettronica. File systable.pix assente!", errCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 this.Shutdown();
-                return;
+                return false;
             }                      
+            return true;
         }
 
         /// <summary>
