@@ -19,8 +19,11 @@ namespace CalbeVia.Tests
         readonly string cartella = Path.Combine(Path.GetTempPath(), "ApiServer-" + Guid.NewGuid().ToString("N"));
 
         public string Url { get; }
+        public string Cartella => cartella;
 
-        public ServerApi()
+        public ServerApi() : this(Utente, Password) { }
+
+        protected ServerApi(string utente, string password)
         {
             var libera = new TcpListener(IPAddress.Loopback, 0);
             libera.Start();
@@ -28,7 +31,7 @@ namespace CalbeVia.Tests
             libera.Stop();
 
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ApiServer.exe");
-            string argomenti = $"{porta} \"{cartella}\" {Utente} {Password}";
+            string argomenti = $"{porta} \"{cartella}\" {utente} {password}";
             bool mono = Type.GetType("Mono.Runtime") != null;
             processo = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? $"\"{exe}\" {argomenti}" : argomenti)
             {

@@ -11,6 +11,9 @@ using QENetUpdate.Properties;
 using QENetUpdate.Utili;
 using Xunit;
 
+// Web's setting and events are static: the tests that use them run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace QENetUpdate.Tests
 {
     public class UtiliTests
