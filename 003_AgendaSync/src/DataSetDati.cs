@@ -1181,117 +1181,37 @@ namespace AgendaSync.DataSetDatiTableAdapters {
     /// <summary>
     /// PAZIENTI: tutti, per codice, per nome (40 caratteri) e per codice e nome.
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class pazientiTableAdapter : Component {
+    public partial class pazientiTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringDati; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public pazientiTableAdapter() {
-            this.ClearBeforeFill = true;
-        }
-
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringDati;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[4];
-            this._commandCollection[0] = new OdbcCommand();
-            this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti";
-            this._commandCollection[0].CommandType = CommandType.Text;
-            this._commandCollection[1] = new OdbcCommand();
-            this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = "SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_code = ?";
-            this._commandCollection[1].CommandType = CommandType.Text;
-            this._commandCollection[1].Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._commandCollection[2] = new OdbcCommand();
-            this._commandCollection[2].Connection = this.Connection;
-            this._commandCollection[2].CommandText = "SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_panome = ?";
-            this._commandCollection[2].CommandType = CommandType.Text;
-            this._commandCollection[2].Parameters.Add(new OdbcParameter("db_panome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_panome", DataRowVersion.Current, null));
-            this._commandCollection[3] = new OdbcCommand();
-            this._commandCollection[3].Connection = this.Connection;
-            this._commandCollection[3].CommandText = "SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_code = ? AND db_panome = ?";
-            this._commandCollection[3].CommandType = CommandType.Text;
-            this._commandCollection[3].Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._commandCollection[3].Parameters.Add(new OdbcParameter("db_panome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_panome", DataRowVersion.Current, null));
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] {
+                this.Comando("SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti"),
+                this.Comando("SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_code = ?", Parametro("db_code", OdbcType.VarChar)),
+                this.Comando("SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_panome = ?", Parametro("db_panome", OdbcType.VarChar)),
+                this.Comando("SELECT db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note FROM pazienti WHERE db_code = ? AND db_panome = ?", Parametro("db_code", OdbcType.VarChar), Parametro("db_panome", OdbcType.VarChar)) };
         }
 
         public virtual int Fill(DataSetDati.pazientiDataTable dataTable) {
-            this.Adapter.SelectCommand = this.CommandCollection[0];
-            if ((this.ClearBeforeFill == true)) {
-                dataTable.Clear();
-            }
-            return this.Adapter.Fill(dataTable);
+            return this.Riempi(dataTable, 0);
         }
 
         public virtual DataSetDati.pazientiDataTable GetDataByCode(string db_code) {
-            this.Adapter.SelectCommand = this.CommandCollection[1];
-            this.Adapter.SelectCommand.Parameters[0].Value = (object)db_code ?? DBNull.Value;
             DataSetDati.pazientiDataTable dataTable = new DataSetDati.pazientiDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 1, db_code);
             return dataTable;
         }
 
         public virtual DataSetDati.pazientiDataTable GetDataByNome(string db_panome) {
-            this.Adapter.SelectCommand = this.CommandCollection[2];
-            this.Adapter.SelectCommand.Parameters[0].Value = (object)db_panome ?? DBNull.Value;
             DataSetDati.pazientiDataTable dataTable = new DataSetDati.pazientiDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 2, db_panome);
             return dataTable;
         }
 
         public virtual DataSetDati.pazientiDataTable GetDataByNomeCodice(string db_code, string db_panome) {
-            this.Adapter.SelectCommand = this.CommandCollection[3];
-            this.Adapter.SelectCommand.Parameters[0].Value = (object)db_code ?? DBNull.Value;
-            this.Adapter.SelectCommand.Parameters[1].Value = (object)db_panome ?? DBNull.Value;
             DataSetDati.pazientiDataTable dataTable = new DataSetDati.pazientiDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 3, db_code, db_panome);
             return dataTable;
         }
     }
@@ -1299,317 +1219,131 @@ namespace AgendaSync.DataSetDatiTableAdapters {
     /// <summary>
     /// PAZISYNC: salva le righe aggiunte, modificate e cancellate (chiave email, id_gruppo, db_code).
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class pazisyncTableAdapter : Component {
+    public partial class pazisyncTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringDati; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public pazisyncTableAdapter() {
-            this.ClearBeforeFill = true;
+        protected override void InitAdapter(OdbcDataAdapter adapter) {
+            adapter.DeleteCommand = this.Comando("DELETE FROM pazisync WHERE email = ? AND id_gruppo = ? AND db_code = ?",
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_code", OdbcType.VarChar, DataRowVersion.Original));
+            adapter.InsertCommand = this.Comando("INSERT INTO pazisync (email, id_gruppo, db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_code", OdbcType.VarChar),
+                Parametro("db_panome", OdbcType.VarChar),
+                Parametro("db_patelef", OdbcType.VarChar),
+                Parametro("db_pacellu", OdbcType.VarChar),
+                Parametro("db_paultel", OdbcType.VarChar),
+                Parametro("db_paulte1", OdbcType.VarChar),
+                Parametro("db_paulte2", OdbcType.VarChar),
+                Parametro("db_paulte3", OdbcType.VarChar),
+                Parametro("db_paindir", OdbcType.VarChar),
+                Parametro("db_pacitta", OdbcType.VarChar),
+                Parametro("db_pacap", OdbcType.VarChar),
+                Parametro("db_paprovi", OdbcType.VarChar),
+                Parametro("db_padanas", OdbcType.DateTime),
+                Parametro("db_paemail", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar));
+            adapter.UpdateCommand = this.Comando("UPDATE pazisync SET email = ?, id_gruppo = ?, db_code = ?, db_panome = ?, db_patelef = ?, db_pacellu = ?, db_paultel = ?, db_paulte1 = ?, db_paulte2 = ?, db_paulte3 = ?, db_paindir = ?, db_pacitta = ?, db_pacap = ?, db_paprovi = ?, db_padanas = ?, db_paemail = ?, db_note = ? WHERE email = ? AND id_gruppo = ? AND db_code = ?",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_code", OdbcType.VarChar),
+                Parametro("db_panome", OdbcType.VarChar),
+                Parametro("db_patelef", OdbcType.VarChar),
+                Parametro("db_pacellu", OdbcType.VarChar),
+                Parametro("db_paultel", OdbcType.VarChar),
+                Parametro("db_paulte1", OdbcType.VarChar),
+                Parametro("db_paulte2", OdbcType.VarChar),
+                Parametro("db_paulte3", OdbcType.VarChar),
+                Parametro("db_paindir", OdbcType.VarChar),
+                Parametro("db_pacitta", OdbcType.VarChar),
+                Parametro("db_pacap", OdbcType.VarChar),
+                Parametro("db_paprovi", OdbcType.VarChar),
+                Parametro("db_padanas", OdbcType.DateTime),
+                Parametro("db_paemail", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar),
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_code", OdbcType.VarChar, DataRowVersion.Original));
         }
 
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                this.Adapter.DeleteCommand.Connection = value;
-                this.Adapter.InsertCommand.Connection = value;
-                this.Adapter.UpdateCommand.Connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-            this._adapter.DeleteCommand = new OdbcCommand();
-            this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM pazisync WHERE email = ? AND id_gruppo = ? AND db_code = ?";
-            this._adapter.DeleteCommand.CommandType = CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Original, null));
-            this._adapter.InsertCommand = new OdbcCommand();
-            this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO pazisync (email, id_gruppo, db_code, db_panome, db_patelef, db_pacellu, db_paultel, db_paulte1, db_paulte2, db_paulte3, db_paindir, db_pacitta, db_pacap, db_paprovi, db_padanas, db_paemail, db_note) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
-            this._adapter.InsertCommand.CommandType = CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_panome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_panome", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_patelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_patelef", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_pacellu", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacellu", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paultel", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paultel", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paulte1", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte1", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paulte2", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte2", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paulte3", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte3", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paindir", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_pacitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacitta", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_pacap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacap", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paprovi", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_padanas", OdbcType.DateTime, 0, ParameterDirection.Input, false, 0, 0, "db_padanas", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_paemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paemail", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand = new OdbcCommand();
-            this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE pazisync SET email = ?, id_gruppo = ?, db_code = ?, db_panome = ?, db_patelef = ?, db_pacellu = ?, db_paultel = ?, db_paulte1 = ?, db_paulte2 = ?, db_paulte3 = ?, db_paindir = ?, db_pacitta = ?, db_pacap = ?, db_paprovi = ?, db_padanas = ?, db_paemail = ?, db_note = ? WHERE email = ? AND id_gruppo = ? AND db_code = ?";
-            this._adapter.UpdateCommand.CommandType = CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_panome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_panome", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_patelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_patelef", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_pacellu", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacellu", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paultel", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paultel", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paulte1", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte1", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paulte2", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte2", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paulte3", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paulte3", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paindir", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_pacitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacitta", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_pacap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_pacap", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paprovi", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_padanas", OdbcType.DateTime, 0, ParameterDirection.Input, false, 0, 0, "db_padanas", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_paemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_paemail", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Original, null));
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringDati;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[0];
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] { };
         }
     }
 
     /// <summary>
     /// FORNSYNC: salva le righe aggiunte, modificate e cancellate (chiave email, id_gruppo, db_code).
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class fornsyncTableAdapter : Component {
+    public partial class fornsyncTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringDati; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public fornsyncTableAdapter() {
-            this.ClearBeforeFill = true;
+        protected override void InitAdapter(OdbcDataAdapter adapter) {
+            adapter.DeleteCommand = this.Comando("DELETE FROM fornsync WHERE email = ? AND id_gruppo = ? AND db_code = ?",
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_code", OdbcType.VarChar, DataRowVersion.Original));
+            adapter.InsertCommand = this.Comando("INSERT INTO fornsync (email, id_gruppo, db_code, db_fonome, db_focodfi, db_fopaiva, db_foindir, db_focitta, db_foprovi, db_focap, db_fotelef, db_fofax, db_focellu, db_note, db_foemail, db_fosito) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_code", OdbcType.VarChar),
+                Parametro("db_fonome", OdbcType.VarChar),
+                Parametro("db_focodfi", OdbcType.VarChar),
+                Parametro("db_fopaiva", OdbcType.VarChar),
+                Parametro("db_foindir", OdbcType.VarChar),
+                Parametro("db_focitta", OdbcType.VarChar),
+                Parametro("db_foprovi", OdbcType.VarChar),
+                Parametro("db_focap", OdbcType.VarChar),
+                Parametro("db_fotelef", OdbcType.VarChar),
+                Parametro("db_fofax", OdbcType.VarChar),
+                Parametro("db_focellu", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar),
+                Parametro("db_foemail", OdbcType.VarChar),
+                Parametro("db_fosito", OdbcType.VarChar));
+            adapter.UpdateCommand = this.Comando("UPDATE fornsync SET email = ?, id_gruppo = ?, db_code = ?, db_fonome = ?, db_focodfi = ?, db_fopaiva = ?, db_foindir = ?, db_focitta = ?, db_foprovi = ?, db_focap = ?, db_fotelef = ?, db_fofax = ?, db_focellu = ?, db_note = ?, db_foemail = ?, db_fosito = ? WHERE email = ? AND id_gruppo = ? AND db_code = ?",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_code", OdbcType.VarChar),
+                Parametro("db_fonome", OdbcType.VarChar),
+                Parametro("db_focodfi", OdbcType.VarChar),
+                Parametro("db_fopaiva", OdbcType.VarChar),
+                Parametro("db_foindir", OdbcType.VarChar),
+                Parametro("db_focitta", OdbcType.VarChar),
+                Parametro("db_foprovi", OdbcType.VarChar),
+                Parametro("db_focap", OdbcType.VarChar),
+                Parametro("db_fotelef", OdbcType.VarChar),
+                Parametro("db_fofax", OdbcType.VarChar),
+                Parametro("db_focellu", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar),
+                Parametro("db_foemail", OdbcType.VarChar),
+                Parametro("db_fosito", OdbcType.VarChar),
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_code", OdbcType.VarChar, DataRowVersion.Original));
         }
 
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                this.Adapter.DeleteCommand.Connection = value;
-                this.Adapter.InsertCommand.Connection = value;
-                this.Adapter.UpdateCommand.Connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-            this._adapter.DeleteCommand = new OdbcCommand();
-            this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM fornsync WHERE email = ? AND id_gruppo = ? AND db_code = ?";
-            this._adapter.DeleteCommand.CommandType = CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Original, null));
-            this._adapter.InsertCommand = new OdbcCommand();
-            this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO fornsync (email, id_gruppo, db_code, db_fonome, db_focodfi, db_fopaiva, db_foindir, db_focitta, db_foprovi, db_focap, db_fotelef, db_fofax, db_focellu, db_note, db_foemail, db_fosito) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
-            this._adapter.InsertCommand.CommandType = CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_fonome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fonome", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_focodfi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focodfi", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_fopaiva", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fopaiva", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_foindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foindir", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_focitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focitta", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_foprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foprovi", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_focap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focap", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_fotelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fotelef", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_fofax", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fofax", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_focellu", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focellu", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_foemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foemail", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_fosito", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fosito", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand = new OdbcCommand();
-            this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE fornsync SET email = ?, id_gruppo = ?, db_code = ?, db_fonome = ?, db_focodfi = ?, db_fopaiva = ?, db_foindir = ?, db_focitta = ?, db_foprovi = ?, db_focap = ?, db_fotelef = ?, db_fofax = ?, db_focellu = ?, db_note = ?, db_foemail = ?, db_fosito = ? WHERE email = ? AND id_gruppo = ? AND db_code = ?";
-            this._adapter.UpdateCommand.CommandType = CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_fonome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fonome", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_focodfi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focodfi", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_fopaiva", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fopaiva", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_foindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foindir", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_focitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focitta", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_foprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foprovi", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_focap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focap", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_fotelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fotelef", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_fofax", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fofax", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_focellu", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_focellu", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_foemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_foemail", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_fosito", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_fosito", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_db_code", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_code", DataRowVersion.Original, null));
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringDati;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[0];
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] { };
         }
     }
 
     /// <summary>
     /// PREVENT: le prestazioni di un appuntamento.
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class preventTableAdapter : Component {
+    public partial class preventTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringDati; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public preventTableAdapter() {
-            this.ClearBeforeFill = true;
-        }
-
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringDati;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[1];
-            this._commandCollection[0] = new OdbcCommand();
-            this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT * FROM prevent WHERE db_apxxcod = ?";
-            this._commandCollection[0].CommandType = CommandType.Text;
-            this._commandCollection[0].Parameters.Add(new OdbcParameter("db_apxxcod", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_apxxcod", DataRowVersion.Current, null));
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] {
+                this.Comando("SELECT * FROM prevent WHERE db_apxxcod = ?", Parametro("db_apxxcod", OdbcType.VarChar)) };
         }
 
         public virtual int FillByApXxcod(DataSetDati.preventDataTable dataTable, string db_apxxcod) {
-            this.Adapter.SelectCommand = this.CommandCollection[0];
-            this.Adapter.SelectCommand.Parameters[0].Value = (object)db_apxxcod ?? DBNull.Value;
-            if ((this.ClearBeforeFill == true)) {
-                dataTable.Clear();
-            }
-            return this.Adapter.Fill(dataTable);
+            return this.Riempi(dataTable, 0, db_apxxcod);
         }
     }
 }

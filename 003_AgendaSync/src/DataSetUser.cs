@@ -1055,97 +1055,31 @@ namespace AgendaSync.DataSetUserTableAdapters {
     /// <summary>
     /// APPUNTA: ricerca per codice e per giorno; Update cancella le righe eliminate dalla tabella con l'ora della cancellazione in db_datatim, così la cancellazione arriva anche su Calendar.
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class appuntaTableAdapter : Component {
+    public partial class appuntaTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringUser; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public appuntaTableAdapter() {
-            this.ClearBeforeFill = true;
+        protected override void InitAdapter(OdbcDataAdapter adapter) {
+            adapter.DeleteCommand = this.Comando("UPDATE appunta SET db_datatim = DATETIME() WHERE db_xxcode = ?; DELETE FROM appunta WHERE db_xxcode = ?",
+                Parametro("db_xxcode", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_xxcode", OdbcType.VarChar, DataRowVersion.Original));
         }
 
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                this.Adapter.DeleteCommand.Connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-            this._adapter.DeleteCommand = new OdbcCommand();
-            this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "UPDATE appunta SET db_datatim = DATETIME() WHERE db_xxcode = ?; DELETE FROM appunta WHERE db_xxcode = ?";
-            this._adapter.DeleteCommand.CommandType = CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_xxcode", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_xxcode", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_xxcode1", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_xxcode", DataRowVersion.Original, null));
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringUser;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[2];
-            this._commandCollection[0] = new OdbcCommand();
-            this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT *, IIF(DELETED(), 'D', '') AS controllo FROM appunta WHERE db_xxcode = ?";
-            this._commandCollection[0].CommandType = CommandType.Text;
-            this._commandCollection[0].Parameters.Add(new OdbcParameter("db_xxcode", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_xxcode", DataRowVersion.Current, null));
-            this._commandCollection[1] = new OdbcCommand();
-            this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = "SELECT *, IIF(DELETED(), 'D', '') AS controllo FROM appunta WHERE db_apdata = ?";
-            this._commandCollection[1].CommandType = CommandType.Text;
-            this._commandCollection[1].Parameters.Add(new OdbcParameter("db_apdata", OdbcType.Date, 0, ParameterDirection.Input, false, 0, 0, "db_apdata", DataRowVersion.Current, null));
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] {
+                this.Comando("SELECT *, IIF(DELETED(), 'D', '') AS controllo FROM appunta WHERE db_xxcode = ?", Parametro("db_xxcode", OdbcType.VarChar)),
+                this.Comando("SELECT *, IIF(DELETED(), 'D', '') AS controllo FROM appunta WHERE db_apdata = ?", Parametro("db_apdata", OdbcType.Date)) };
         }
 
         public virtual DataSetUser.appuntaDataTable GetDataByXXCode(string db_xxcode) {
-            this.Adapter.SelectCommand = this.CommandCollection[0];
-            this.Adapter.SelectCommand.Parameters[0].Value = (object)db_xxcode ?? DBNull.Value;
             DataSetUser.appuntaDataTable dataTable = new DataSetUser.appuntaDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 0, db_xxcode);
             return dataTable;
         }
 
         public virtual DataSetUser.appuntaDataTable GetDataByGiorno(DateTime db_apdata) {
-            this.Adapter.SelectCommand = this.CommandCollection[1];
-            this.Adapter.SelectCommand.Parameters[0].Value = db_apdata;
             DataSetUser.appuntaDataTable dataTable = new DataSetUser.appuntaDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 1, db_apdata);
             return dataTable;
         }
 
@@ -1157,154 +1091,35 @@ namespace AgendaSync.DataSetUserTableAdapters {
     /// <summary>
     /// APPUCALE in dbf.
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class appucaleTableAdapter : Component {
+    public partial class appucaleTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringUser; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public appucaleTableAdapter() {
-            this.ClearBeforeFill = true;
-        }
-
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringUser;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[1];
-            this._commandCollection[0] = new OdbcCommand();
-            this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT * FROM appucale";
-            this._commandCollection[0].CommandType = CommandType.Text;
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] {
+                this.Comando("SELECT * FROM appucale") };
         }
 
         public virtual int Fill(DataSetUser.appucaleDataTable dataTable) {
-            this.Adapter.SelectCommand = this.CommandCollection[0];
-            if ((this.ClearBeforeFill == true)) {
-                dataTable.Clear();
-            }
-            return this.Adapter.Fill(dataTable);
+            return this.Riempi(dataTable, 0);
         }
     }
 
     /// <summary>
     /// APPANTA: le eccezioni di un giorno.
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class appantaTableAdapter : Component {
+    public partial class appantaTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringUser; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public appantaTableAdapter() {
-            this.ClearBeforeFill = true;
-        }
-
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringUser;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[1];
-            this._commandCollection[0] = new OdbcCommand();
-            this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT * FROM appanta WHERE db_apdata = ?";
-            this._commandCollection[0].CommandType = CommandType.Text;
-            this._commandCollection[0].Parameters.Add(new OdbcParameter("db_apdata", OdbcType.Date, 0, ParameterDirection.Input, false, 0, 0, "db_apdata", DataRowVersion.Current, null));
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] {
+                this.Comando("SELECT * FROM appanta WHERE db_apdata = ?", Parametro("db_apdata", OdbcType.Date)) };
         }
 
         public virtual DataSetUser.appantaDataTable GetDataByStudiDelGiorno(DateTime db_apdata) {
-            this.Adapter.SelectCommand = this.CommandCollection[0];
-            this.Adapter.SelectCommand.Parameters[0].Value = db_apdata;
             DataSetUser.appantaDataTable dataTable = new DataSetUser.appantaDataTable();
-            this.Adapter.Fill(dataTable);
+            this.Riempi(dataTable, 0, db_apdata);
             return dataTable;
         }
     }
@@ -1312,116 +1127,54 @@ namespace AgendaSync.DataSetUserTableAdapters {
     /// <summary>
     /// RUBRSYNC: salva le righe aggiunte, modificate e cancellate (chiave email, id_gruppo, db_runome).
     /// </summary>
-    [DesignerCategory("code")]
-    public partial class rubrsyncTableAdapter : Component {
+    public partial class rubrsyncTableAdapter : OdbcTableAdapter {
 
-        private OdbcDataAdapter _adapter;
+        protected override string ConnectionString { get { return global::AgendaSync.Properties.Settings.Default.ConnectionStringUser; } }
 
-        private OdbcConnection _connection;
-
-        private OdbcCommand[] _commandCollection;
-
-        public rubrsyncTableAdapter() {
-            this.ClearBeforeFill = true;
+        protected override void InitAdapter(OdbcDataAdapter adapter) {
+            adapter.DeleteCommand = this.Comando("DELETE FROM rubrsync WHERE email = ? AND id_gruppo = ? AND db_runome = ?",
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_runome", OdbcType.VarChar, DataRowVersion.Original));
+            adapter.InsertCommand = this.Comando("INSERT INTO rubrsync (email, id_gruppo, db_runome, db_rusuffi, db_ruindir, db_rucitta, db_rucap, db_ruprovi, db_rutelef, db_ru2tele, db_rufax, db_note, db_ru3tele, db_ru4tele, db_ruemail) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_runome", OdbcType.VarChar),
+                Parametro("db_rusuffi", OdbcType.VarChar),
+                Parametro("db_ruindir", OdbcType.VarChar),
+                Parametro("db_rucitta", OdbcType.VarChar),
+                Parametro("db_rucap", OdbcType.VarChar),
+                Parametro("db_ruprovi", OdbcType.VarChar),
+                Parametro("db_rutelef", OdbcType.VarChar),
+                Parametro("db_ru2tele", OdbcType.VarChar),
+                Parametro("db_rufax", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar),
+                Parametro("db_ru3tele", OdbcType.VarChar),
+                Parametro("db_ru4tele", OdbcType.VarChar),
+                Parametro("db_ruemail", OdbcType.VarChar));
+            adapter.UpdateCommand = this.Comando("UPDATE rubrsync SET email = ?, id_gruppo = ?, db_runome = ?, db_rusuffi = ?, db_ruindir = ?, db_rucitta = ?, db_rucap = ?, db_ruprovi = ?, db_rutelef = ?, db_ru2tele = ?, db_rufax = ?, db_note = ?, db_ru3tele = ?, db_ru4tele = ?, db_ruemail = ? WHERE email = ? AND id_gruppo = ? AND db_runome = ?",
+                Parametro("email", OdbcType.VarChar),
+                Parametro("id_gruppo", OdbcType.VarChar),
+                Parametro("db_runome", OdbcType.VarChar),
+                Parametro("db_rusuffi", OdbcType.VarChar),
+                Parametro("db_ruindir", OdbcType.VarChar),
+                Parametro("db_rucitta", OdbcType.VarChar),
+                Parametro("db_rucap", OdbcType.VarChar),
+                Parametro("db_ruprovi", OdbcType.VarChar),
+                Parametro("db_rutelef", OdbcType.VarChar),
+                Parametro("db_ru2tele", OdbcType.VarChar),
+                Parametro("db_rufax", OdbcType.VarChar),
+                Parametro("db_note", OdbcType.VarChar),
+                Parametro("db_ru3tele", OdbcType.VarChar),
+                Parametro("db_ru4tele", OdbcType.VarChar),
+                Parametro("db_ruemail", OdbcType.VarChar),
+                Parametro("email", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("id_gruppo", OdbcType.VarChar, DataRowVersion.Original),
+                Parametro("db_runome", OdbcType.VarChar, DataRowVersion.Original));
         }
 
-        protected internal OdbcDataAdapter Adapter {
-            get {
-                if ((this._adapter == null)) {
-                    this.InitAdapter();
-                }
-                return this._adapter;
-            }
-        }
-
-        internal OdbcConnection Connection {
-            get {
-                if ((this._connection == null)) {
-                    this.InitConnection();
-                }
-                return this._connection;
-            }
-            set {
-                this._connection = value;
-                this.Adapter.DeleteCommand.Connection = value;
-                this.Adapter.InsertCommand.Connection = value;
-                this.Adapter.UpdateCommand.Connection = value;
-                foreach (OdbcCommand cmd in this.CommandCollection) {
-                    cmd.Connection = value;
-                }
-            }
-        }
-
-        protected OdbcCommand[] CommandCollection {
-            get {
-                if ((this._commandCollection == null)) {
-                    this.InitCommandCollection();
-                }
-                return this._commandCollection;
-            }
-        }
-
-        public bool ClearBeforeFill { get; set; }
-
-        private void InitAdapter() {
-            this._adapter = new OdbcDataAdapter();
-            this._adapter.DeleteCommand = new OdbcCommand();
-            this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM rubrsync WHERE email = ? AND id_gruppo = ? AND db_runome = ?";
-            this._adapter.DeleteCommand.CommandType = CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.DeleteCommand.Parameters.Add(new OdbcParameter("Original_db_runome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_runome", DataRowVersion.Original, null));
-            this._adapter.InsertCommand = new OdbcCommand();
-            this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO rubrsync (email, id_gruppo, db_runome, db_rusuffi, db_ruindir, db_rucitta, db_rucap, db_ruprovi, db_rutelef, db_ru2tele, db_rufax, db_note, db_ru3tele, db_ru4tele, db_ruemail) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
-            this._adapter.InsertCommand.CommandType = CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_runome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_runome", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_rusuffi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rusuffi", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ruindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruindir", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_rucitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rucitta", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_rucap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rucap", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ruprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruprovi", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_rutelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rutelef", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ru2tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru2tele", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_rufax", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rufax", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ru3tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru3tele", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ru4tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru4tele", DataRowVersion.Current, null));
-            this._adapter.InsertCommand.Parameters.Add(new OdbcParameter("db_ruemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruemail", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand = new OdbcCommand();
-            this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE rubrsync SET email = ?, id_gruppo = ?, db_runome = ?, db_rusuffi = ?, db_ruindir = ?, db_rucitta = ?, db_rucap = ?, db_ruprovi = ?, db_rutelef = ?, db_ru2tele = ?, db_rufax = ?, db_note = ?, db_ru3tele = ?, db_ru4tele = ?, db_ruemail = ? WHERE email = ? AND id_gruppo = ? AND db_runome = ?";
-            this._adapter.UpdateCommand.CommandType = CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_runome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_runome", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_rusuffi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rusuffi", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ruindir", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruindir", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_rucitta", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rucitta", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_rucap", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rucap", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ruprovi", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruprovi", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_rutelef", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rutelef", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ru2tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru2tele", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_rufax", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_rufax", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_note", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_note", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ru3tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru3tele", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ru4tele", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ru4tele", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("db_ruemail", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_ruemail", DataRowVersion.Current, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_email", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "email", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_id_gruppo", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "id_gruppo", DataRowVersion.Original, null));
-            this._adapter.UpdateCommand.Parameters.Add(new OdbcParameter("Original_db_runome", OdbcType.VarChar, 0, ParameterDirection.Input, false, 0, 0, "db_runome", DataRowVersion.Original, null));
-        }
-
-        private void InitConnection() {
-            this._connection = new OdbcConnection();
-            this._connection.ConnectionString = global::AgendaSync.Properties.Settings.Default.ConnectionStringUser;
-        }
-
-        private void InitCommandCollection() {
-            this._commandCollection = new OdbcCommand[0];
+        protected override OdbcCommand[] InitCommandCollection() {
+            return new OdbcCommand[] { };
         }
     }
 }
