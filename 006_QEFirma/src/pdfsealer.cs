@@ -35,7 +35,7 @@ namespace QEFirma
         /// </summary>
         internal static void Sigilla(string percorso, string output, string png, PosizioneFirma firma, string motivo, X509Certificate2 certificato)
         {
-            firma.dataFirma = firma.dataFirma ?? DateTime.Now;
+            DateTime dataFirma = firma.dataFirma ?? DateTime.Now;
             using (var input = new FileStream(percorso, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (var outputStream = new FileStream(output, FileMode.Create, FileAccess.Write, FileShare.None))
             {
@@ -62,7 +62,7 @@ namespace QEFirma
                     sap.ImageScale = -1;
                     sap.Layer2Text = "";
                     sap.Reason = motivo;
-                    sap.SignDate = firma.dataFirma.Value;
+                    sap.SignDate = dataFirma;
                     sap.SetVisibleSignature(rect, firma.pagina, null);
                     sap.SetCrypto(DotNetUtilities.GetKeyPair(certificato.PrivateKey).Private, new[] { DotNetUtilities.FromX509Certificate(certificato) }, null, PdfSignatureAppearance.WincerSigned);
                     stamper.Close();
@@ -71,6 +71,7 @@ namespace QEFirma
             File.Delete(percorso);
             File.Move(output, percorso);
             firma.firmato = true;
+            firma.dataFirma = dataFirma;
         }
 
         /// <summary>
