@@ -1,25 +1,14 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace CieReader
 {
     /// <summary>
     /// Console del programma, che non ne ha una propria: si collega a quella del processo che
-    /// lo ha avviato o, se non c'è, ne crea una.  Le chiamate a kernel32 avvengono solo su Windows.
+    /// lo ha avviato o, se non c'è, ne crea una, con le dichiarazioni kernel32 di Program.
+    /// Le chiamate a kernel32 avvengono solo su Windows.
     /// </summary>
     internal static class ConsoleManager
     {
-        private const int ATTACH_PARENT_PROCESS = -1;
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool AllocConsole();
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool FreeConsole();
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool AttachConsole(int dwProcessId);
-
         private static bool SuWindows
         {
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
@@ -27,14 +16,14 @@ namespace CieReader
 
         public static void EnsureConsole()
         {
-            if (SuWindows && !AttachConsole(ATTACH_PARENT_PROCESS))
-                AllocConsole();
+            if (SuWindows && !Program.AttachConsole(Program.ATTACH_PARENT_PROCESS))
+                Program.AllocConsole();
         }
 
         public static void ReleaseConsole()
         {
             if (SuWindows)
-                FreeConsole();
+                Program.FreeConsole();
         }
     }
 }

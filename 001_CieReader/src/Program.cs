@@ -16,7 +16,7 @@ namespace CieReader
         // Constants
         public const string logName = "CieReader.log";
         private const int SecondiAttesaMassima = 30;
-        private const int ATTACH_PARENT_PROCESS = -1;
+        internal const int ATTACH_PARENT_PROCESS = -1;
 
         // Read modes
         public enum ReadMode
@@ -27,13 +27,13 @@ namespace CieReader
 
         // DllImports for console management
         [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool AllocConsole();
+        internal static extern bool AllocConsole();
 
         [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool FreeConsole();
+        internal static extern bool FreeConsole();
 
         [DllImport("kernel32.dll", SetLastError = true)]
-        static extern bool AttachConsole(int dwProcessId);
+        internal static extern bool AttachConsole(int dwProcessId);
 
         // Static properties
         public static string OutputFolder { get; set; }
