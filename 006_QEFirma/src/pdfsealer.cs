@@ -76,7 +76,8 @@ namespace QEFirma
 
         /// <summary>
         /// Imports a certificate with its private key from a .pfx/.p12 file into the user's store,
-        /// where CertUtils.SelezioneCertificato can choose it.
+        /// where CertUtils.SelezioneCertificato can choose it. The key is marked exportable, since
+        /// the sealing hands it to iTextSharp.
         /// </summary>
         internal static void RegistraCertificato()
         {
@@ -90,7 +91,7 @@ namespace QEFirma
             App.password = Microsoft.VisualBasic.Interaction.InputBox("Password del certificato", App.infoCaption, "");
             try
             {
-                X509Certificate2 certificato = new X509Certificate2(dialogo.FileName, App.password, X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.UserKeySet);
+                X509Certificate2 certificato = new X509Certificate2(dialogo.FileName, App.password, X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.UserKeySet | X509KeyStorageFlags.Exportable);
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
                 store.Add(certificato);
