@@ -41,15 +41,12 @@ namespace WSCT.ISO7816
     public class ResponseAPDU
     {
         public byte[] Udr { get; private set; }
-        public byte Sw1 { get; private set; }
-        public byte Sw2 { get; private set; }
 
+        // I dati della risposta, senza la status word finale (SW1 SW2).
         public ResponseAPDU(byte[] risposta)
         {
             Udr = new byte[risposta.Length - 2];
             System.Array.Copy(risposta, Udr, Udr.Length);
-            Sw1 = risposta[risposta.Length - 2];
-            Sw2 = risposta[risposta.Length - 1];
         }
     }
 
