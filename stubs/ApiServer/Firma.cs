@@ -23,14 +23,9 @@ namespace ApiServer
             public string Id { get; set; }
             public string Modello { get; set; }
             public string IP { get; set; }
-            public string Dispositivo { get; set; }
             public string Browser { get; set; }
-            public string Engine { get; set; }
-            public string OS { get; set; }
-            public string OSVersion { get; set; }
             public DateTime PrimoAccesso { get; set; }
             public DateTime UltimoAccesso { get; set; }
-            public bool Selezionato { get; set; }
             [Newtonsoft.Json.JsonIgnore] public int Licenza;
             [Newtonsoft.Json.JsonIgnore] public string Codice;
         }

@@ -76,7 +76,7 @@ namespace ApiServer
         /// <summary>
         /// How long a token from servizi/autorizza stays valid.
         /// </summary>
-        public TimeSpan DurataToken { get; set; } = TimeSpan.FromHours(1);
+        static readonly TimeSpan DurataToken = TimeSpan.FromHours(1);
 
         public Server(int porta, string cartellaDati, string utente, string password)
         {
