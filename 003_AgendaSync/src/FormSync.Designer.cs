@@ -404,7 +404,7 @@ namespace AgendaSync
             // 
             this.btnStart.Location = new System.Drawing.Point(8, 22);
             this.btnStart.Name = "btnStart";
-            this.btnStart.Size = new System.Drawing.Size(75, 27);
+            this.btnStart.Size = new System.Drawing.Size(65, 27);
             this.btnStart.TabIndex = 0;
             this.btnStart.Text = "Avvia";
             this.btnStart.UseVisualStyleBackColor = true;
@@ -412,9 +412,9 @@ namespace AgendaSync
             // 
             // btnStop
             // 
-            this.btnStop.Location = new System.Drawing.Point(89, 22);
+            this.btnStop.Location = new System.Drawing.Point(78, 22);
             this.btnStop.Name = "btnStop";
-            this.btnStop.Size = new System.Drawing.Size(75, 27);
+            this.btnStop.Size = new System.Drawing.Size(65, 27);
             this.btnStop.TabIndex = 1;
             this.btnStop.Text = "Ferma";
             this.btnStop.UseVisualStyleBackColor = true;
@@ -422,7 +422,7 @@ namespace AgendaSync
             // 
             // txtSecondi
             // 
-            this.txtSecondi.Location = new System.Drawing.Point(170, 25);
+            this.txtSecondi.Location = new System.Drawing.Point(150, 25);
             this.txtSecondi.Name = "txtSecondi";
             this.txtSecondi.ReadOnly = true;
             this.txtSecondi.Size = new System.Drawing.Size(40, 20);

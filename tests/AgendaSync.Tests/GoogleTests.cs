@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AgendaSync.Tests
+{
+    /// <summary>
+    /// Le procedure degli account Google di FormUtente sulla sostituzione di stubs/GoogleServices,
+    /// con un token già salvato per l'account come lo lascia un accesso concluso.
+    /// </summary>
+    public class GoogleTests
+    {
+        private const string Email = "studio@example.com";
+
+        private static void Accesso(Cartella cartella)
+        {
+            Environment.SetEnvironmentVariable("GOOGLESERVICES_STORE", Path.Combine(cartella.Radice, "google"));
+            File.WriteAllText(Program.pathCredenziali + "client_secret.json", "{\"installed\":{\"client_id\":\"agendasync.apps.googleusercontent.com\",\"client_secret\":\"segreto\",\"auth_uri\":\"https://accounts.google.com/o/oauth2/auth\",\"token_uri\":\"https://oauth2.googleapis.com/token\",\"redirect_uris\":[\"http://localhost\"]}}");
+            File.WriteAllText(Program.pathCredenziali + "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + Email, "{\"access_token\":\"a\",\"token_type\":\"Bearer\",\"expires_in\":3599,\"refresh_token\":\"r\",\"scope\":\"https://www.googleapis.com/auth/calendar https://www.googleapis.com/auth/contacts\",\"Issued\":\"2026-01-01T00:00:00\",\"IssuedUtc\":\"2026-01-01T00:00:00Z\"}");
+        }
+
+        private static T Campo<T>(object form, string nome)
+        {
+            return (T)form.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        private static void Esegui(object form, string metodo)
+        {
+            form.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, metodo.EndsWith("_Click") ? new object[] { null, EventArgs.Empty } : null);
+        }
+
+        /// <summary>
+        /// Esegue l'azione rispondendo con risposta a ogni finestra di messaggio che si apre;
+        /// restituisce i titoli delle finestre a cui ha risposto.
+        /// </summary>
+        internal static List<string> RispondiAiMessaggi(DialogResult risposta, Action azione)
+        {
+            var titoli = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form messaggio in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    {
+                        titoli.Add(messaggio.Text);
+                        messaggio.DialogResult = risposta;
+                    }
+                };
+                timer.Start();
+                azione();
+            }
+            return titoli;
+        }
+
+        [Fact]
+        public void FormUtente_elenca_crea_e_cancella_calendari_e_gruppi_dell_account()
+        {
+            using (var cartella = new Cartella())
+            {
+                Accesso(cartella);
+                var config = new DataSetConfig();
+                var quaderno = new DataSetConfigQuaderno();
+                using (var utente = new FormUtente(config, quaderno, nuovo: true))
+                using (var nuovoCalendario = new FormNuovoCalendario(Email, quaderno))
+                using (var nuovoGruppo = new FormNuovoGruppo(Email, quaderno))
+                {
+                    Campo<TextBox>(utente, "txtGmail").Text = Email;
+
+                    Assert.True(nuovoCalendario.CreaCalendario("Agenda_Rossi"));
+                    Assert.Equal(nuovoCalendario.newCalId, Utili.Google.RecuperoIdCalendario(Email, "Agenda_Rossi"));
+                    Esegui(utente, "LeggoListaCalendari");
+                    Assert.Equal(new[] { Email, "Agenda_Rossi" }, quaderno.Calendari.Select(c => c.Titolo).OrderBy(t => t != Email));
+
+                    Assert.True(nuovoGruppo.CreaGruppo("Pazienti"));
+                    Esegui(utente, "LeggoListaGruppi");
+                    Assert.Contains(quaderno.Gruppi, g => g.Id == nuovoGruppo.idNuovoGruppo && g.Titolo == "Pazienti");
+
+                    Campo<ComboBox>(utente, "cmbCalendari").SelectedValue = nuovoCalendario.newCalId;
+                    Assert.Single(RispondiAiMessaggi(DialogResult.Yes, () => Esegui(utente, "BtCancellaCal_Click")));
+                    Assert.Equal("", Utili.Google.RecuperoIdCalendario(Email, "Agenda_Rossi"));
+
+                    Campo<ComboBox>(utente, "cmbGruppi").SelectedValue = nuovoGruppo.idNuovoGruppo;
+                    Assert.Single(RispondiAiMessaggi(DialogResult.Yes, () => Esegui(utente, "BtCancellaGruppo_Click")));
+                    Esegui(utente, "LeggoListaGruppi");
+                    Assert.DoesNotContain(quaderno.Gruppi, g => g.Titolo == "Pazienti");
+                }
+            }
+        }
+
+        [Fact]
+        public void Senza_token_salvato_l_account_non_si_raggiunge()
+        {
+            using (var cartella = new Cartella())
+            {
+                Accesso(cartella);
+                File.Delete(Program.pathCredenziali + "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + Email);
+                File.Delete(Program.pathCredenziali + "client_secret.json");
+                Assert.Null(Utili.Google.GetService(Email));
+                Assert.Equal("", Utili.Google.RecuperoIdCalendario(Email, Email));
+            }
+        }
+    }
+}
