@@ -1,7 +1,11 @@
 using AgendaSync;
 using AgendaSync.Utili;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 // Program tiene percorsi e configurazione in campi statici: i test non girano in parallelo.
@@ -58,6 +62,49 @@ namespace AgendaSync.Tests
             catch (IOException)
             {
             }
+        }
+    }
+
+    /// <summary>
+    /// Le finestre del programma dall'interno: campi e metodi privati, e risposte ai dialoghi modali.
+    /// </summary>
+    internal static class Finestre
+    {
+        internal static T Campo<T>(object oggetto, string nome)
+        {
+            return (T)oggetto.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(oggetto);
+        }
+
+        internal static object Esegui(object oggetto, string metodo, params object[] argomenti)
+        {
+            if (metodo.EndsWith("_Click"))
+            {
+                argomenti = new object[] { null, EventArgs.Empty };
+            }
+            return oggetto.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(oggetto, argomenti);
+        }
+
+        /// <summary>
+        /// Esegue l'azione e a ogni finestra modale che si apre (messaggio o dialogo) applica
+        /// risposta, che ne imposta il DialogResult; restituisce i titoli di quelle finestre.
+        /// </summary>
+        internal static List<string> Rispondi(Action<Form> risposta, Action azione)
+        {
+            var titoli = new List<string>();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form finestra in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.DialogResult == DialogResult.None).ToList())
+                    {
+                        titoli.Add(finestra.Text);
+                        risposta(finestra);
+                    }
+                };
+                timer.Start();
+                azione();
+            }
+            return titoli;
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,39 +21,6 @@ namespace AgendaSync.Tests
             File.WriteAllText(Program.pathCredenziali + "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + Email, "{\"access_token\":\"a\",\"token_type\":\"Bearer\",\"expires_in\":3599,\"refresh_token\":\"r\",\"scope\":\"https://www.googleapis.com/auth/calendar https://www.googleapis.com/auth/contacts\",\"Issued\":\"2026-01-01T00:00:00\",\"IssuedUtc\":\"2026-01-01T00:00:00Z\"}");
         }
 
-        private static T Campo<T>(object form, string nome)
-        {
-            return (T)form.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-        }
-
-        private static void Esegui(object form, string metodo)
-        {
-            form.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, metodo.EndsWith("_Click") ? new object[] { null, EventArgs.Empty } : null);
-        }
-
-        /// <summary>
-        /// Esegue l'azione rispondendo con risposta a ogni finestra di messaggio che si apre;
-        /// restituisce i titoli delle finestre a cui ha risposto.
-        /// </summary>
-        internal static List<string> RispondiAiMessaggi(DialogResult risposta, Action azione)
-        {
-            var titoli = new List<string>();
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form messaggio in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    {
-                        titoli.Add(messaggio.Text);
-                        messaggio.DialogResult = risposta;
-                    }
-                };
-                timer.Start();
-                azione();
-            }
-            return titoli;
-        }
-
         [Fact]
         public void FormUtente_elenca_crea_e_cancella_calendari_e_gruppi_dell_account()
         {
@@ -68,24 +33,24 @@ namespace AgendaSync.Tests
                 using (var nuovoCalendario = new FormNuovoCalendario(Email, quaderno))
                 using (var nuovoGruppo = new FormNuovoGruppo(Email, quaderno))
                 {
-                    Campo<TextBox>(utente, "txtGmail").Text = Email;
+                    Finestre.Campo<TextBox>(utente, "txtGmail").Text = Email;
 
                     Assert.True(nuovoCalendario.CreaCalendario("Agenda_Rossi"));
                     Assert.Equal(nuovoCalendario.newCalId, Utili.Google.RecuperoIdCalendario(Email, "Agenda_Rossi"));
-                    Esegui(utente, "LeggoListaCalendari");
+                    Finestre.Esegui(utente, "LeggoListaCalendari");
                     Assert.Equal(new[] { Email, "Agenda_Rossi" }, quaderno.Calendari.Select(c => c.Titolo).OrderBy(t => t != Email));
 
                     Assert.True(nuovoGruppo.CreaGruppo("Pazienti"));
-                    Esegui(utente, "LeggoListaGruppi");
+                    Finestre.Esegui(utente, "LeggoListaGruppi");
                     Assert.Contains(quaderno.Gruppi, g => g.Id == nuovoGruppo.idNuovoGruppo && g.Titolo == "Pazienti");
 
-                    Campo<ComboBox>(utente, "cmbCalendari").SelectedValue = nuovoCalendario.newCalId;
-                    Assert.Single(RispondiAiMessaggi(DialogResult.Yes, () => Esegui(utente, "BtCancellaCal_Click")));
+                    Finestre.Campo<ComboBox>(utente, "cmbCalendari").SelectedValue = nuovoCalendario.newCalId;
+                    Assert.Single(Finestre.Rispondi(f => f.DialogResult = DialogResult.Yes, () => Finestre.Esegui(utente, "BtCancellaCal_Click")));
                     Assert.Equal("", Utili.Google.RecuperoIdCalendario(Email, "Agenda_Rossi"));
 
-                    Campo<ComboBox>(utente, "cmbGruppi").SelectedValue = nuovoGruppo.idNuovoGruppo;
-                    Assert.Single(RispondiAiMessaggi(DialogResult.Yes, () => Esegui(utente, "BtCancellaGruppo_Click")));
-                    Esegui(utente, "LeggoListaGruppi");
+                    Finestre.Campo<ComboBox>(utente, "cmbGruppi").SelectedValue = nuovoGruppo.idNuovoGruppo;
+                    Assert.Single(Finestre.Rispondi(f => f.DialogResult = DialogResult.Yes, () => Finestre.Esegui(utente, "BtCancellaGruppo_Click")));
+                    Finestre.Esegui(utente, "LeggoListaGruppi");
                     Assert.DoesNotContain(quaderno.Gruppi, g => g.Titolo == "Pazienti");
                 }
             }

@@ -1,0 +1,160 @@
+using AgendaSync.Modelli;
+using AgendaSync.Utili;
+using Google.Apis.Calendar.v3.Data;
+using System;
+using System.Collections.Generic;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AgendaSync.Tests
+{
+    /// <summary>
+    /// I lavori della finestra principale che non passano dalle tabelle DBF.
+    /// </summary>
+    public class FormSyncTests
+    {
+        [Fact]
+        public void Le_cancellazioni_da_Google_lasciate_senza_spunta_si_annullano_nel_diario()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                Program.config.dbsqlite = true;
+                string db = Path.Combine(cartella.Radice, "USER", "appucale.db");
+                Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
+                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+                var diario = Finestre.Campo<DataSetUser>(form, "dataSetUser1").appucale;
+                foreach (string codice in new[] { "ZZZZZZZZY", "ZZZZZZZZX" })
+                {
+                    SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_operaca) VALUES (?, 1, 3)", new Dictionary<string, object> { { "@xxcode", codice } });
+                    var riga = (DataSetUser.appucaleRow)diario.NewRow();
+                    riga.db_xxcode = codice;
+                    riga.db_apmedic = 1;
+                    riga.db_operaca = 3;
+                    riga.db_cadescr = "Visita";
+                    riga.db_cadata = DateTime.Today;
+                    riga.db_caorein = 9.3m;
+                    riga.db_caoreou = 10m;
+                    riga.db_datatam = DateTime.Now.AddHours(-1);
+                    riga.db_caupdat = DateTime.Now;
+                    diario.Rows.Add(riga);
+                }
+                Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1").AGENDAMEDICI.AddAGENDAMEDICIRow(1, "Rossi Mario", 0, "", TimeSpan.Zero, 1, false);
+                var controllo = Finestre.Campo<DataSetLog>(form, "dataSetLog1").Controllo;
+
+                bool confermato = false;
+                var finestre = Finestre.Rispondi(f =>
+                {
+                    controllo.First(r => r.db_xxcode == "ZZZZZZZZX").selezione = false;
+                    f.DialogResult = DialogResult.OK;
+                }, () => confermato = (bool)Finestre.Esegui(form, "ApriFormControlloCancellazioni", false, 1, "Agenda_Rossi"));
+
+                Assert.True(confermato);
+                Assert.Equal(new[] { "Controllo cancellazioni" }, finestre);
+                Assert.Equal(2, controllo.Count);
+                Assert.Equal(3, SQLiteHelp.EseguiScalar(db, "SELECT db_operaca FROM appucale WHERE db_xxcode = 'ZZZZZZZZY'"));
+                Assert.Equal(0, SQLiteHelp.EseguiScalar(db, "SELECT db_operaca FROM appucale WHERE db_xxcode = 'ZZZZZZZZX'"));
+                Assert.Equal(0m, diario.First(r => r.db_xxcode == "ZZZZZZZZX").db_operaca);
+            }
+        }
+
+        [Fact]
+        public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var csv = Finestre.Campo<DataSetDati>(form, "dataSetDati1").Csv;
+                for (int i = 0; i < 3001; i++)
+                {
+                    var riga = csv.NewCsvRow();
+                    riga["Name"] = i == 0 ? "Rossi, Mario" : "Paziente " + i;
+                    riga["Notes"] = i == 0 ? "detto \"Nino\"" : "";
+                    csv.AddCsvRow(riga);
+                }
+                Finestre.Esegui(form, "DoFileCsv", "Pazienti");
+
+                string[] primo = File.ReadAllLines(Path.Combine(cartella.Radice, "TEMP", "Pazienti-google-0.csv"));
+                Assert.Equal(3001, primo.Length);
+                Assert.Equal(string.Join(",", csv.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName)), primo[0]);
+                Assert.StartsWith("\"Rossi, Mario\",", primo[1]);
+                Assert.Contains(",\"detto \"\"Nino\"\"\",", primo[1]);
+                Assert.Equal(2, File.ReadAllLines(Path.Combine(cartella.Radice, "TEMP", "Pazienti-google-1.csv")).Length);
+            }
+        }
+
+        [Fact]
+        public void Il_paziente_nuovo_di_un_evento_diventa_un_PIX_da_importare()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+                var evento = new Event { ExtendedProperties = new Event.ExtendedPropertiesData { Shared = new Dictionary<string, string> { { "qePaNome", "Anna" }, { "qePaCognome", "Rossi" }, { "qePaTel", "0123" } } } };
+                var paziente = (Paziente)Finestre.Esegui(form, "CercaPaziente", evento);
+                Finestre.Esegui(form, "InseriscoNuovoPaziente", paziente);
+
+                string[] righe = File.ReadAllLines(Path.Combine(cartella.Radice, "TEMP", "IMPORTAPAZIENTI", "annarossi.PIX"));
+                Assert.Equal(new[] { "Anna", "Rossi", "", "", "0123", "", "" }, righe);
+                Assert.Null(Finestre.Esegui(form, "CercaPaziente", new Event()));
+            }
+        }
+
+        [Fact]
+        public void Il_registro_della_sincronizzazione_si_stampa_una_riga_per_operazione()
+        {
+            var log = new DataSetLog();
+            log.LogSincro.AddLogSincroRow("Rossi Mario", "Agenda_Rossi", "INS", "Google", "Visita", "05/03/2026", "09.30", "10.00", false);
+            using (var report = new Reports.FormReport(log))
+            {
+                string[] righe = report.RigheStampa();
+                Assert.Equal("dottore | calendario | op | destinazione | titolo | data | ingresso | uscita | note", righe[0]);
+                Assert.Equal("Rossi Mario | Agenda_Rossi | INS | Google | Visita | 05/03/2026 | 09.30 | 10.00 | False", righe[1]);
+
+                // Le pagine si disegnano finché restano righe (qui non c'è una stampante)
+                for (int i = 0; i < 150; i++)
+                {
+                    log.LogSincro.AddLogSincroRow("Rossi Mario", "Agenda_Rossi", "MOD", "Quaderno", "Visita " + i, "05/03/2026", "09.30", "10.00", true);
+                }
+                Finestre.Esegui(report, "printDocument1_BeginPrint", null, new PrintEventArgs());
+                int pagine = 0;
+                using (var foglio = new System.Drawing.Bitmap(850, 1100))
+                using (var grafica = System.Drawing.Graphics.FromImage(foglio))
+                {
+                    PrintPageEventArgs pagina;
+                    do
+                    {
+                        pagina = new PrintPageEventArgs(grafica, new System.Drawing.Rectangle(100, 100, 650, 900), new System.Drawing.Rectangle(0, 0, 850, 1100), null);
+                        Finestre.Esegui(report, "printDocument1_PrintPage", null, pagina);
+                        pagine++;
+                    } while (pagina.HasMorePages && pagine < 10);
+                }
+                Assert.InRange(pagine, 2, 9);
+            }
+        }
+
+        [Fact]
+        public void La_configurazione_salva_le_impostazioni_cambiate()
+        {
+            using (var cartella = new Cartella())
+            {
+                Assert.True(Program.config.CaricaConfigQuaderno());
+                Assert.True(Program.config.CaricaConfigurazioni());
+                using (var config = new Config(Program.config.DataSetConfig, Program.config.DataSetConfigQuaderno, Program.config.DataSetConfigLocale))
+                {
+                    config.Show();
+                    var opzione = (CheckBox)Finestre.Campo<FlowLayoutPanel>(config, "flowOpzioni").Controls["chkautocontatti"];
+                    Assert.False(opzione.Checked);
+                    opzione.Checked = true;
+                    Finestre.Esegui(config, "btnSalva_Click");
+                }
+                var salvata = new DataSetConfig();
+                salvata.ReadXml(Program.fileConfig);
+                Assert.True(salvata.Impostazioni.Single().autocontatti);
+            }
+        }
+    }
+}
