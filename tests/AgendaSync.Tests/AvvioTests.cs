@@ -12,7 +12,8 @@ namespace AgendaSync.Tests
     {
         /// <summary>
         /// Il programma, copiato in PIXELIB\AgendaSync della cartella, parte come processo a sé,
-        /// ricava i percorsi, carica i .PIX e crea le sue impostazioni, e resta aperto.
+        /// ricava i percorsi, carica i .PIX e crea le sue impostazioni, e resta aperto finché
+        /// CONFIG\AGGIORNA.PIX non annuncia un aggiornamento: allora si chiude da sé.
         /// </summary>
         [Fact]
         public void Il_programma_parte_sulla_cartella_e_carica_la_configurazione()
@@ -50,6 +51,10 @@ namespace AgendaSync.Tests
                         // Un caricamento fallito chiude il programma
                         Thread.Sleep(3000);
                         Assert.False(processo.HasExited, processo.HasExited ? processo.StandardError.ReadToEnd() : "");
+
+                        cartella.Pix("AGGIORNA.PIX", "");
+                        Assert.True(processo.WaitForExit(30000));
+                        Assert.Equal(0, processo.ExitCode);
                     }
                     finally
                     {
