@@ -1719,14 +1719,13 @@ namespace AgendaSync
 
         /// <summary>
         /// Appends the placeholder to input for each flag set to 'S' in opt, unless input already
-        /// holds it. opt must be longer than the flag position, so a six-character opt is never
-        /// read.
+        /// holds it. opt must reach the flag position.
         /// </summary>
         internal static void NoteAddOptions(ref string input, string opt)
         {
             for (int i = 0; i < indiciUniMapOpzioniNote.Length; i++)
             {
-                if (!string.IsNullOrEmpty(opt) && opt.Length > indiciUniMapOpzioniNote[i] && opt[indiciUniMapOpzioniNote[i] - 1] == 'S')
+                if (!string.IsNullOrEmpty(opt) && opt.Length >= indiciUniMapOpzioniNote[i] && opt[indiciUniMapOpzioniNote[i] - 1] == 'S')
                 {
                     if (!input.Contains(unicodeMap[i][1]))
                     {

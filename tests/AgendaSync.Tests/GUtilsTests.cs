@@ -96,6 +96,10 @@ namespace AgendaSync.Tests
             string note = "controllo";
             GUtils.NoteAddOptions(ref note, "     S  ");
             Assert.Equal("controllo {confermato}", note);
+            // Il flag messo da MettiConfermato in un campo di sei caratteri si rilegge
+            note = "controllo";
+            GUtils.NoteAddOptions(ref note, GUtils.MettiConfermato("      "));
+            Assert.Equal("controllo {confermato}", note);
             Assert.Equal("ok ✅", GUtils.DecodeEmoji(GUtils.EncodeEmoji("ok ✅")));
             Assert.Equal("ok {confermato}", GUtils.EncodeEmoji("ok ✅"));
         }
