@@ -220,7 +220,7 @@ namespace AgendaSync
                                                 {
                                                     eventItem.ExtendedProperties.Shared.TryGetValue("studio", out idStudio);
 
-                                                    int? stdi = dataSetConfig1.MapStudi.Where(x => x.NomeSede == uteRow.nomesede && x.StudioSorg.ToString() == idStudio).Select(x => x.StudioDest).FirstOrDefault();
+                                                    int? stdi = dataSetConfig1.MapStudi.Where(x => x.NomeSede == uteRow.nomesede && x.StudioSorg.ToString() == idStudio).Select(x => (int?)x.StudioDest).FirstOrDefault();
                                                     idStudio = stdi.HasValue ? stdi.ToString() : idStudio;
                                                 }
 

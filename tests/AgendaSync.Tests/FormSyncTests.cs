@@ -62,6 +62,56 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void Gli_appuntamenti_di_altra_sede_prendono_lo_studio_mappato_o_quello_dell_evento()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                GoogleTests.Accesso(cartella);
+                Program.config.dbsqlite = true;
+                string db = Path.Combine(cartella.Radice, "USER", "appucale.db");
+                Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
+                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+                var service = Utili.Google.GetService(GoogleTests.Email);
+                typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+                string calendario = service.Calendars.Insert(new Calendar { Summary = "Sede_Nord" }).Execute().Id;
+                var domani = DateTime.Today.AddDays(1).AddHours(10);
+                var eventi = new Dictionary<string, string>();
+                foreach (string studio in new[] { "2", "3" })
+                {
+                    eventi[studio] = service.Events.Insert(new Event
+                    {
+                        Summary = "Visita",
+                        Start = new EventDateTime { DateTime = domani },
+                        End = new EventDateTime { DateTime = domani.AddMinutes(30) },
+                        ExtendedProperties = new Event.ExtendedPropertiesData { Shared = new Dictionary<string, string> { { "xxcode", "ZZZZZZZZ" + studio }, { "studio", studio } } }
+                    }, calendario).Execute().Id;
+                }
+                var config = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1");
+                var mappa = config.MapStudi.NewMapStudiRow();
+                mappa.NomeSede = "Nord";
+                mappa.StudioSorg = 2;
+                mappa.StudioDest = 5;
+                config.MapStudi.AddMapStudiRow(mappa);
+                var utente = config.Utenti.NewUtentiRow();
+                utente.email = GoogleTests.Email;
+                utente.calendario = "Sede_Nord";
+                utente.idcalendario = calendario;
+                utente.medico = 1;
+                utente.studio = 1;
+                utente.altrasede = true;
+                utente.nomesede = "Nord";
+                config.Utenti.AddUtentiRow(utente);
+
+                Finestre.Esegui(form, "PopolaArchivioDaCalendar", utente, false, false);
+
+                // Lo studio 2 è mappato sul 5; il 3, senza mappa, resta quello dell'evento
+                Assert.Equal(5, SQLiteHelp.EseguiScalar(db, "SELECT db_apstudi FROM appucale WHERE db_caid = '" + eventi["2"] + "'"));
+                Assert.Equal(3, SQLiteHelp.EseguiScalar(db, "SELECT db_apstudi FROM appucale WHERE db_caid = '" + eventi["3"] + "'"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())

@@ -12,9 +12,9 @@ namespace AgendaSync.Tests
     /// </summary>
     public class GoogleTests
     {
-        private const string Email = "studio@example.com";
+        internal const string Email = "studio@example.com";
 
-        private static void Accesso(Cartella cartella)
+        internal static void Accesso(Cartella cartella)
         {
             Environment.SetEnvironmentVariable("GOOGLESERVICES_STORE", Path.Combine(cartella.Radice, "google"));
             File.WriteAllText(Program.pathCredenziali + "client_secret.json", "{\"installed\":{\"client_id\":\"agendasync.apps.googleusercontent.com\",\"client_secret\":\"segreto\",\"auth_uri\":\"https://accounts.google.com/o/oauth2/auth\",\"token_uri\":\"https://oauth2.googleapis.com/token\",\"redirect_uris\":[\"http://localhost\"]}}");
