@@ -102,12 +102,8 @@ namespace Google.Apis.PeopleService.v1.Data
         public IList<string> ResourceNamesToAdd { get; set; }
     }
 
-    /// <summary>
-    /// The contacts named to Modify that do not exist.
-    /// </summary>
     public class ModifyContactGroupMembersResponse
     {
-        public IList<string> NotFoundResourceNames { get; set; }
     }
 
     public class Empty

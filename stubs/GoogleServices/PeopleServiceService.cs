@@ -289,28 +289,23 @@ namespace Google.Apis.PeopleService.v1
                 }
 
                 /// <summary>
-                /// Contacts that do not exist are named back, the others join the group once.
+                /// Contacts that do not exist are passed over, the others join the group once.
                 /// </summary>
                 protected override ModifyContactGroupMembersResponse Esegui(ArchivioContatti dati)
                 {
                     dati.Gruppo(resourceName);
-                    var mancanti = new List<string>();
                     var membri = dati.Membri(resourceName).ToList();
                     foreach (string nome in body.ResourceNamesToAdd ?? new List<string>())
                     {
                         Person persona = dati.Persone.FirstOrDefault(x => x.ResourceName == nome);
-                        if (persona == null)
-                        {
-                            mancanti.Add(nome);
-                        }
-                        else if (!membri.Contains(persona))
+                        if (persona != null && !membri.Contains(persona))
                         {
                             persona.Memberships = persona.Memberships ?? new List<Membership>();
                             persona.Memberships.Add(ArchivioContatti.Iscrizione(resourceName));
                             membri.Add(persona);
                         }
                     }
-                    return new ModifyContactGroupMembersResponse { NotFoundResourceNames = mancanti.Count > 0 ? mancanti : null };
+                    return new ModifyContactGroupMembersResponse();
                 }
             }
         }
