@@ -48,10 +48,6 @@ namespace AgendaSync {
 
             public DataColumn PercorsoServerColumn { get { return this.columnPercorsoServer; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public ConfigurazioniRow this[int index] { get { return ((ConfigurazioniRow)(this.Rows[index])); } }
-
             public void AddConfigurazioniRow(ConfigurazioniRow row) {
                 this.Rows.Add(row);
             }

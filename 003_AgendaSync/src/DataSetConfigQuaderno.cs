@@ -86,8 +86,6 @@ namespace AgendaSync {
             public DataColumn selezioneColumn { get { return this.columnselezione; } }
             public DataColumn db_agmedcodColumn { get { return this.columndb_agmedcod; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
             public AGENDAMEDICIRow this[int index] { get { return ((AGENDAMEDICIRow)(this.Rows[index])); } }
 
             public AGENDAMEDICIRow AddAGENDAMEDICIRow(int db_code, string db_agmedesc, int db_agmeutcod, string db_agmecolorargb, TimeSpan db_agmeapdur, int db_agmestcod, bool selezione) {
@@ -294,12 +292,7 @@ namespace AgendaSync {
                 this.EndInit();
             }
 
-            public DataColumn IdColumn { get { return this.columnId; } }
             public DataColumn TitoloColumn { get { return this.columnTitolo; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public CalendariRow this[int index] { get { return ((CalendariRow)(this.Rows[index])); } }
 
             public CalendariRow AddCalendariRow(string Id, string Titolo) {
                 CalendariRow rowCalendariRow = ((CalendariRow)(this.NewRow()));
@@ -333,11 +326,6 @@ namespace AgendaSync {
                 this.tableCalendari = ((CalendariDataTable)(this.Table));
             }
 
-            public string Id {
-                get { return this.IsNull(this.tableCalendari.IdColumn) ? string.Empty : ((string)(this[this.tableCalendari.IdColumn])); }
-                set { this[this.tableCalendari.IdColumn] = value; }
-            }
-
             public string Titolo {
                 get { return this.IsNull(this.tableCalendari.TitoloColumn) ? string.Empty : ((string)(this[this.tableCalendari.TitoloColumn])); }
                 set { this[this.tableCalendari.TitoloColumn] = value; }
@@ -360,10 +348,6 @@ namespace AgendaSync {
 
             public DataColumn IdColumn { get { return this.columnId; } }
             public DataColumn TitoloColumn { get { return this.columnTitolo; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public GruppiRow this[int index] { get { return ((GruppiRow)(this.Rows[index])); } }
 
             public GruppiRow AddGruppiRow(string Id, string Titolo) {
                 GruppiRow rowGruppiRow = ((GruppiRow)(this.NewRow()));

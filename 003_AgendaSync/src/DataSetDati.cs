@@ -119,10 +119,6 @@ namespace AgendaSync {
             public DataColumn db_noteColumn { get { return this.columndb_note; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public pazientiRow this[int index] { get { return ((pazientiRow)(this.Rows[index])); } }
-
             private void InitClass() {
                 this.columndb_code = new DataColumn("db_code", typeof(string), null, MappingType.Element);
                 base.Columns.Add(this.columndb_code);
@@ -314,10 +310,6 @@ namespace AgendaSync {
             public DataColumn db_noteColumn { get { return this.columndb_note; } }
             public DataColumn resourceNameColumn { get { return this.columnresourceName; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public pazisyncRow this[int index] { get { return ((pazisyncRow)(this.Rows[index])); } }
 
             public void AddpazisyncRow(pazisyncRow row) {
                 this.Rows.Add(row);
@@ -532,10 +524,6 @@ namespace AgendaSync {
             public DataColumn db_fositoColumn { get { return this.columndb_fosito; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public fornitorRow this[int index] { get { return ((fornitorRow)(this.Rows[index])); } }
-
             private void InitClass() {
                 this.columndb_code = new DataColumn("db_code", typeof(string), null, MappingType.Element);
                 base.Columns.Add(this.columndb_code);
@@ -712,10 +700,6 @@ namespace AgendaSync {
             public DataColumn resourceNameColumn { get { return this.columnresourceName; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
 
-            public int Count { get { return this.Rows.Count; } }
-
-            public fornsyncRow this[int index] { get { return ((fornsyncRow)(this.Rows[index])); } }
-
             public void AddfornsyncRow(fornsyncRow row) {
                 this.Rows.Add(row);
             }
@@ -885,11 +869,7 @@ namespace AgendaSync {
                 this.EndInit();
             }
 
-            public DataColumn db_proncodColumn { get { return this.columndb_proncod; } }
-
             public int Count { get { return this.Rows.Count; } }
-
-            public preventRow this[int index] { get { return ((preventRow)(this.Rows[index])); } }
 
             private void InitClass() {
                 this.columndb_proncod = new DataColumn("db_proncod", typeof(string), null, MappingType.Element);
@@ -907,16 +887,8 @@ namespace AgendaSync {
 
         public partial class preventRow : DataRow {
 
-            private preventDataTable tableprevent;
-
             internal preventRow(DataRowBuilder rb) :
                     base(rb) {
-                this.tableprevent = ((preventDataTable)(this.Table));
-            }
-
-            public string db_proncod {
-                get { return this.IsNull(this.tableprevent.db_proncodColumn) ? string.Empty : ((string)(this[this.tableprevent.db_proncodColumn])); }
-                set { this[this.tableprevent.db_proncodColumn] = value; }
             }
         }
 
@@ -980,8 +952,6 @@ namespace AgendaSync {
             public DataColumn _Custom_Field_2___ValueColumn { get { return this.column_Custom_Field_2___Value; } }
 
             public int Count { get { return this.Rows.Count; } }
-
-            public CsvRow this[int index] { get { return ((CsvRow)(this.Rows[index])); } }
 
             public void AddCsvRow(CsvRow row) {
                 this.Rows.Add(row);

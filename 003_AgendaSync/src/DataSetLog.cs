@@ -62,20 +62,6 @@ namespace AgendaSync {
                 this.EndInit();
             }
 
-            public DataColumn dottoreColumn { get { return this.columndottore; } }
-            public DataColumn calendarioColumn { get { return this.columncalendario; } }
-            public DataColumn opColumn { get { return this.columnop; } }
-            public DataColumn destinazioneColumn { get { return this.columndestinazione; } }
-            public DataColumn titoloColumn { get { return this.columntitolo; } }
-            public DataColumn dataColumn { get { return this.columndata; } }
-            public DataColumn ingressoColumn { get { return this.columningresso; } }
-            public DataColumn uscitaColumn { get { return this.columnuscita; } }
-            public DataColumn noteColumn { get { return this.columnnote; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public LogSincroRow this[int index] { get { return ((LogSincroRow)(this.Rows[index])); } }
-
             public LogSincroRow AddLogSincroRow(string dottore, string calendario, string op, string destinazione, string titolo, string data, string ingresso, string uscita, bool note) {
                 LogSincroRow rowLogSincroRow = ((LogSincroRow)(this.NewRow()));
                 rowLogSincroRow.ItemArray = new object[] { dottore, calendario, op, destinazione, titolo, data, ingresso, uscita, note };
@@ -115,63 +101,8 @@ namespace AgendaSync {
 
         public partial class LogSincroRow : DataRow {
 
-            private LogSincroDataTable tableLogSincro;
-
             internal LogSincroRow(DataRowBuilder rb) :
                     base(rb) {
-                this.tableLogSincro = ((LogSincroDataTable)(this.Table));
-            }
-
-            private object Valore(DataColumn colonna) {
-                if (this.IsNull(colonna)) {
-                    throw new StrongTypingException("The value for column '" + colonna.ColumnName + "' in table 'LogSincro' is DBNull.", null);
-                }
-                return this[colonna];
-            }
-
-            public string dottore {
-                get { return this.IsNull(this.tableLogSincro.dottoreColumn) ? string.Empty : ((string)(this[this.tableLogSincro.dottoreColumn])); }
-                set { this[this.tableLogSincro.dottoreColumn] = value; }
-            }
-
-            public string calendario {
-                get { return this.IsNull(this.tableLogSincro.calendarioColumn) ? string.Empty : ((string)(this[this.tableLogSincro.calendarioColumn])); }
-                set { this[this.tableLogSincro.calendarioColumn] = value; }
-            }
-
-            public string op {
-                get { return this.IsNull(this.tableLogSincro.opColumn) ? string.Empty : ((string)(this[this.tableLogSincro.opColumn])); }
-                set { this[this.tableLogSincro.opColumn] = value; }
-            }
-
-            public string destinazione {
-                get { return this.IsNull(this.tableLogSincro.destinazioneColumn) ? string.Empty : ((string)(this[this.tableLogSincro.destinazioneColumn])); }
-                set { this[this.tableLogSincro.destinazioneColumn] = value; }
-            }
-
-            public string titolo {
-                get { return this.IsNull(this.tableLogSincro.titoloColumn) ? string.Empty : ((string)(this[this.tableLogSincro.titoloColumn])); }
-                set { this[this.tableLogSincro.titoloColumn] = value; }
-            }
-
-            public string data {
-                get { return this.IsNull(this.tableLogSincro.dataColumn) ? string.Empty : ((string)(this[this.tableLogSincro.dataColumn])); }
-                set { this[this.tableLogSincro.dataColumn] = value; }
-            }
-
-            public string ingresso {
-                get { return this.IsNull(this.tableLogSincro.ingressoColumn) ? string.Empty : ((string)(this[this.tableLogSincro.ingressoColumn])); }
-                set { this[this.tableLogSincro.ingressoColumn] = value; }
-            }
-
-            public string uscita {
-                get { return this.IsNull(this.tableLogSincro.uscitaColumn) ? string.Empty : ((string)(this[this.tableLogSincro.uscitaColumn])); }
-                set { this[this.tableLogSincro.uscitaColumn] = value; }
-            }
-
-            public bool note {
-                get { return ((bool)(this.Valore(this.tableLogSincro.noteColumn))); }
-                set { this[this.tableLogSincro.noteColumn] = value; }
             }
         }
 
@@ -194,15 +125,9 @@ namespace AgendaSync {
             }
 
             public DataColumn db_xxcodeColumn { get { return this.columndb_xxcode; } }
-            public DataColumn descrizioneColumn { get { return this.columndescrizione; } }
-            public DataColumn dataColumn { get { return this.columndata; } }
-            public DataColumn oreinColumn { get { return this.columnorein; } }
-            public DataColumn oreouColumn { get { return this.columnoreou; } }
             public DataColumn selezioneColumn { get { return this.columnselezione; } }
 
             public int Count { get { return this.Rows.Count; } }
-
-            public ControlloRow this[int index] { get { return ((ControlloRow)(this.Rows[index])); } }
 
             public ControlloRow AddControlloRow(string db_xxcode, string descrizione, string data, string orein, string oreou, bool selezione) {
                 ControlloRow rowControlloRow = ((ControlloRow)(this.NewRow()));
@@ -254,26 +179,6 @@ namespace AgendaSync {
             public string db_xxcode {
                 get { return this.IsNull(this.tableControllo.db_xxcodeColumn) ? string.Empty : ((string)(this[this.tableControllo.db_xxcodeColumn])); }
                 set { this[this.tableControllo.db_xxcodeColumn] = value; }
-            }
-
-            public string descrizione {
-                get { return this.IsNull(this.tableControllo.descrizioneColumn) ? string.Empty : ((string)(this[this.tableControllo.descrizioneColumn])); }
-                set { this[this.tableControllo.descrizioneColumn] = value; }
-            }
-
-            public string data {
-                get { return this.IsNull(this.tableControllo.dataColumn) ? string.Empty : ((string)(this[this.tableControllo.dataColumn])); }
-                set { this[this.tableControllo.dataColumn] = value; }
-            }
-
-            public string orein {
-                get { return this.IsNull(this.tableControllo.oreinColumn) ? string.Empty : ((string)(this[this.tableControllo.oreinColumn])); }
-                set { this[this.tableControllo.oreinColumn] = value; }
-            }
-
-            public string oreou {
-                get { return this.IsNull(this.tableControllo.oreouColumn) ? string.Empty : ((string)(this[this.tableControllo.oreouColumn])); }
-                set { this[this.tableControllo.oreouColumn] = value; }
             }
 
             public bool selezione {

@@ -16,8 +16,6 @@ namespace AgendaSync {
 
         private appucaleDataTable tableappucale;
 
-        private appantaDataTable tableappanta;
-
         private rubricaDataTable tablerubrica;
 
         private rubrsyncDataTable tablerubrsync;
@@ -38,10 +36,6 @@ namespace AgendaSync {
 
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public appantaDataTable appanta { get { return this.tableappanta; } }
-
-        [Browsable(false)]
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public rubricaDataTable rubrica { get { return this.tablerubrica; } }
 
         [Browsable(false)]
@@ -58,8 +52,6 @@ namespace AgendaSync {
             base.Tables.Add(this.tableappunta);
             this.tableappucale = new appucaleDataTable();
             base.Tables.Add(this.tableappucale);
-            this.tableappanta = new appantaDataTable();
-            base.Tables.Add(this.tableappanta);
             this.tablerubrica = new rubricaDataTable();
             base.Tables.Add(this.tablerubrica);
             this.tablerubrsync = new rubrsyncDataTable();
@@ -104,16 +96,11 @@ namespace AgendaSync {
             public DataColumn db_noteColumn { get { return this.columndb_note; } }
             public DataColumn db_guardiaColumn { get { return this.columndb_guardia; } }
             public DataColumn db_apopzioColumn { get { return this.columndb_apopzio; } }
-            public DataColumn db_applcodColumn { get { return this.columndb_applcod; } }
             public DataColumn db_apdataiColumn { get { return this.columndb_apdatai; } }
             public DataColumn db_datatimColumn { get { return this.columndb_datatim; } }
             public DataColumn db_xxcodeColumn { get { return this.columndb_xxcode; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
             public DataColumn db_apdataouColumn { get { return this.columndb_apdataou; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public appuntaRow this[int index] { get { return ((appuntaRow)(this.Rows[index])); } }
 
             private void InitClass() {
                 this.columndb_apdata = new DataColumn("db_apdata", typeof(DateTime), null, MappingType.Element);
@@ -225,11 +212,6 @@ namespace AgendaSync {
                 set { this[this.tableappunta.db_apopzioColumn] = value; }
             }
 
-            public string db_applcod {
-                get { return this.IsNull(this.tableappunta.db_applcodColumn) ? string.Empty : ((string)(this[this.tableappunta.db_applcodColumn])); }
-                set { this[this.tableappunta.db_applcodColumn] = value; }
-            }
-
             public DateTime db_apdatai {
                 get { return ((DateTime)(this.Valore(this.tableappunta.db_apdataiColumn))); }
                 set { this[this.tableappunta.db_apdataiColumn] = value; }
@@ -305,14 +287,12 @@ namespace AgendaSync {
             public DataColumn db_noteColumn { get { return this.columndb_note; } }
             public DataColumn db_datatamColumn { get { return this.columndb_datatam; } }
             public DataColumn db_xxcodeColumn { get { return this.columndb_xxcode; } }
-            public DataColumn db_apdataiColumn { get { return this.columndb_apdatai; } }
             public DataColumn db_caidColumn { get { return this.columndb_caid; } }
             public DataColumn db_cadataColumn { get { return this.columndb_cadata; } }
             public DataColumn db_caoreinColumn { get { return this.columndb_caorein; } }
             public DataColumn db_caoreouColumn { get { return this.columndb_caoreou; } }
             public DataColumn db_cadescrColumn { get { return this.columndb_cadescr; } }
             public DataColumn db_casummaColumn { get { return this.columndb_casumma; } }
-            public DataColumn db_cacreatColumn { get { return this.columndb_cacreat; } }
             public DataColumn db_caupdatColumn { get { return this.columndb_caupdat; } }
             public DataColumn db_capixelColumn { get { return this.columndb_capixel; } }
             public DataColumn db_caidcalColumn { get { return this.columndb_caidcal; } }
@@ -326,8 +306,6 @@ namespace AgendaSync {
             public DataColumn statoinvitColumn { get { return this.columnstatoinvit; } }
 
             public int Count { get { return this.Rows.Count; } }
-
-            public appucaleRow this[int index] { get { return ((appucaleRow)(this.Rows[index])); } }
 
             private void InitClass() {
                 this.columndb_apdata = new DataColumn("db_apdata", typeof(DateTime), null, MappingType.Element);
@@ -458,11 +436,6 @@ namespace AgendaSync {
                 set { this[this.tableappucale.db_xxcodeColumn] = value; }
             }
 
-            public DateTime db_apdatai {
-                get { return ((DateTime)(this.Valore(this.tableappucale.db_apdataiColumn))); }
-                set { this[this.tableappucale.db_apdataiColumn] = value; }
-            }
-
             public string db_caid {
                 get { return this.IsNull(this.tableappucale.db_caidColumn) ? string.Empty : ((string)(this[this.tableappucale.db_caidColumn])); }
                 set { this[this.tableappucale.db_caidColumn] = value; }
@@ -491,11 +464,6 @@ namespace AgendaSync {
             public string db_casumma {
                 get { return this.IsNull(this.tableappucale.db_casummaColumn) ? string.Empty : ((string)(this[this.tableappucale.db_casummaColumn])); }
                 set { this[this.tableappucale.db_casummaColumn] = value; }
-            }
-
-            public DateTime db_cacreat {
-                get { return ((DateTime)(this.Valore(this.tableappucale.db_cacreatColumn))); }
-                set { this[this.tableappucale.db_cacreatColumn] = value; }
             }
 
             public DateTime db_caupdat {
@@ -595,29 +563,8 @@ namespace AgendaSync {
             public DataColumn db_aporeinColumn { get { return this.columndb_aporein; } }
             public DataColumn db_aporeouColumn { get { return this.columndb_aporeou; } }
             public DataColumn db_apstudiColumn { get { return this.columndb_apstudi; } }
-            public DataColumn db_apmedicColumn { get { return this.columndb_apmedic; } }
 
             public int Count { get { return this.Rows.Count; } }
-
-            public appantaRow this[int index] { get { return ((appantaRow)(this.Rows[index])); } }
-
-            public override DataTable Clone() {
-                appantaDataTable cln = ((appantaDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            protected override DataTable CreateInstance() {
-                return new appantaDataTable();
-            }
-
-            internal void InitVars() {
-                this.columndb_apdata = base.Columns["db_apdata"];
-                this.columndb_aporein = base.Columns["db_aporein"];
-                this.columndb_aporeou = base.Columns["db_aporeou"];
-                this.columndb_apstudi = base.Columns["db_apstudi"];
-                this.columndb_apmedic = base.Columns["db_apmedic"];
-            }
 
             private void InitClass() {
                 this.columndb_apdata = new DataColumn("db_apdata", typeof(DateTime), null, MappingType.Element);
@@ -677,10 +624,6 @@ namespace AgendaSync {
                 set { this[this.tableappanta.db_apstudiColumn] = value; }
             }
 
-            public decimal db_apmedic {
-                get { return ((decimal)(this.Valore(this.tableappanta.db_apmedicColumn))); }
-                set { this[this.tableappanta.db_apmedicColumn] = value; }
-            }
         }
 
         /// <summary>
@@ -723,10 +666,6 @@ namespace AgendaSync {
             public DataColumn db_ru4teleColumn { get { return this.columndb_ru4tele; } }
             public DataColumn db_ruemailColumn { get { return this.columndb_ruemail; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public rubricaRow this[int index] { get { return ((rubricaRow)(this.Rows[index])); } }
 
             private void InitClass() {
                 this.columndb_runome = new DataColumn("db_runome", typeof(string), null, MappingType.Element);
@@ -894,10 +833,6 @@ namespace AgendaSync {
             public DataColumn db_ruemailColumn { get { return this.columndb_ruemail; } }
             public DataColumn resourceNameColumn { get { return this.columnresourceName; } }
             public DataColumn controlloColumn { get { return this.columncontrollo; } }
-
-            public int Count { get { return this.Rows.Count; } }
-
-            public rubrsyncRow this[int index] { get { return ((rubrsyncRow)(this.Rows[index])); } }
 
             public void AddrubrsyncRow(rubrsyncRow row) {
                 this.Rows.Add(row);
