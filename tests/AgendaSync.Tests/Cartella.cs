@@ -44,6 +44,8 @@ namespace AgendaSync.Tests
             Program.pathCredenziali = Path.Combine(Radice, "CONFIG", "AgendaSync") + Path.DirectorySeparatorChar;
             Program.fileConfig = Program.pathCredenziali + "AgendaSync.xml";
             Program.fileConfigLocal = Program.pathCredenziali + "AgendaSyncLocale.xml";
+            // Come in Main, si parte solo con il codice azienda di AZIENDA.PIX
+            Assert.True(GUtils.ControlloConfAzienda(Program.pathServer));
             Program.config = new Configurazione();
         }
 
