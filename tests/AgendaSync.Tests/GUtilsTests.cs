@@ -1,4 +1,3 @@
-using AgendaSync.Estensioni;
 using System;
 using Xunit;
 
@@ -67,7 +66,6 @@ namespace AgendaSync.Tests
             {
                 Program.titoloLength = 10;
                 Assert.Equal("visita con", GUtils.ComparaGoogleAppunta("  Visita Controllo Annuale "));
-                Assert.Equal("visita con", "Visita Controllo".ComparaGoogleAppunta());
                 Program.titoloLength = 0;
                 Assert.Equal("visita controllo", GUtils.ComparaGoogleAppunta("Visita Controllo"));
                 Assert.Equal("", GUtils.ComparaGoogleAppunta(null));
