@@ -412,7 +412,7 @@ namespace AgendaSync
                             {
                                 errIns++;
                                 Program.logger.Error("Errore GoogleApi inserimento offline: " + gex.Message);
-                                appucale.db_operaqu = 11;
+                                appucale.db_operaca = 11;
                                 appucale.db_respons = "KO";
                                 qry = new StringBuilder("UPDATE appucale SET ");
                                 qry.Append(" db_operaca  = 11,");
@@ -1156,7 +1156,7 @@ namespace AgendaSync
                                             errMod++;
                                             Program.logger.Error("Errore modifica online: " + ex.Message);
                                             Program.logger.Error("Query modifica online: " + qry.ToString());
-                                            appucale.db_operaqu = -11;
+                                            appucale.db_operaca = -11;
                                             appucale.db_respons = "KO";
                                             qry = new StringBuilder("UPDATE appucale SET ");
                                             qry.Append(" db_operaca  = -11,");

@@ -112,6 +112,37 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void La_modifica_online_fallita_resta_da_ripetere_nel_diario()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                GoogleTests.Accesso(cartella);
+                Program.config.dbsqlite = true;
+                string db = Path.Combine(cartella.Radice, "USER", "appucale.db");
+                Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
+                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+                var service = Utili.Google.GetService(GoogleTests.Email);
+                typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
+                utente.calendario = "Agenda_Rossi";
+                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
+                utente.medico = 1;
+                utente.studio = 1;
+                // L'evento da aggiornare non c'è più su Google: la modifica (operazione 11) fallisce
+                SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_caid, db_operaca, db_operaqu, db_caseque, db_apdata, db_datatam, db_caupdat) VALUES (?, 1, ?, 11, 0, 0, ?, ?, ?)",
+                    new Dictionary<string, object> { { "@xxcode", "ZZZZZZZZY" }, { "@caid", "cancellato" }, { "@data", DateTime.Today }, { "@p1", DateTime.Now }, { "@p2", DateTime.Now.AddHours(-1) } });
+
+                // La query precedente della sincronizzazione, che il log ripete in caso di errore
+                typeof(FormSync).GetField("qry", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, new System.Text.StringBuilder());
+                Finestre.Esegui(form, "EseguiOperazioni", utente);
+
+                Assert.Equal(11, SQLiteHelp.EseguiScalar(db, "SELECT db_operaca FROM appucale"));
+                Assert.Equal(0, SQLiteHelp.EseguiScalar(db, "SELECT db_operaqu FROM appucale"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())
