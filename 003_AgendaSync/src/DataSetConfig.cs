@@ -576,6 +576,14 @@ namespace AgendaSync {
                 base.Columns.Add(this.columnnomesede);
                 this.columnappucalecount = new DataColumn("appucalecount", typeof(int), null, MappingType.Element);
                 base.Columns.Add(this.columnappucalecount);
+                this.columnattivo.DefaultValue = ((bool)(false));
+                this.columniniziali.DefaultValue = ((bool)(false));
+                this.columntelefono.DefaultValue = ((bool)(false));
+                this.columnesporta.DefaultValue = ((bool)(false));
+                this.columnesppazienti.DefaultValue = ((bool)(false));
+                this.columnespfornitori.DefaultValue = ((bool)(false));
+                this.columnesprubrica.DefaultValue = ((bool)(false));
+                this.columnaltrasede.DefaultValue = ((bool)(false));
             }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {

@@ -178,8 +178,8 @@ namespace AgendaSync
             // 
             this.cmbStudio.BackColor = System.Drawing.Color.WhiteSmoke;
             this.cmbStudio.DataBindings.Add(new System.Windows.Forms.Binding("SelectedValue", this.utentiBindingSource, "studio", true));
-            this.cmbStudio.DataSource = this.dataSetConfigQuaderno1;
-            this.cmbStudio.DisplayMember = "AGENDASTUDI.db_agstdescr";
+            this.cmbStudio.DataSource = this.dataSetConfigQuaderno1.AGENDASTUDI;
+            this.cmbStudio.DisplayMember = "db_agstdescr";
             this.cmbStudio.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cmbStudio.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.cmbStudio.Font = new System.Drawing.Font("Arial", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -201,8 +201,8 @@ namespace AgendaSync
             // 
             this.cmbMedico.BackColor = System.Drawing.Color.WhiteSmoke;
             this.cmbMedico.DataBindings.Add(new System.Windows.Forms.Binding("SelectedValue", this.utentiBindingSource, "medico", true));
-            this.cmbMedico.DataSource = this.dataSetConfigQuaderno1;
-            this.cmbMedico.DisplayMember = "AGENDAMEDICI.db_agmedesc";
+            this.cmbMedico.DataSource = this.dataSetConfigQuaderno1.AGENDAMEDICI;
+            this.cmbMedico.DisplayMember = "db_agmedesc";
             this.cmbMedico.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cmbMedico.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.cmbMedico.Font = new System.Drawing.Font("Arial", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));

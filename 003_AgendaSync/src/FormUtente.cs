@@ -34,8 +34,8 @@ namespace AgendaSync
             this.dataSetConfig = dataSetConfig;
             dataSetConfigQuaderno1 = dataSetConfigQuaderno;
 
-            cmbMedico.DataSource = dataSetConfigQuaderno1;
-            cmbStudio.DataSource = dataSetConfigQuaderno1;
+            cmbMedico.DataSource = dataSetConfigQuaderno1.AGENDAMEDICI;
+            cmbStudio.DataSource = dataSetConfigQuaderno1.AGENDASTUDI;
             AggiornoListaMapStudi();
             calendariBindingSource.DataSource = dataSetConfigQuaderno1.Calendari;
             bindingSourceGruppi.DataSource = dataSetConfigQuaderno1.Gruppi;
