@@ -405,7 +405,8 @@ namespace AgendaSync
                 this.odbcCmd.Parameters.Add("@p3", OdbcType.DateTime).Value = (object) evento.Updated.Value;
               this.odbcCmd.Parameters.AddWithValue("@request", (object) (request ?? ""));
               this.odbcCmd.Parameters.AddWithValue("@xxcode", (object) (appucale.db_xxcode ?? ""));
-              this.odbcConnectionUser.Open();
+              if (this.odbcConnectionUser.State != ConnectionState.Open)
+                this.odbcConnectionUser.Open();
               this.odbcCmd.ExecuteNonQuery();
             }
             break;
