@@ -2107,7 +2107,9 @@ namespace AgendaSync
                     eccezioniGiorno = appantaTableAdapter.GetDataByStudiDelGiorno(appInizio.Date);
                     if (eccezioniGiorno.Count > 0)
                     {
-                        eccezioniGiorno = (DataSetUser.appantaDataTable)eccezioniGiorno.Select(String.Format("db_apmedic = {0}", idMedico)).CopyToDataTable();
+                        DataRow[] delMedico = eccezioniGiorno.Select(String.Format("db_apmedic = {0}", idMedico));
+                        eccezioniGiorno = new DataSetUser.appantaDataTable();
+                        delMedico.CopyToDataTable(eccezioniGiorno, LoadOption.OverwriteChanges);
                     }
                 }
                 foreach (var eGiorno in eccezioniGiorno.ToList())
