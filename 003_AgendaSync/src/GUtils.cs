@@ -794,10 +794,10 @@ namespace AgendaSync
                     }
                 }
                 string old = "";
-                // recno is held as text, so ThenByDescending sorts by string. For records "9" and
-                // "10" sharing a code, "9" comes first. The first record of each group keeps its
-                // code and every following one gets a fresh code.
-                foreach (Modelli.Recnos r in righe.OrderBy(x => x.db_xxcode).ThenByDescending(x => x.recno))
+                // recno is held as text and sorted as a number, so of records 9 and 10 sharing a
+                // code, 10 comes first. The first record of each group keeps its code and every
+                // following one gets a fresh code.
+                foreach (Modelli.Recnos r in righe.OrderBy(x => x.db_xxcode).ThenByDescending(x => decimal.Parse(x.recno)))
                 {
                     if (old != r.db_xxcode)
                     {
