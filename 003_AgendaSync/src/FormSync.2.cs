@@ -32,6 +32,7 @@ namespace AgendaSync
         {
             errIns = 0;
             apInseritiOff = 0;
+            paziente = null;
             // CaricaDatiQuaderno is run with riprendiTutto forced on, and the caller's value is
             // put back right after, so the load here reads all the data while the flag stays
             // unchanged for the normal sync.
@@ -198,8 +199,8 @@ namespace AgendaSync
                     qry.Append(uteRow.studio.ToString() + " , ");
                     qry.Append(uteRow.medico.ToString() + " , ");
 
-                    // paziente is a form field that is not set in this method, so the patient code
-                    // comes from whatever it holds at this point, or is empty.
+                    // paziente is a form field that IcalRecovery clears, so a recovered appointment
+                    // has an empty patient code.
                     qry.Append(" '" + (paziente != null && !string.IsNullOrEmpty(paziente.db_code) ? paziente.db_code.Trim() : "") + "' , ");
 
                     qry.Append(" ? , ");
