@@ -1,5 +1,6 @@
 using AgendaSync.Modelli;
 using AgendaSync.Utili;
+using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
 using System;
 using System.Collections.Generic;
@@ -61,19 +62,29 @@ namespace AgendaSync.Tests
             }
         }
 
+        /// <summary>
+        /// Il diario SQLite della cartella e l'account Google sulla sostituzione, come la
+        /// sincronizzazione li dà alla finestra.
+        /// </summary>
+        private static CalendarService Sincronizzazione(Cartella cartella, FormSync form, out string db)
+        {
+            GoogleTests.Accesso(cartella);
+            Program.config.dbsqlite = true;
+            db = Path.Combine(cartella.Radice, "USER", "appucale.db");
+            Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
+            typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+            var service = Utili.Google.GetService(GoogleTests.Email);
+            typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+            return service;
+        }
+
         [Fact]
         public void Gli_appuntamenti_di_altra_sede_prendono_lo_studio_mappato_o_quello_dell_evento()
         {
             using (var cartella = new Cartella())
             using (var form = new FormSync())
             {
-                GoogleTests.Accesso(cartella);
-                Program.config.dbsqlite = true;
-                string db = Path.Combine(cartella.Radice, "USER", "appucale.db");
-                Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
-                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
-                var service = Utili.Google.GetService(GoogleTests.Email);
-                typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+                var service = Sincronizzazione(cartella, form, out string db);
                 string calendario = service.Calendars.Insert(new Calendar { Summary = "Sede_Nord" }).Execute().Id;
                 var domani = DateTime.Today.AddDays(1).AddHours(10);
                 var eventi = new Dictionary<string, string>();
@@ -117,13 +128,7 @@ namespace AgendaSync.Tests
             using (var cartella = new Cartella())
             using (var form = new FormSync())
             {
-                GoogleTests.Accesso(cartella);
-                Program.config.dbsqlite = true;
-                string db = Path.Combine(cartella.Radice, "USER", "appucale.db");
-                Assert.True(SQLiteHelp.CreaSeNonEsiste(db));
-                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
-                var service = Utili.Google.GetService(GoogleTests.Email);
-                typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+                var service = Sincronizzazione(cartella, form, out string db);
                 var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
                 utente.calendario = "Agenda_Rossi";
                 utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
