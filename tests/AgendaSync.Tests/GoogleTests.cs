@@ -56,6 +56,55 @@ namespace AgendaSync.Tests
             }
         }
 
+        /// <summary>
+        /// Il programma precedente sincronizzava tutti i medici su un solo calendario condiviso:
+        /// il recupero crea un calendario per ogni medico scelto, con il colore del medico e le
+        /// condivisioni del vecchio calendario.
+        /// </summary>
+        [Fact]
+        public void Il_recupero_della_configurazione_precedente_crea_un_calendario_per_medico()
+        {
+            using (var cartella = new Cartella())
+            {
+                Accesso(cartella);
+                Assert.True(Program.config.CaricaConfigQuaderno());
+                using (var service = Utili.Google.GetService(Email))
+                {
+                    string vecchio = service.Calendars.Insert(new Google.Apis.Calendar.v3.Data.Calendar { Summary = "Agenda Studio" }).Execute().Id;
+                    service.Acl.Insert(new Google.Apis.Calendar.v3.Data.AclRule { Role = "reader", Scope = new Google.Apis.Calendar.v3.Data.AclRule.ScopeData { Type = "user", Value = "segreteria@example.com" } }, vecchio).Execute();
+                }
+                var blocco = new string[30];
+                blocco[0] = "S";
+                blocco[1] = Email;
+                blocco[2] = "1";
+                blocco[12] = "1";
+                blocco[13] = "1";
+                cartella.Pix("PALM_VE3.PIX", blocco.Select(r => r ?? "").ToArray());
+                cartella.Pix("PALM_CA3.PIX", "Agenda Studio");
+                var quaderno = Program.config.DataSetConfigQuaderno;
+
+                var finestre = Finestre.Rispondi(f =>
+                {
+                    if (f is FormSelezioneMedici)
+                    {
+                        quaderno.AGENDAMEDICI.First(m => m.db_agmedesc == "Rossi Mario").selezione = true;
+                    }
+                    f.DialogResult = f is FormSelezioneMedici ? DialogResult.OK : DialogResult.Yes;
+                }, () => GUtils.RecuperoConfig(Program.config.DataSetConfig, Program.config.DataSetConfigLocale, quaderno));
+
+                Assert.Contains("Selezione medici", finestre);
+                var utente = Program.config.DataSetConfig.Utenti.Single();
+                Assert.Equal("Agenda_Rossi_Mario", utente.calendario);
+                Assert.Equal(1, utente.medico);
+                Assert.Equal(utente.idcalendario, Utili.Google.RecuperoIdCalendario(Email, "Agenda_Rossi_Mario"));
+                using (var service = Utili.Google.GetService(Email))
+                {
+                    Assert.Equal("#FF0000", service.CalendarList.Get(utente.idcalendario).Execute().BackgroundColor);
+                    Assert.Contains(service.Acl.List(utente.idcalendario).Execute().Items, r => r.Role == "reader" && r.Scope.Value == "segreteria@example.com");
+                }
+            }
+        }
+
         [Fact]
         public void Senza_token_salvato_l_account_non_si_raggiunge()
         {
