@@ -194,6 +194,7 @@ namespace AgendaSync.Tests
         {
             var log = new DataSetLog();
             log.LogSincro.AddLogSincroRow("Rossi Mario", "Agenda_Rossi", "INS", "Google", "Visita", "05/03/2026", "09.30", "10.00", false);
+            using (new Cartella())
             using (var report = new Reports.FormReport(log))
             {
                 string[] righe = report.RigheStampa();
