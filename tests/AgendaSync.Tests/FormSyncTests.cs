@@ -117,8 +117,11 @@ namespace AgendaSync.Tests
                 Finestre.Esegui(form, "PopolaArchivioDaCalendar", utente, false, false);
 
                 // Lo studio 2 è mappato sul 5; il 3, senza mappa, resta quello dell'evento
-                Assert.Equal(5, SQLiteHelp.EseguiScalar(db, "SELECT db_apstudi FROM appucale WHERE db_caid = '" + eventi["2"] + "'"));
-                Assert.Equal(3, SQLiteHelp.EseguiScalar(db, "SELECT db_apstudi FROM appucale WHERE db_caid = '" + eventi["3"] + "'"));
+                var diario = new System.Data.DataTable();
+                SQLiteHelp.FillDataTable(diario, db, "SELECT db_caid, db_apstudi FROM appucale");
+                var studi = diario.Rows.Cast<System.Data.DataRow>().ToDictionary(r => r["db_caid"].ToString(), r => Convert.ToInt32(r["db_apstudi"]));
+                Assert.Equal(5, studi[eventi["2"]]);
+                Assert.Equal(3, studi[eventi["3"]]);
             }
         }
 
