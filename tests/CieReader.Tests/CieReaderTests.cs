@@ -99,6 +99,25 @@ namespace CieReader.Tests
         }
 
         [Fact]
+        public void Diagnostica_RegistraCanMascheratoPassiEAtr()
+        {
+            string fileCarta = ScriviCie();
+            File.AppendAllText(fileCarta, "ATR=3B8F8001804F0CA0000003060300030000000068\n");
+            string log = Path.Combine(Path.GetDirectoryName(new Uri(typeof(CieReaderTests).Assembly.CodeBase).LocalPath),
+                "CieReader_diagnostica_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            File.Delete(log);
+
+            Assert.Equal(0, Avvia("CIE_CARD", fileCarta, out string output, "-c", "123456", "-o", cartella, "--diag"));
+
+            string testo = File.ReadAllText(log, Windows1252);
+            Assert.Contains("CAN in uso: 12****", testo);
+            Assert.DoesNotContain("123456", testo);
+            Assert.Contains("[1] Connessione al lettore", testo);
+            Assert.Contains("[6] Estrazione dei dati dalla carta", testo);
+            Assert.Contains("ATR della carta: 3B 8F 80 01 80 4F 0C A0 00 00 03 06 03 00 03 00 00 00 00 68", testo);
+        }
+
+        [Fact]
         public void CanErrato_EsitoDiErroreSuDueRigheECodice1()
         {
             int codice = Avvia("CIE_CARD", ScriviCie(), out string output, "-c", "654321", "-o", cartella);

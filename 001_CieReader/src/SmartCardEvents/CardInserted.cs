@@ -59,6 +59,7 @@ namespace CieReader.SmartCardEvents
                 UpdateLogHeader("Connessione con il lettore stabilita con successo");
                 ConsoleHelper.WriteComplete("Connessione stabilita con successo");
                 Diagnostica.Ok("Connessione stabilita" + Tempo());
+                RegistraAtr(reader, sc);
 
                 EAC eac = new EAC(sc);
 
