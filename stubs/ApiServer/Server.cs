@@ -62,8 +62,7 @@ namespace ApiServer
         readonly Dictionary<string, DateTime> token = new Dictionary<string, DateTime>();
         readonly object blocco = new object();
         readonly HttpListener listener = new HttpListener();
-        readonly string utente;
-        readonly string password;
+        readonly Dictionary<string, string> account = new Dictionary<string, string>();
 
         static readonly JsonSerializerSettings formatoJson = new JsonSerializerSettings
         {
@@ -78,13 +77,16 @@ namespace ApiServer
         /// </summary>
         static readonly TimeSpan DurataToken = TimeSpan.FromHours(1);
 
-        public Server(int porta, string cartellaDati, string utente, string password)
+        /// <summary>
+        /// utentiPassword: one or more accounts, each a user name followed by its password.
+        /// </summary>
+        public Server(int porta, string cartellaDati, params string[] utentiPassword)
         {
             Indirizzo = "http://127.0.0.1:" + porta + "/";
             CartellaDati = Path.GetFullPath(cartellaDati);
             Directory.CreateDirectory(CartellaDati);
-            this.utente = utente;
-            this.password = password;
+            for (int i = 0; i + 1 < utentiPassword.Length; i += 2)
+                account[utentiPassword[i]] = utentiPassword[i + 1];
             listener.Prefixes.Add(Indirizzo);
 
             Aggiungi("POST", "v1/servizi/autorizza", Autorizza, pubblica: true);
@@ -174,7 +176,8 @@ namespace ApiServer
             string user, pw;
             richiesta.TryGetValue("Username", out user);
             richiesta.TryGetValue("Password", out pw);
-            if (user != utente || pw != password)
+            string atteso;
+            if (user == null || !account.TryGetValue(user, out atteso) || pw != atteso)
             {
                 RispondiErrore(ctx, 401, "Credenziali errate");
                 return;
