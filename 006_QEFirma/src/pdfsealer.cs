@@ -61,6 +61,8 @@ namespace QEFirma
                     sap.Image = img;
                     sap.ImageScale = -1;
                     sap.Layer2Text = "";
+                    // One layer: the page shows only the signature image, without the validity text and mark.
+                    sap.Acro6Layers = true;
                     sap.Reason = motivo;
                     sap.SignDate = dataFirma;
                     sap.SetVisibleSignature(rect, firma.pagina, null);

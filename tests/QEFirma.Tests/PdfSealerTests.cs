@@ -110,6 +110,8 @@ namespace QEFirma.Tests
             PosizioneFirma firma = new PosizioneFirma { pagina = 2, sinistra = 100, sopra = 100, destra = 300, sotto = 150 };
             pdfsealer.Sigilla(pdf, Path.Combine(dir, "[Firmato]doc.pdf"), png, firma, "CONSENSO", certificato);
 
+            // One appearance layer for the image: no "?" mark (n1) nor validity text (n4) of the older form.
+            Assert.DoesNotMatch(@"/n[134] \d+ 0 R", Encoding.ASCII.GetString(File.ReadAllBytes(pdf)));
             PdfReader reader = new PdfReader(pdf);
             AcroFields campi = reader.AcroFields;
             string nome = (string)campi.GetSignatureNames()[0];
