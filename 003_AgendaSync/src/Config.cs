@@ -129,7 +129,15 @@ namespace AgendaSync
             if (utente != null && MessageBox.Show("Il calendario " + utente.calendario + " verrà ricreato da Quaderno, quello attuale sarà rinominato BACKUP. Procedere?", Program.mioTitolo, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
             {
                 Cursor.Current = Cursors.WaitCursor;
-                Principale.ResetSingoloCalendario(utente);
+                try
+                {
+                    Principale.ResetSingoloCalendario(utente);
+                }
+                catch (Exception ex)
+                {
+                    Cursor.Current = Cursors.Default;
+                    MessageBox.Show("Errore reset del calendario! " + ex.Message, Program.mioTitolo, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
                 Cursor.Current = Cursors.Default;
             }
         }
@@ -147,7 +155,15 @@ namespace AgendaSync
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
                     Cursor.Current = Cursors.WaitCursor;
-                    Principale.IcalRecovery(dlg.FileName, utente);
+                    try
+                    {
+                        Principale.IcalRecovery(dlg.FileName, utente);
+                    }
+                    catch (Exception ex)
+                    {
+                        Cursor.Current = Cursors.Default;
+                        MessageBox.Show("Errore recupero da iCal! " + ex.Message, Program.mioTitolo, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                     Cursor.Current = Cursors.Default;
                 }
             }

@@ -47,7 +47,14 @@ namespace AgendaSync.Reports
                 dlg.Document = printDocument1;
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    printDocument1.Print();
+                    try
+                    {
+                        printDocument1.Print();
+                    }
+                    catch (InvalidPrinterException ex)
+                    {
+                        MessageBox.Show("Errore stampa! " + ex.Message, Program.mioTitolo, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
         }
