@@ -584,6 +584,7 @@ namespace AgendaSync {
                 this.columnespfornitori.DefaultValue = ((bool)(false));
                 this.columnesprubrica.DefaultValue = ((bool)(false));
                 this.columnaltrasede.DefaultValue = ((bool)(false));
+                this.columncredenziali.DefaultValue = ((bool)(false));
             }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) {

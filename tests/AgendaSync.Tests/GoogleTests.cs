@@ -82,6 +82,13 @@ namespace AgendaSync.Tests
                 cartella.Pix("PALM_VE3.PIX", blocco.Select(r => r ?? "").ToArray());
                 cartella.Pix("PALM_CA3.PIX", "Agenda Studio");
                 var quaderno = Program.config.DataSetConfigQuaderno;
+                // Un account della stessa e-mail salvato dall'editor degli account, che non tocca credenziali
+                var editor = Program.config.DataSetConfig.Utenti.NewUtentiRow();
+                editor.email = Email;
+                editor.attivo = true;
+                editor.medico = 1;
+                editor.studio = 1;
+                Program.config.DataSetConfig.Utenti.AddUtentiRow(editor);
 
                 var finestre = Finestre.Rispondi(f =>
                 {
