@@ -1049,7 +1049,7 @@ namespace AgendaSync.DataSetUserTableAdapters {
 
         protected override OdbcCommand[] InitCommandCollection() {
             return new OdbcCommand[] {
-                this.Comando("SELECT * FROM appanta WHERE db_apdata = ?", Parametro("db_apdata", OdbcType.Date)) };
+                this.Comando("SELECT db_apdata, db_aporein, db_aporeou, db_apstudi, db_apmedic FROM appanta WHERE db_apdata = ?", Parametro("db_apdata", OdbcType.Date)) };
         }
 
         public virtual DataSetUser.appantaDataTable GetDataByStudiDelGiorno(DateTime db_apdata) {
