@@ -427,7 +427,7 @@ namespace AgendaSync {
             }
 
             public DateTime db_datatam {
-                get { return ((DateTime)(this.Valore(this.tableappucale.db_datatamColumn))); }
+                get { return this.IsNull(this.tableappucale.db_datatamColumn) ? DateTime.MinValue : ((DateTime)(this[this.tableappucale.db_datatamColumn])); }
                 set { this[this.tableappucale.db_datatamColumn] = value; }
             }
 
@@ -442,7 +442,7 @@ namespace AgendaSync {
             }
 
             public DateTime db_cadata {
-                get { return ((DateTime)(this.Valore(this.tableappucale.db_cadataColumn))); }
+                get { return this.IsNull(this.tableappucale.db_cadataColumn) ? DateTime.MinValue : ((DateTime)(this[this.tableappucale.db_cadataColumn])); }
                 set { this[this.tableappucale.db_cadataColumn] = value; }
             }
 
@@ -467,7 +467,7 @@ namespace AgendaSync {
             }
 
             public DateTime db_caupdat {
-                get { return ((DateTime)(this.Valore(this.tableappucale.db_caupdatColumn))); }
+                get { return this.IsNull(this.tableappucale.db_caupdatColumn) ? DateTime.MinValue : ((DateTime)(this[this.tableappucale.db_caupdatColumn])); }
                 set { this[this.tableappucale.db_caupdatColumn] = value; }
             }
 

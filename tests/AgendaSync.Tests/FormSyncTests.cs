@@ -151,6 +151,46 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void Il_nuovo_appuntamento_locale_nel_diario_SQLite_arriva_su_Google()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var service = Sincronizzazione(cartella, form, out string db);
+                Program.titoloLength = 30;
+                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
+                utente.calendario = "Agenda_Rossi";
+                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
+                utente.medico = 1;
+                utente.studio = 1;
+                var quaderno = Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1");
+                quaderno.AGENDAMEDICI.AddAGENDAMEDICIRow(1, "Rossi Mario", 0, "", TimeSpan.Zero, 1, false);
+                quaderno.AGENDASTUDI.AddAGENDASTUDIRow(1, "Studio centrale", 1, 0);
+                var appunta = Finestre.Campo<DataSetUser>(form, "dataSetUser1").appunta;
+                var appu = (DataSetUser.appuntaRow)appunta.NewRow();
+                var domani = DateTime.Today.AddDays(1);
+                appu.db_apdata = domani.AddHours(10.5);
+                appu.db_apdataou = domani.AddHours(11);
+                appu.db_apdatai = DateTime.Now;
+                appu.db_datatim = DateTime.Now;
+                appu.db_apmedic = 1;
+                appu.db_apstudi = 1;
+                appu.db_apdescr = "Bianchi Luca";
+                appu.db_xxcode = "ZZZZZZZZA";
+                appu.controllo = "N";
+                appunta.Rows.Add(appu);
+
+                Finestre.Esegui(form, "ModificaAppuntaDaQuaderno", utente, appu, true, false, null);
+                Finestre.Esegui(form, "EseguiOperazioni", utente);
+
+                var evento = service.Events.List(utente.idcalendario).Execute().Items.Single();
+                Assert.Equal("Bianchi Luca", evento.Summary);
+                Assert.Equal(domani.AddHours(10.5), evento.Start.DateTime);
+                Assert.Equal(0, SQLiteHelp.EseguiScalar(db, "SELECT db_operaqu FROM appucale"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())
