@@ -607,9 +607,14 @@ namespace AgendaSync
         /// <param name="ur"></param>
         public void ResetSingoloCalendario(DataSetConfig.UtentiRow ur)
         {
+            // The window's worker cannot report again once it has run, so the reset, which runs on
+            // the window's thread, reports through a worker that never ran.
+            BackgroundWorker bgWorkerFinestra = bgWorker;
             try
             {
                 resettaSingolo = true;
+                bgWorker = new BackgroundWorker { WorkerReportsProgress = true };
+                bgWorker.ProgressChanged += BackgroundWorkerSync_ProgressChanged;
 
                 if (CaricaDatiQuaderno())
                 {
@@ -684,6 +689,7 @@ namespace AgendaSync
                 // The flag is cleared in every case, even when the reset fails, so later syncs do
                 // not behave as a reset.
                 resettaSingolo = false;
+                bgWorker = bgWorkerFinestra;
             }
         }
     }

@@ -55,7 +55,7 @@ namespace AgendaSync
                     new object[] {isNonCancellare, uteRow.medico, uteRow.calendario});
             }
 
-            foreach (var appucale in dataSetUser1.appucale.Where(x => x.db_datatam > x.db_caupdat))
+            foreach (var appucale in dataSetUser1.appucale.Where(x => x.db_datatam > x.db_caupdat || x.db_operaca != decimal.Zero))
             {
                 isSetAttendees = false;
                 paziente = null;

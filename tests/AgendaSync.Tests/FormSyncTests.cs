@@ -191,6 +191,31 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void L_appuntamento_nuovo_su_Google_viene_preso_per_il_quaderno()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var service = Sincronizzazione(cartella, form, out string db);
+                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
+                utente.calendario = "Agenda_Rossi";
+                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
+                utente.medico = 1;
+                utente.studio = 1;
+                var quaderno = Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1");
+                quaderno.AGENDAMEDICI.AddAGENDAMEDICIRow(1, "Rossi Mario", 0, "", TimeSpan.Zero, 1, false);
+                quaderno.AGENDASTUDI.AddAGENDASTUDIRow(1, "Studio centrale", 1, 0);
+                var domani = DateTime.Today.AddDays(1);
+                service.Events.Insert(new Event { Summary = "Verdi Paolo", Start = new EventDateTime { DateTime = domani.AddHours(15) }, End = new EventDateTime { DateTime = domani.AddHours(15.5) } }, utente.idcalendario).Execute();
+
+                Finestre.Esegui(form, "PopolaArchivioDaCalendar", utente, false, false);
+                Finestre.Esegui(form, "EseguiOperazioni", utente);
+
+                Assert.Equal(1, Finestre.Campo<int>(form, "apInseritiOff") + Finestre.Campo<int>(form, "errIns"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())
