@@ -78,6 +78,16 @@ namespace AgendaSync.Tests
             return service;
         }
 
+        private static DataSetConfig.UtentiRow UtenteRossi(FormSync form, CalendarService service)
+        {
+            var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
+            utente.calendario = "Agenda_Rossi";
+            utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
+            utente.medico = 1;
+            utente.studio = 1;
+            return utente;
+        }
+
         [Fact]
         public void Gli_appuntamenti_di_altra_sede_prendono_lo_studio_mappato_o_quello_dell_evento()
         {
@@ -132,11 +142,7 @@ namespace AgendaSync.Tests
             using (var form = new FormSync())
             {
                 var service = Sincronizzazione(cartella, form, out string db);
-                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
-                utente.calendario = "Agenda_Rossi";
-                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
-                utente.medico = 1;
-                utente.studio = 1;
+                var utente = UtenteRossi(form, service);
                 // L'evento da aggiornare non c'è più su Google: la modifica (operazione 11) fallisce
                 SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_caid, db_operaca, db_operaqu, db_caseque, db_apdata, db_datatam, db_caupdat) VALUES (?, 1, ?, 11, 0, 0, ?, ?, ?)",
                     new Dictionary<string, object> { { "@xxcode", "ZZZZZZZZY" }, { "@caid", "cancellato" }, { "@data", DateTime.Today }, { "@p1", DateTime.Now }, { "@p2", DateTime.Now.AddHours(-1) } });
@@ -158,11 +164,7 @@ namespace AgendaSync.Tests
             {
                 var service = Sincronizzazione(cartella, form, out string db);
                 Program.titoloLength = 30;
-                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
-                utente.calendario = "Agenda_Rossi";
-                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
-                utente.medico = 1;
-                utente.studio = 1;
+                var utente = UtenteRossi(form, service);
                 var quaderno = Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1");
                 quaderno.AGENDAMEDICI.AddAGENDAMEDICIRow(1, "Rossi Mario", 0, "", TimeSpan.Zero, 1, false);
                 quaderno.AGENDASTUDI.AddAGENDASTUDIRow(1, "Studio centrale", 1, 0);
@@ -197,11 +199,7 @@ namespace AgendaSync.Tests
             using (var form = new FormSync())
             {
                 var service = Sincronizzazione(cartella, form, out string db);
-                var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
-                utente.calendario = "Agenda_Rossi";
-                utente.idcalendario = service.Calendars.Insert(new Calendar { Summary = "Agenda_Rossi" }).Execute().Id;
-                utente.medico = 1;
-                utente.studio = 1;
+                var utente = UtenteRossi(form, service);
                 var quaderno = Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1");
                 quaderno.AGENDAMEDICI.AddAGENDAMEDICIRow(1, "Rossi Mario", 0, "", TimeSpan.Zero, 1, false);
                 quaderno.AGENDASTUDI.AddAGENDASTUDIRow(1, "Studio centrale", 1, 0);
