@@ -369,7 +369,14 @@ namespace QENetUpdate.Utili
                 App.log.AppendLine("processo da lanciare: " + exeToStart);
                 foreach(Process p in sameProcess)
                 {
-                    App.log.AppendLine(string.Format("stesso processo in esecuzione: {0} {1}", p.Id, p.MainModule.FileName));
+                    try
+                    {
+                        App.log.AppendLine(string.Format("stesso processo in esecuzione: {0} {1}", p.Id, p.MainModule.FileName));
+                    }
+                    catch (Exception ex)
+                    {
+                        App.log.AppendLine(string.Format("stesso processo in esecuzione: {0} {1}", p.Id, ex.Message));
+                    }
                 }
             }
             return sameProcess.Any(p =>
