@@ -306,9 +306,10 @@ namespace QENetUpdate
 										}
 									}
 								}
-								if (Dipendenze.Count() != 0)
+								if (Dipendenze.Any(d => d.Nome == lib.Titolo))
 								{
-									statoCheck = Stato.INSTALLDIP;
+									if (statoCheck != Stato.INSTALLIB)
+										statoCheck = Stato.INSTALLDIP;
 									lib.IsOk = false;
 									continue;
 								}
@@ -321,8 +322,8 @@ namespace QENetUpdate
 					}
 				}
 
-				// Each failing library overwrites the state, so the last one wins: a missing
-				// framework followed by a missing dependency ends as INSTALLDIP.
+				// A missing library wins over a missing dependency, whatever their order: a missing
+				// framework followed by a missing dependency ends as INSTALLIB.
 				if (statoCheck == Stato.INSTALLIB || statoCheck == Stato.INSTALLDIP)
 					return;
 
