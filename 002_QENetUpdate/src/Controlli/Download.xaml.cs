@@ -172,8 +172,9 @@ namespace QENetUpdate.Controlli
                 if (!string.IsNullOrWhiteSpace(d.URLDownload))
                 {
                     // An item with a URL starts no download, so DownloadFinito never arrives for
-                    // it and the queue does not advance.
+                    // it: the queue moves on to the next item here.
                     App.Output("Download da URl non supportato", AlertLevel.Error);
+                    Web_DownloadFinito(new AsyncCompletedEventArgs(null, false, d));
                 }
                 else
                 {
