@@ -100,6 +100,13 @@ namespace QENetUpdate
 
         void Web_DownloadFinito(System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                App.Output(e.Error.Message, AlertLevel.Error);
+                this.DialogResult = false;
+                return;
+            }
+
             String dir = Path.GetDirectoryName(App.exeToStart);
             String appName = App.config.eseguibile + App.verOnline.ToString() + ".zip";
             String fileName = Path.Combine(App.quaderno.pathDownload, appName);
@@ -155,6 +162,14 @@ namespace QENetUpdate
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             this.Close();
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            QENetUpdate.Utili.Web.DownloadFinito -= Web_DownloadFinito;
+            QENetUpdate.Utili.Web.ReportStatus -= Web_ReportStatus;
+            Utili.Net.CopiaTuttoProgressChanged -= Net_CopiaTuttoProgressChanged;
+            Utili.Net.CopiaTuttoCompleted -= Net_CopiaTuttoCompleted;
         }
         #endregion
     }

@@ -165,6 +165,13 @@ namespace QENetUpdate
 
         void Web_DownloadFinito(System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                App.Output(e.Error.Message, AlertLevel.Error);
+                this.DialogResult = false;
+                return;
+            }
+
             String dir = Path.GetDirectoryName(App.exeToStart);
             String appName = App.config.eseguibile + App.verOnline.ToString() + ".zip";
             String fileName = Path.Combine(App.quaderno.pathDownload, appName);
@@ -207,6 +214,14 @@ namespace QENetUpdate
             {
                 ProseguiAggiornamento();
             }
+        }
+
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            Utili.Web.DownloadFinito -= Web_DownloadFinito;
+            Utili.Web.ReportStatus -= Web_ReportStatus;
+            Utili.Net.CopiaTuttoProgressChanged -= Net_CopiaTuttoProgressChanged;
+            Utili.Net.CopiaTuttoCompleted -= Net_CopiaTuttoCompleted;
         }
 
 
