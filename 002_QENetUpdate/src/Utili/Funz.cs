@@ -39,7 +39,8 @@ namespace QENetUpdate.Utili
 	                return;
 	            }
 	        }
-            Process.Start(App.exeToStart, string.Join(" ", args));
+            Process.Start(App.exeToStart, string.Join(" ", args.Select(a => a.Length > 0 && a.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? a
+                : "\"" + Regex.Replace(Regex.Replace(a, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"")));
 
 
         }
@@ -146,7 +147,7 @@ namespace QENetUpdate.Utili
                 File.Copy(Path.GetFullPath(filePath), destPath, true);
 
                 App.Output("Installo " + destPath + " " + dipendenza.InstallParam, Modelli.Costanti.AlertLevel.Info);
-                var process = new Process();
+                using var process = new Process();
                 process.StartInfo.FileName = destPath;
                 process.StartInfo.WorkingDirectory = tempDir;
                 process.StartInfo.Arguments = dipendenza.InstallParam;

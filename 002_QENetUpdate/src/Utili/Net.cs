@@ -48,7 +48,7 @@ namespace QENetUpdate.Utili
             ProgressChangedEventArgs progressInfo = new ProgressChangedEventArgs(0, null);
 
             var files = Directory.GetFiles(dirOrigine, "*.*", SearchOption.AllDirectories);
-            int totale = files.Count() - 2;
+            int totale = files.Count(x => !Path.GetFileName(x).StartsWith("netstart") && !Path.GetExtension(x).EndsWith(".db"));
             int fileelaborati = 0;
             int percentage = 0;
             //Ciclo tutti i file nella root
