@@ -958,7 +958,7 @@ namespace QEFirma
         {
             int i;
             var sOutput = new System.Text.StringBuilder(arrInput.Length);
-            for (i = 0; i <= arrInput.Length - 2; i++)
+            for (i = 0; i <= arrInput.Length - 1; i++)
             {
                 sOutput.Append(arrInput[i].ToString("X2"));
             }

@@ -58,15 +58,13 @@ namespace QEFirma
         }
 
         public static System.Drawing.Image GetImageFromByteArray(byte[] bytes) {
-            using (MemoryStream ms = new MemoryStream()) {
-                ms.Write(bytes, 0, bytes.Length);
-                ms.Flush();
-                // GDI+ needs its stream open for the bitmap's whole life; the bitmap here outlives
-                // the stream it was built on.
-                System.Drawing.Bitmap img = new System.Drawing.Bitmap(ms);
-                ms.Close();
-                return img;
-            }
+            MemoryStream ms = new MemoryStream();
+            ms.Write(bytes, 0, bytes.Length);
+            ms.Flush();
+            // GDI+ needs its stream open for the bitmap's whole life, so the stream is left open
+            // and goes with the bitmap.
+            System.Drawing.Bitmap img = new System.Drawing.Bitmap(ms);
+            return img;
         }
         public static ImageSource BitmapFromUri(string filePath)
         {
@@ -114,6 +112,8 @@ namespace QEFirma
             MemoryStream ms = new MemoryStream();
             ms.Write(b, 0, b.Length);
             ms.Flush();
+            // Rewound, so whoever reads the stream gets the bytes from the start.
+            ms.Position = 0;
 
             return ms;
         }

@@ -125,5 +125,18 @@ namespace QEFirma.Tests
             reader.Close();
             Assert.True(firma.firmato);
         }
+
+        [Fact]
+        public void TheSignatureImageStreamMadeFromBytesIsReadFromTheStart()
+        {
+            MemoryStream ms = ImageUtils.GetStreamFromByteArray(File.ReadAllBytes(png));
+            Assert.Equal(400, iTextSharp.text.Image.GetInstance(ms).Width);
+        }
+
+        [Fact]
+        public void TheUploadHashIsTheFullMd5OfItsText()
+        {
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Helper.CalculateMD5("abc"));
+        }
     }
 }
