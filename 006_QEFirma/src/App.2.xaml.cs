@@ -106,8 +106,9 @@ namespace QEFirma
             }
 
 
-            // From here on args[1] is either a mode keyword or the PDF path.
-            if (args[1] == "lab")
+            // From here on args[1] is either a mode keyword or the PDF path; without it the run
+            // stops at the missing-PDF message below.
+            if (args.Length > 1 && args[1] == "lab")
             {
                 // Lab mode needs a third argument naming one of four methods.
                 if (args.Length < 3 || (args[2] != "pincode" && args[2] != "carico" && args[2] != "scarico" && args[2] != "controllo"))
@@ -122,28 +123,28 @@ namespace QEFirma
                 return;
             }
 
-            if (args[1] == "qrcode")
+            if (args.Length > 1 && args[1] == "qrcode")
             {
                 QRCode qr = new QRCode();
                 qr.Show();
                 return;
             }
 
-            if (args[1] == "configcert")
+            if (args.Length > 1 && args[1] == "configcert")
             {
                 CertUtils.SelezioneCertificato();
                 this.Shutdown();
                 return;
             }
 
-            if (args[1] == "cert")
+            if (args.Length > 1 && args[1] == "cert")
             {
                 pdfsealer.RegistraCertificato();
                 this.Shutdown();
                 return;
             }
 
-            if (args[1] == "logo")
+            if (args.Length > 1 && args[1] == "logo")
             {
                 STUUtils.VisualizzaLogo();
                 this.Shutdown();
@@ -155,7 +156,7 @@ namespace QEFirma
             parametri = new Parametri();
 
             #region controlligenerali
-            if (String.IsNullOrEmpty(args[1]))
+            if (args.Length < 2 || String.IsNullOrEmpty(args[1]))
             {
                 System.Windows.MessageBox.Show("Nessun pdf in ingresso specificato", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 this.Shutdown();
@@ -169,7 +170,7 @@ namespace QEFirma
                 return;
             }
             parametri.percorso = args[1];
-            if (String.IsNullOrEmpty(args[2]))
+            if (args.Length < 3 || String.IsNullOrEmpty(args[2]))
             {
                 System.Windows.MessageBox.Show("Manca il motivo della firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 this.Shutdown();

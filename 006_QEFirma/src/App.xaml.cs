@@ -145,6 +145,7 @@ namespace QEFirma
                         }
                         else
                         {
+                            tablet.disconnect();
                             throw new Exception("Immagine logo non presente!");
                         }
 
@@ -799,8 +800,9 @@ namespace QEFirma
                 App.quaderno.isServer = false;
                 string[] pixArrayLinesRete;
                 pixArrayLinesRete = System.IO.File.ReadAllLines(App.quaderno.pathLocale + "CONFIG\\CONFRETE.pix");
-                // An empty first line in CONFRETE.pix means this machine is itself the server.
-                if (string.IsNullOrEmpty(pixArrayLinesRete[0]))
+                // An empty first line, or an empty CONFRETE.pix, means this machine is itself the
+                // server.
+                if (pixArrayLinesRete.Length == 0 || string.IsNullOrEmpty(pixArrayLinesRete[0]))
                 {
                     App.quaderno.isServer = true;
                     App.quaderno.pathServer = PathAddBackslash(App.quaderno.pathLocale);
