@@ -50,6 +50,10 @@ namespace QEFirma
                 if (MessageBox.Show("Impossibile visualizzare anteprima del documento: " + ex.Message + Environment.NewLine + "Passo al visualizzatore alternativo?", "Quaderno Elettronico Firma Errore!", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
                     webBrowser.Source = null;
+                    // The browser takes the place of the PDF viewer, which may already have been
+                    // shown in its place.
+                    this.webBrowser.Visibility = Visibility.Visible;
+                    this.pdfViewerWrapper.Visibility = Visibility.Hidden;
                     // The choice is saved to the configuration, so later runs open straight in the
                     // HTML viewer.
                     App.config.forceHtmlViewer = true;
@@ -61,10 +65,10 @@ namespace QEFirma
         }
         public void MaximizeToSecondaryMonitor()
         {
-            if (App.config.indiceSchermoWacom > 0)
+            if (App.config.indiceSchermoWacom > 0 && App.config.indiceSchermoWacom <= forms.Screen.AllScreens.Length)
             {
-                // indiceSchermoWacom counts from 1; 0 means choose automatically, and a value
-                // above the screen count throws here.
+                // indiceSchermoWacom counts from 1; 0 means choose automatically, and so does a
+                // value above the screen count (e.g. the tablet's monitor is unplugged).
                 var process = forms.Screen.AllScreens[App.config.indiceSchermoWacom - 1];
                 
                 // The window is pinned to the bottom-right corner of the chosen screen's working

@@ -33,7 +33,8 @@ namespace QEFirma
             //Used for getting second screen
             System.Windows.Forms.Screen secondaryScreen = System.Windows.Forms.Screen.AllScreens[0];
             //
-            if (App.config.indiceSchermoWacom > 0)
+            // A saved screen that is no longer connected falls back to the automatic choice.
+            if (App.config.indiceSchermoWacom > 0 && App.config.indiceSchermoWacom <= System.Windows.Forms.Screen.AllScreens.Length)
             {
                 // Get index 0 based...
                 secondaryScreen = System.Windows.Forms.Screen.AllScreens[App.config.indiceSchermoWacom - 1];
