@@ -87,10 +87,12 @@ namespace QEFirma
             }
             catch (Exception exc)
             {
-                // If the OpenApiClient constructor itself threw, _apiClient is still null here and
-                // this line throws again. On any failure the workers stay unassigned, so Aggiungi
-                // would fail later.
-                File.AppendAllText(App.fileLog, exc.Message + Environment.NewLine + _apiClient.ErrorMessage);
+                // _apiClient is still null if the OpenApiClient constructor itself threw, and a
+                // failure can leave the list and the workers unassigned, so the error is shown and
+                // Aggiungi is disabled.
+                File.AppendAllText(App.fileLog, exc.Message + Environment.NewLine + _apiClient?.ErrorMessage);
+                MessageBox.Show(exc.Message, "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                btnAggiungi.IsEnabled = false;
             }
         }
 
@@ -333,9 +335,9 @@ namespace QEFirma
                         lista.Remove(dispositivo);
                         gridLista.Items.Refresh();
 
-                        // The local pairing is removed whatever device was deleted, not only when
-                        // it was the associated one.
-                        if (File.Exists(App.fileDispositivo))
+                        // The local pairing is removed only when the deleted device was the
+                        // associated (ticked) one.
+                        if (dispositivo.Selezionato && File.Exists(App.fileDispositivo))
                         {
                             File.Delete(App.fileDispositivo);
                         }
