@@ -143,9 +143,9 @@ namespace QEFirma
                 // signatures from one document never carry over to the next.
                 App.parametri.hash = p.HashMd5;
                 //
-                if (!Directory.Exists(Path.GetDirectoryName(App.parametri.percorso)))
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(App.parametri.percorso))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(App.parametri.percorso));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(App.parametri.percorso)));
                 }
                 //
                 File.AppendAllText(App.fileLog, "Scarico pdf in: " + App.parametri.percorso + Environment.NewLine);
@@ -338,10 +338,9 @@ namespace QEFirma
                     _doc = new DocumentoLabConFile();
                     //
                     _doc.Lavoro = App.args[4];
-                    // The first 6 characters of args[5] are taken, so a shorter title throws here.
-                    // With title "REPORT X", licence 12 and job "ab", the name is
-                    // "REPORT-12-AB.pdf".
-                    _doc.NomeFile = App.args[5].Substring(0, 6).Trim().ToUpper() + "-" + App.quaderno.licenza.ToString() + "-" + App.args[4].Trim().ToUpper() + ".pdf";
+                    // The first 6 characters of args[5] are taken, or all of a shorter title. With
+                    // title "REPORT X", licence 12 and job "ab", the name is "REPORT-12-AB.pdf".
+                    _doc.NomeFile = App.args[5].Substring(0, Math.Min(6, App.args[5].Length)).Trim().ToUpper() + "-" + App.quaderno.licenza.ToString() + "-" + App.args[4].Trim().ToUpper() + ".pdf";
                     _doc.Titolo = App.args[5];
                     _doc.Dispositivo = App.args[6];
                     _doc.Paziente = App.args[7];

@@ -171,6 +171,13 @@ namespace QEFirma
                         if (item != null && item is SignCursor)
                         {
                             countFirme++;
+                            // Checked before anything is stamped, so a refused confirmation
+                            // leaves the file untouched and can be repeated.
+                            if (String.IsNullOrEmpty((item as SignCursor).Firmatario))
+                            {
+                                MessageBox.Show("Si deve inserire un nominativo per ogni firma!", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Error);
+                                return;
+                            }
                         }
                     }
                 }
@@ -208,13 +215,6 @@ namespace QEFirma
                                     f.destra = f.sinistra + 200;
                                     f.sotto = f.sopra + 50;
                                     f.nominativo = (item as SignCursor).Firmatario;
-                                    if (String.IsNullOrEmpty(f.nominativo))
-                                    {
-                                        MessageBox.Show("Si deve inserire un nominativo per ogni firma!", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Error);
-                                        // Stamps made for earlier pages or items stay in the file
-                                        // even when this check stops the confirmation.
-                                        return;
-                                    }
                                     firme.Add(f);
                                 }
                                 else if (item is Image)
