@@ -102,8 +102,11 @@ namespace QEFirma
 
 
                     // The image is copied into a new Bitmap before saving, since saving over a
-                    // file that an Image loaded from is not allowed by GDI+.
-                    System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(System.Drawing.Image.FromFile(openFileDialog1.FileName));
+                    // file that an Image loaded from is not allowed by GDI+. The picked file is
+                    // released once copied.
+                    System.Drawing.Bitmap bmp;
+                    using (System.Drawing.Image scelta = System.Drawing.Image.FromFile(openFileDialog1.FileName))
+                        bmp = new System.Drawing.Bitmap(scelta);
                     // White pixels become transparent so the stamp does not hide the text beneath
                     // it on the PDF.
                     bmp.MakeTransparent(System.Drawing.Color.White);

@@ -324,6 +324,12 @@ namespace QEFirma
             }
             catch(Exception ex)
             {
+                // A failure inside the wait leaves the countdown timer running unless stopped here.
+                if (timer != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                }
                 _error = ex.Message + " " + _apiClient.ErrorMessage;
             }
         }
@@ -374,12 +380,15 @@ namespace QEFirma
                 catch (itextsharp::text.DocumentException ex3)
                 {
                     File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex3.Message + Environment.NewLine);
+                    throw;
                 }
                 catch (IOException ex3) {
                     File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex3.Message + Environment.NewLine);
+                    throw;
                 }
                 // The original is only deleted after the new file was fully written; a failed
-                // download or write leaves the PDF untouched.
+                // download or write leaves the PDF untouched and stops the signing, so the server
+                // is not told the job is done without it.
                 if ( OpOk )
                 {
                     File.Delete(App.parametri.percorso);
@@ -389,6 +398,10 @@ namespace QEFirma
                         File.Move(pathDest, App.parametri.percorso);
                     }
                 }
+            }
+            else
+            {
+                throw new Exception("Errore scaricamento " + nomeFile);
             }
         }
 
