@@ -61,11 +61,12 @@ namespace GetSignature
                 {
                     case "-in": //Source file path
                     case "--inputFile":
-                         // Splits at the platform separator; the last piece is the file name and
-                         // the rest is the folder. Given C:\in\doc.html this gives doc.html and
-                         // C:\in\, with its trailing separator kept. Replace removes every
-                         // occurrence of the name, not only the last one.
-                         String ss = args[i + 1];
+                         // Splits the full path at the platform separator; the last piece is the file
+                         // name and the rest is the folder, so a bare name is taken in the current folder.
+                         // Given C:\in\doc.html this gives doc.html and C:\in\, with its trailing
+                         // separator kept. Replace removes every occurrence of the name, not only the last one.
+                         if (i + 1 == args.Length) { System.Console.WriteLine(ConstData.TagLost); Environment.Exit(1); }
+                         String ss = Path.GetFullPath(args[i + 1]);
                             String[] dd = ss.Split(Path.DirectorySeparatorChar);
                             sourceFileName = dd[dd.Length - 1];
                             sourceFilePath = ss.Replace(sourceFileName, "");
@@ -73,7 +74,8 @@ namespace GetSignature
 
                    case "-out" :  //Destination file path
                     case "--outputFile":
-                            String ss2 = args[i+1];
+                            if (i + 1 == args.Length) { System.Console.WriteLine(ConstData.TagLost); Environment.Exit(1); }
+                            String ss2 = Path.GetFullPath(args[i+1]);
                             String[] dd2 = ss2.Split(Path.DirectorySeparatorChar);
                             destinationFileName = dd2[dd2.Length-1];
                             destinationFilePath = ss2.Replace(destinationFileName, "");
@@ -157,13 +159,13 @@ namespace GetSignature
             if (destinationFilePath == "")
             {
                 destinationFilePath = sourceFilePath;
-                String[] ss3 = sourceFileName.Split('.');
+                String[] ss3 = (sourceFileName.Contains(".") ? sourceFileName : sourceFileName + ".").Split('.');
                 ss3[ss3.Length - 1] = "pdf";
                 destinationFileName = "";
 
                 for (int i = 0; i < ss3.Length - 1; i++)
                 {
-                    destinationFileName = destinationFileName + ss3[i];
+                    destinationFileName = destinationFileName + (i > 0 ? "." : "") + ss3[i];
                 }
                 destinationFileName = destinationFileName + "." + ss3[ss3.Length - 1];
 

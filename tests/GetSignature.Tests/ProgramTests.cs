@@ -22,6 +22,7 @@ namespace GetSignature.Tests
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GetSignature.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
+                WorkingDirectory = dir,
                 RedirectStandardOutput = true
             };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -79,6 +80,21 @@ namespace GetSignature.Tests
             Assert.Contains("Lettera di incarico", content);
             Assert.Single(Regex.Matches(content, @"/\w+ Do"));
             Assert.False(File.Exists(source));
+        }
+
+        [Fact]
+        public void BareNamesAreTakenInTheCurrentFolderAndTheDefaultPdfKeepsTheSourceName()
+        {
+            Write("verbale.2024.html", "<p>Verbale</p>");
+            string source = Write("verbale", "<p>Verbale</p>");
+
+            Assert.Equal(0, Run(null, "-in", "verbale.2024.html"));
+            Assert.Equal(0, Run(null, "-in", source));
+            Assert.Equal(0, Run(null, "-in", source, "-out", "firmato.pdf"));
+
+            Assert.True(File.Exists(Path.Combine(dir, "verbale.2024.pdf")));
+            Assert.True(File.Exists(Path.Combine(dir, "verbale.pdf")));
+            Assert.True(File.Exists(Path.Combine(dir, "firmato.pdf")));
         }
 
         [Fact]
