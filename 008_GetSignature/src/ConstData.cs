@@ -87,8 +87,10 @@ namespace GetSignature
         public const String A5 = "A5";
 
         //Width and Height, conversion constants
+        public const Int32 HTML_A3_WIDTH = 1123;
         public const Int32 HTML_A4_WIDTH = 794;
         public const Int32 HTML_A5_WIDTH = 559;
+        public const Int32 HTML_A3_HEIGHT = 1428;
         public const Int32 HTML_A4_HEIGHT = 964;
         public const Int32 HTML_A5_HEIGHT = 635;
         /// <summary>

@@ -225,9 +225,10 @@ namespace GetSignature
 
             //html agiligty object
             HtmlDocument htmlDoc = new HtmlDocument();
-            // The source is read as UTF-7, so it should be ASCII or UTF-7 text for its characters
-            // to come through unchanged.
-            htmlDoc.Load(sourceFilePath + "\\" + sourceFileName, System.Text.Encoding.UTF7); //open source file
+            // The source is read as UTF-8 (or as its byte order mark says), and again in the
+            // charset it declares, if it declares one.
+            htmlDoc.Load(sourceFilePath + "\\" + sourceFileName, System.Text.Encoding.UTF8); //open source file
+            if (htmlDoc.DeclaredEncoding != null) htmlDoc.Load(sourceFilePath + "\\" + sourceFileName, htmlDoc.DeclaredEncoding);
 
             //Find the node
             List<HtmlAgilityPack.HtmlNode> nodes = signature.findNodes(htmlDoc.DocumentNode, tagName, tagValue);
@@ -310,8 +311,8 @@ namespace GetSignature
                 else
                 {
                     // Any other tag becomes the signature holder itself and must carry non-empty
-                    // who and why attributes. Its size comes from its inline style, where entries
-                    // like height:80px have to be written with no spaces.
+                    // who and why attributes. Its size comes from its inline style, from entries
+                    // like height:80px or height: 80px.
                     hNode = node;
                     who = hNode.GetAttributeValue("who", "");
                     why = hNode.GetAttributeValue("why", "");
@@ -333,8 +334,8 @@ namespace GetSignature
                     foreach (string style in node.GetAttributeValue("style", "").Split(';'))
                     {
                         string[] styleTmp = style.Split(':');
-                        if (styleTmp[0] == "height") height = int.Parse(styleTmp[1].Replace("px", ""));
-                        if (styleTmp[0] == "width") width = int.Parse(styleTmp[1].Replace("px", ""));
+                        if (styleTmp[0].Trim() == "height") height = int.Parse(styleTmp[1].Replace("px", ""));
+                        if (styleTmp[0].Trim() == "width") width = int.Parse(styleTmp[1].Replace("px", ""));
                     }
 
 
@@ -377,8 +378,8 @@ namespace GetSignature
 
             //save temporary html file
             String tmpHtmlFilePath = destinationFilePath + ConstData.DefaultHtmlFileName;
-             // Written in the charset the document declares; without one, in UTF-8 rather than the
-             // UTF-7 it was read in, which the converter would show as text.
+             // Written in the charset the document declares; without one, in UTF-8, which the
+             // converter reads it in.
              htmlDoc.Save(tmpHtmlFilePath, htmlDoc.DeclaredEncoding ?? System.Text.Encoding.UTF8);
 
              System.Console.WriteLine(ConstData.TmpHtmlFileSaved);

@@ -77,6 +77,8 @@ namespace GetSignature
             {
                 case ConstData.A3:
                     htmlToPdfConverter.Options.PdfPageSize = SelectPdf.PdfPageSize.A3;
+                    height = ConstData.HTML_A3_HEIGHT;
+                    width = ConstData.HTML_A3_WIDTH;
                     break;
 
                 case ConstData.A5:

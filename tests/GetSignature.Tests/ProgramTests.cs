@@ -98,6 +98,19 @@ namespace GetSignature.Tests
         }
 
         [Fact]
+        public void Utf8TextAndSpacedDivStyleReachTheA3Pdf()
+        {
+            string source = Write("lettera.html", "<p>Consenso pi\u00f9 \u00e8 1+1</p><div name=\"firma\" who=\"Mario Rossi\" why=\"Incarico\" style=\"width: 240px; height: 90px\"></div>");
+
+            Assert.Equal(0, Run(null, "-in", source, "-p", "A3"));
+
+            string content = PageContent(Path.Combine(dir, "lettera.pdf"));
+            Assert.Contains("Consenso pi\u00f9 \u00e8 1+1", content);
+            // 240x90 px laid on the A3 web page width, 1123 px across the page's 802 points.
+            Assert.Contains("171.4 0 0 64.27 ", content);
+        }
+
+        [Fact]
         public void MissingSourceExits3AndMissingDestinationFolderExits4()
         {
             Assert.Equal(3, Run(null, "-in", Path.Combine(dir, "assente.html")));
