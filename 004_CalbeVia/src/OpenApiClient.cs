@@ -540,9 +540,8 @@ namespace CalbeVia
 
 
 
-                // Values are formatted directly into the query string without URL encoding, so a
-                // cliente containing & or = changes the request.
-                RestRequest request = new RestRequest(string.Format("v{0}/firmalab/creasessione?licenza={1}&cliente={2}",ver,licenza, cliente), Method.GET);
+                // cliente is escaped, so a name containing &, =, # or spaces reaches the server whole.
+                RestRequest request = new RestRequest(string.Format("v{0}/firmalab/creasessione?licenza={1}&cliente={2}",ver,licenza, Uri.EscapeDataString(cliente)), Method.GET);
 
                 IRestResponse<Sessione> response2 = this.client.Execute<Sessione>(request);
                 if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)

@@ -134,6 +134,9 @@ namespace CalbeVia.Tests
 
             Assert.True(client.FinitoLab("1", firmato));
             Assert.Empty(client.ListaFirmatiLab("1", pincode));
+
+            // a client name with & and spaces reaches the server whole
+            Assert.Equal("Rossi & Figli", client.ControlloSessioneLab("1", client.CreaSessioneLab("1", 104, "Rossi & Figli")).Cliente);
         }
 
         [Fact]
