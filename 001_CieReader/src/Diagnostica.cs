@@ -61,9 +61,10 @@ namespace CieReader
                 // May yield null when neither folder is writable; Scrivi then drops every line
                 // while Attiva stays true.
                 PercorsoLog = PercorsoLogScrivibile(cartellaExe);
-                // Cleanup runs after today's file name is chosen, and today's file was just
-                // touched by the write probe, so it is never older than the limit.
-                RimuoviLogVecchi(cartellaExe);
+                // Cleanup runs after today's file name is chosen, in the folder that holds it (the
+                // temporary folder when the program folder is not writable), and today's file was
+                // just touched by the write probe, so it is never older than the limit.
+                RimuoviLogVecchi(PercorsoLog != null ? Path.GetDirectoryName(PercorsoLog) : cartellaExe);
 
                 Scrivi("");
                 Scrivi("========================================================");
@@ -220,7 +221,7 @@ namespace CieReader
             {
                 DateTime limite = DateTime.Now.AddDays(-GiorniConservazioneLog);
                 // The pattern matches only names built by PercorsoLogScrivibile, so other files in
-                // the executable's folder are never touched.
+                // the log's folder are never touched.
                 foreach (string percorso in Directory.GetFiles(cartella, "CieReader_diagnostica_*.log"))
                 {
                     try

@@ -189,7 +189,7 @@ namespace CieReader
             }
             else
             {
-                ConsoleHelper.WriteError("Modalità di lettura non supportata.");
+                EsciConErrore("Modalità di lettura non supportata.");
             }
         }
 

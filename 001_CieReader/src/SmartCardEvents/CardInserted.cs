@@ -26,6 +26,9 @@ namespace CieReader.SmartCardEvents
         private const int SECONDI_MASSIMI_LETTURA = 45;
 
         private static System.Threading.Timer guardiano;
+        // Held while DatiCIE.txt is written and by the watchdog until it has closed, so the
+        // watchdog and the read never write the file or close the program at the same time.
+        private static readonly object LucchettoEsito = new object();
         private static System.Diagnostics.Stopwatch cronometro;
         private static long msUltimoPasso;
         internal static void Handle(string reader, SmartCard sc, string canCode)
@@ -124,9 +127,10 @@ namespace CieReader.SmartCardEvents
                     throw new InvalidOperationException("La cartella di output non è stata specificata.");
                 }
 
-                objCIE.saveOnTextFile(
-                    Path.Combine(outputDir, NomeFileDati),
-                    Path.Combine(outputDir, "DatiCIE.jpeg"));
+                lock (LucchettoEsito)
+                    objCIE.saveOnTextFile(
+                        Path.Combine(outputDir, NomeFileDati),
+                        Path.Combine(outputDir, "DatiCIE.jpeg"));
                 // Si registra l'esito, non il contenuto: il log e' esterno al programma.
                 Diagnostica.Ok("Dati salvati in " + outputDir + " (contenuto non registrato per riservatezza)" + Tempo());
 
@@ -203,14 +207,17 @@ namespace CieReader.SmartCardEvents
                 // blocked in PC/SC. It fires once after 45 s, since the period is Infinite.
                 guardiano = new System.Threading.Timer(delegate
                 {
-                    Diagnostica.Avviso("Lettura non conclusa entro " + SECONDI_MASSIMI_LETTURA
-                        + " secondi: chiusura forzata per liberare il lettore.");
-                    // This overwrites DatiCIE.txt with an error outcome, the same file the success
-                    // path writes its data to.
-                    ScriviEsito("Errore di lettura", "Messaggio: La lettura si è interrotta. Probabilmente la carta è stata spostata durante l'operazione: riappoggiarla e riprovare senza muoverla.");
-                    if (Program.UscitaAutomatica)
+                    lock (LucchettoEsito)
                     {
-                        Program.ChiudiApplicazione(3, "lettura oltre il tempo massimo");
+                        Diagnostica.Avviso("Lettura non conclusa entro " + SECONDI_MASSIMI_LETTURA
+                            + " secondi: chiusura forzata per liberare il lettore.");
+                        // This overwrites DatiCIE.txt with an error outcome, the same file the success
+                        // path writes its data to.
+                        ScriviEsito("Errore di lettura", "Messaggio: La lettura si è interrotta. Probabilmente la carta è stata spostata durante l'operazione: riappoggiarla e riprovare senza muoverla.");
+                        if (Program.UscitaAutomatica)
+                        {
+                            Program.ChiudiApplicazione(3, "lettura oltre il tempo massimo");
+                        }
                     }
                 }, null, SECONDI_MASSIMI_LETTURA * 1000, System.Threading.Timeout.Infinite);
             }
@@ -226,7 +233,11 @@ namespace CieReader.SmartCardEvents
             {
                 if (guardiano != null)
                 {
-                    guardiano.Dispose();
+                    // Waits for a callback that has already begun, so its outcome and exit code 3
+                    // never run alongside the normal close.
+                    using (ManualResetEvent fermato = new ManualResetEvent(false))
+                        if (guardiano.Dispose(fermato))
+                            fermato.WaitOne();
                     guardiano = null;
                 }
             }
@@ -411,11 +422,12 @@ namespace CieReader.SmartCardEvents
                 string percorso = Path.Combine(Program.OutputFolder, NomeFileDati);
                 // With append set to false the file is replaced, so the outcome always holds
                 // exactly two lines.
-                using (StreamWriter sw = new StreamWriter(percorso, false, windows1252))
-                {
-                    sw.WriteLine(primaRiga);
-                    sw.WriteLine(secondaRiga);
-                }
+                lock (LucchettoEsito)
+                    using (StreamWriter sw = new StreamWriter(percorso, false, windows1252))
+                    {
+                        sw.WriteLine(primaRiga);
+                        sw.WriteLine(secondaRiga);
+                    }
             }
             catch (Exception ex)
             {
