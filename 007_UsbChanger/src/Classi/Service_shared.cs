@@ -19,7 +19,7 @@ namespace UsbChanger.Classi
         /// </summary>
         public static ServiceStatus ControllaServizio()
         {
-            ServiceController sc = new ServiceController("Usb_logic_Service");
+            using ServiceController sc = new ServiceController("Usb_logic_Service");
             try
             {
                 switch (sc.Status)

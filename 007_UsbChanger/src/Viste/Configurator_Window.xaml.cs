@@ -61,13 +61,13 @@ namespace UsbChanger.Viste
         }
         private void Salva_Click(object sender, RoutedEventArgs e)
         {
-            // The signature is read again at save time, but the add and update branches still use
-            // the value computed in the constructor.
+            // The signature is read again at save time, but the check and the add and update
+            // branches all use the value computed in the constructor, so they agree on the entry.
             Dictionary<Drive_Win32Util.PropietàStiaticheDisco, string> FromWin32= Util_USB_LowLevel.Drive_Win32Util.GetSignatureFromLetter(DiskToConf.Name.Replace("\\", ""));
             string eas= Util_USB_LowLevel.Drive_Win32Util.GetLetterFromSignature(CalculatedSignature);
             // A new signature adds a Drive entry, and a known one only has its DesiredLetter
             // updated, so each signature keeps at most one entry.
-            if ( Conf.Where(x => x.Signature == FromWin32[Drive_Win32Util.PropietàStiaticheDisco.Signature]).Count() == 0)
+            if ( Conf.Where(x => x.Signature == CalculatedSignature).Count() == 0)
                 Conf.Add(new Drive() { Handled_Drive = DiskToConf, Signature = CalculatedSignature, Serial= CalculatedSerialNubmer, DesiredLetter = SelectedLetter + ":", Label = DiskToConf.VolumeLabel, CurrentLetter = DiskToConf.Name });
             else
             {
