@@ -17,8 +17,8 @@ namespace AgendaSync
         public string Messaggio { get { return this.lblMessaggio.Text; } set { this.lblMessaggio.Text = value; } }
         private int boxX, boxY;
         /// <summary>
-        /// Hide-delay countdown: timerHide does nothing for its first 100 ticks, about a second at
-        /// the 10 ms interval.
+        /// Hide-delay countdown: timerHide does nothing for its first ticks (100, plus the 300 of
+        /// the pause once the box has risen), about a second per 100 at the 10 ms interval.
         /// </summary>
         int y = 100;
 
@@ -76,8 +76,9 @@ namespace AgendaSync
             if (boxY <= (screenH - this.Height) - 5)
             {
                 timer1.Stop();
-                // Holds the box still for 3 s before hiding begins.
-                Thread.Sleep(3000);
+                // Holds the box still for about 3 s more (300 idle ticks of timerHide) before hiding
+                // begins, while the UI thread goes on painting and taking input.
+                y += 300;
                 timerHide.Start();
             }
         }
@@ -102,8 +103,9 @@ namespace AgendaSync
 
         private void Position()
         {
-            screenW = Screen.PrimaryScreen.WorkingArea.Width;
-            screenH = Screen.PrimaryScreen.WorkingArea.Height;
+            // Right and Bottom: a taskbar at the top or left moves the working area off the origin.
+            screenW = Screen.PrimaryScreen.WorkingArea.Right;
+            screenH = Screen.PrimaryScreen.WorkingArea.Bottom;
 
             boxX = (screenW - this.Width) - 5;
             // Starts 70 px below the visible position, so a 67 px form begins fully out of view.
