@@ -60,11 +60,11 @@ namespace AgendaSync
                             if (!Convert.IsDBNull(row[j]))
                             {
                                 // Inner quotes are doubled first and then the whole field is
-                                // wrapped, so a value such as a"b becomes "a""b". A field
-                                // containing only a bare line feed, without the full
-                                // Environment.NewLine pair, is not wrapped.
+                                // wrapped, so a value such as a"b becomes "a""b". A field with
+                                // any line break, a lone line feed or carriage return as well as
+                                // the pair, is wrapped too.
                                 csvcolumn = row[j].ToString().Replace("\"", "\"\"");
-                                if (csvcolumn.Contains(",") || csvcolumn.Contains(Environment.NewLine) || csvcolumn.Contains("\""))
+                                if (csvcolumn.Contains(",") || csvcolumn.Contains("\n") || csvcolumn.Contains("\r") || csvcolumn.Contains("\""))
                                 {
                                     csvcolumn = string.Format("\"{0}\"", csvcolumn);
                                     columnList.Add(csvcolumn);
@@ -384,7 +384,9 @@ namespace AgendaSync
             }
             catch (Exception ex)
             {
-                // Errors outside the group loop are only logged and do not set syncError.
+                // Errors outside the group loop are logged and set syncError, so the export date
+                // is not saved and the run is not reported as completed.
+                syncError = true;
                 Program.logger.Error("Errore durante la procedura di esportazione: " + ex.Message);
             }
 

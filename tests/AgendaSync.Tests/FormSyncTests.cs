@@ -239,6 +239,43 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void L_esportazione_csv_racchiude_anche_un_ritorno_a_capo_solo()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var csv = Finestre.Campo<DataSetDati>(form, "dataSetDati1").Csv;
+                var riga = csv.NewCsvRow();
+                riga["Name"] = "Rossi Mario";
+                riga["Notes"] = "allergia\rpenicillina";
+                csv.AddCsvRow(riga);
+                Finestre.Esegui(form, "DoFileCsv", "Rubrica");
+
+                Assert.Contains(",\"allergia\rpenicillina\",", File.ReadAllText(Path.Combine(cartella.Radice, "TEMP", "Rubrica-google-0.csv")));
+            }
+        }
+
+        [Fact]
+        public void L_esportazione_contatti_fermata_fuori_dai_gruppi_non_salva_la_data()
+        {
+            using (new Cartella())
+            using (var form = new FormSync())
+            {
+                var impostazioni = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Impostazioni;
+                var riga = impostazioni.NewImpostazioniRow();
+                riga.ultimoesporta = DateTime.Today.AddDays(-1);
+                impostazioni.AddImpostazioniRow(riga);
+
+                // Senza gruppi contatti attivi il lavoro si ferma prima del ciclo dei gruppi
+                Finestre.Esegui(form, "BgWorkerContatti_DoWork", null, null);
+                Finestre.Esegui(form, "BgWorkerContatti_RunWorkerCompleted", null, null);
+
+                Assert.Equal(DateTime.Today.AddDays(-1), riga.ultimoesporta);
+                Assert.False(File.Exists(Program.fileConfig));
+            }
+        }
+
+        [Fact]
         public void Il_paziente_nuovo_di_un_evento_diventa_un_PIX_da_importare()
         {
             using (var cartella = new Cartella())
