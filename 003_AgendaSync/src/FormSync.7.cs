@@ -27,9 +27,9 @@ namespace AgendaSync {
                     try {
                         if (pazRow.controllo == "D") {
                             // A sync record belongs to a patient through the user's email and
-                            // group, both trimmed, plus the exact db_code. If several records
-                            // match, only the first one is used.
-                            pazisyncRow = dataSetDati1.pazisync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code == pazRow.db_code).FirstOrDefault();
+                            // group, both trimmed, plus the db_code trimmed at the end. If several
+                            // records match, only the first one is used.
+                            pazisyncRow = dataSetDati1.pazisync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code.TrimEnd() == pazRow.db_code.TrimEnd()).FirstOrDefault();
                             if (pazisyncRow != null) {
                                 // A resourceName means the contact already exists remotely, so the
                                 // record is kept and marked "D" so the remote copy can be deleted.
@@ -45,7 +45,7 @@ namespace AgendaSync {
                         } else {
                             // Same lookup key as the deletion branch. Anything that finds a record
                             // there must also find it here.
-                            pazisyncRow = dataSetDati1.pazisync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code == pazRow.db_code).FirstOrDefault();
+                            pazisyncRow = dataSetDati1.pazisync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code.TrimEnd() == pazRow.db_code.TrimEnd()).FirstOrDefault();
                             if (pazisyncRow != null) {
                                 // Only records in state "S" are compared. Records in "", "M", "D"
                                 // or any other state keep their state and stored values, so a
@@ -147,9 +147,9 @@ namespace AgendaSync {
                                 pazisyncRow.email           = ur.email;
                                 pazisyncRow.id_gruppo       = ur.idgruppo;
                                 pazisyncRow.controllo = "";
-                                // db_code is stored trimmed at the end, while the lookup compares
-                                // it untrimmed. A local code with trailing spaces would then not
-                                // match its own record on the next pass.
+                                // db_code is stored trimmed at the end, as the lookup compares
+                                // it, so a local code with trailing spaces matches its own record
+                                // on the next pass.
                                 pazisyncRow.db_code = pazRow.db_code.TrimEnd();
                                 pazisyncRow.db_note = pazRow.db_note.TrimEnd();
                                 pazisyncRow.db_pacap = pazRow.db_pacap.TrimEnd();
@@ -178,15 +178,15 @@ namespace AgendaSync {
                     }
                 }
             }
-            // Suppliers follow the same rules as patients: the lookup uses email, group and exact
-            // db_code, only "S" records are compared, and new records start as "".
+            // Suppliers follow the same rules as patients: the lookup uses email, group and
+            // db_code trimmed at the end, only "S" records are compared, and new records start as "".
             if (ur.espfornitori == true) {
                 foreach (DataSetDati.fornitorRow forRow in dataSetDati1.fornitor) {
                     try {
                         // A deleted supplier is marked "D" when it has a remote resourceName, and
                         // "R" with a deletedRows entry when it does not.
                         if (forRow.controllo == "D") {
-                            fornsyncRow = dataSetDati1.fornsync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code == forRow.db_code).FirstOrDefault();
+                            fornsyncRow = dataSetDati1.fornsync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code.TrimEnd() == forRow.db_code.TrimEnd()).FirstOrDefault();
                             if (fornsyncRow != null) {
                                 if (!String.IsNullOrWhiteSpace(fornsyncRow.resourceName)) {
                                     fornsyncRow.controllo = "D";
@@ -196,7 +196,7 @@ namespace AgendaSync {
                                 }
                             }
                         } else {
-                            fornsyncRow = dataSetDati1.fornsync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code == forRow.db_code).FirstOrDefault();
+                            fornsyncRow = dataSetDati1.fornsync.Where(x => x.email.Trim() == ur.email.Trim() && x.id_gruppo.Trim() == ur.idgruppo.Trim() && x.db_code.TrimEnd() == forRow.db_code.TrimEnd()).FirstOrDefault();
                             if (fornsyncRow != null) {
                                 // Only "S" records are checked. Any other state is left as it is.
                                 if (fornsyncRow.controllo == "S") {

@@ -255,6 +255,59 @@ namespace AgendaSync.Tests
             }
         }
 
+        /// <summary>
+        /// L'account che esporta pazienti e fornitori nel gruppo contatti dato.
+        /// </summary>
+        private static DataSetConfig.UtentiRow AccountContatti(FormSync form, string gruppo)
+        {
+            var utente = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti.NewUtentiRow();
+            utente.email = GoogleTests.Email;
+            utente.idgruppo = gruppo;
+            utente.gruppo = "Pazienti";
+            utente.esppazienti = utente.espfornitori = true;
+            utente.esprubrica = false;
+            return utente;
+        }
+
+        /// <summary>
+        /// Una riga di pazienti, fornitori o delle loro tabelle di sync, con i campi vuoti.
+        /// </summary>
+        private static void Contatto(System.Data.DataTable tabella, string codice, string controllo, string gruppo = "")
+        {
+            var riga = tabella.NewRow();
+            foreach (System.Data.DataColumn colonna in tabella.Columns)
+            {
+                riga[colonna] = colonna.DataType == typeof(string) ? (object)"" : new DateTime(1980, 1, 1);
+            }
+            riga["db_code"] = codice;
+            riga["controllo"] = controllo;
+            if (tabella.Columns.Contains("email"))
+            {
+                riga["email"] = GoogleTests.Email;
+                riga["id_gruppo"] = gruppo;
+            }
+            tabella.Rows.Add(riga);
+        }
+
+        [Fact]
+        public void Il_confronto_ritrova_il_sync_di_pazienti_e_fornitori_con_il_codice_a_spazi()
+        {
+            using (new Cartella())
+            using (var form = new FormSync())
+            {
+                var dati = Finestre.Campo<DataSetDati>(form, "dataSetDati1");
+                Contatto(dati.pazienti, "000123   ", "");
+                Contatto(dati.pazisync, "000123", "S", "contactGroups/g1");
+                Contatto(dati.fornitor, "F12   ", "");
+                Contatto(dati.fornsync, "F12", "S", "contactGroups/g1");
+
+                Finestre.Esegui(form, "ConfrontoDaQuaderno", AccountContatti(form, "contactGroups/g1"));
+
+                Assert.Equal("S", dati.pazisync.Single().controllo);
+                Assert.Equal("S", dati.fornsync.Single().controllo);
+            }
+        }
+
         [Fact]
         public void L_esportazione_contatti_fermata_fuori_dai_gruppi_non_salva_la_data()
         {
