@@ -93,9 +93,10 @@ namespace AgendaSync
                         {
                             // The stored group id carries the "contactGroups/" prefix but the
                             // membership id does not. For example, "contactGroups/X" is compared
-                            // as "X". This loop is outside the per-contact try, so a contact whose
-                            // Memberships is null throws here and ends the whole download.
-                            if (person.Memberships.Where(x => x.ContactGroupMembership.ContactGroupId == ur.idgruppo.Replace("contactGroups/", "")).Count() > 0)
+                            // as "X". This loop is outside the per-contact try, so a contact with
+                            // no memberships, or a membership other than a contact group's, is
+                            // passed over here rather than read.
+                            if (person.Memberships != null && person.Memberships.Where(x => x.ContactGroupMembership != null && x.ContactGroupMembership.ContactGroupId == ur.idgruppo.Replace("contactGroups/", "")).Count() > 0)
                             {
                                 person_valid.Add(person);
                             }

@@ -309,6 +309,35 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void Lo_scarico_da_Google_passa_oltre_i_contatti_senza_gruppo()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                GoogleTests.Accesso(cartella);
+                var people = Utili.Google.GetPeopleService(GoogleTests.Email);
+                typeof(FormSync).GetField("peopleService", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, people);
+                // Un contatto senza iscrizioni e uno con un'iscrizione che non è a un gruppo
+                foreach (var iscrizioni in new[] { null, new List<Google.Apis.PeopleService.v1.Data.Membership> { new Google.Apis.PeopleService.v1.Data.Membership() } })
+                {
+                    var modifica = people.People.UpdateContact(new Google.Apis.PeopleService.v1.Data.Person { Memberships = iscrizioni }, people.People.CreateContact(new Google.Apis.PeopleService.v1.Data.Person()).Execute().ResourceName);
+                    modifica.UpdatePersonFields = "memberships";
+                    modifica.Execute();
+                }
+                var gruppo = people.ContactGroups.Create(new Google.Apis.PeopleService.v1.Data.CreateContactGroupRequest { ContactGroup = new Google.Apis.PeopleService.v1.Data.ContactGroup { Name = "Pazienti" } }).Execute();
+                var paziente = people.People.CreateContact(new Google.Apis.PeopleService.v1.Data.Person { UserDefined = new List<Google.Apis.PeopleService.v1.Data.UserDefined> { new Google.Apis.PeopleService.v1.Data.UserDefined { Key = "QE", Value = "PAZIENTE" }, new Google.Apis.PeopleService.v1.Data.UserDefined { Key = "QEDBCODE", Value = "000123" } } }).Execute();
+                people.ContactGroups.Members.Modify(new Google.Apis.PeopleService.v1.Data.ModifyContactGroupMembersRequest { ResourceNamesToAdd = new List<string> { paziente.ResourceName } }, gruppo.ResourceName).Execute();
+                var dati = Finestre.Campo<DataSetDati>(form, "dataSetDati1");
+                Contatto(dati.pazisync, "000123", "", gruppo.ResourceName);
+
+                Finestre.Esegui(form, "ScaricoContattiGoogle", AccountContatti(form, gruppo.ResourceName));
+
+                Assert.Equal("S", dati.pazisync.Single().controllo);
+                Assert.Equal(paziente.ResourceName, dati.pazisync.Single().resourceName);
+            }
+        }
+
+        [Fact]
         public void L_esportazione_contatti_fermata_fuori_dai_gruppi_non_salva_la_data()
         {
             using (new Cartella())
