@@ -68,5 +68,24 @@ namespace AgendaSync.Tests
                 Assert.True(GUtils.Conf_IntegrityCheck(Program.fileConfig));
             }
         }
+
+        [Fact]
+        public void Le_impostazioni_senza_storico_si_caricano_se_il_server_ha_lo_storico()
+        {
+            using (var cartella = new Cartella())
+            {
+                Assert.True(Program.config.CaricaConfigurazioni());
+                // Un file di una versione precedente, senza il campo storico, e PALM_PE3.PIX sul server
+                Program.config.DataSetConfig.Impostazioni.Single()["storico"] = DBNull.Value;
+                Program.config.DataSetConfig.WriteXml(Program.fileConfig);
+                cartella.Pix("PALM_PE3.PIX", "");
+
+                // L'archivio storico qui non c'è: il suo errore si chiude e il resto si carica
+                Program.config = new Configurazione();
+                bool caricata = false;
+                Finestre.Rispondi(f => f.DialogResult = System.Windows.Forms.DialogResult.OK, () => caricata = Program.config.CaricaConfigurazioni());
+                Assert.True(caricata);
+            }
+        }
     }
 }

@@ -633,8 +633,9 @@ namespace AgendaSync.Utili
                         // Se il percorso salvato in precedenza è diverso da quello corrente salvalo 
                         string percorsoconfronta1 = this.DataSetConfigLocale.Configurazioni.First().PercorsoServer.Trim().ToLower();
                         // The flag is captured before RecuperoStorico so a change it makes can be
-                        // detected afterwards and trigger a save.
-                        bool percorsoconfronta2 = this.DataSetConfig.Impostazioni.First().storico;
+                        // detected afterwards and trigger a save; a file without it gives null,
+                        // which any value set by RecuperoStorico differs from.
+                        bool? percorsoconfronta2 = this.DataSetConfig.Impostazioni.First().IsstoricoNull() ? (bool?)null : this.DataSetConfig.Impostazioni.First().storico;
 
                         try
                         {
@@ -713,9 +714,9 @@ namespace AgendaSync.Utili
                         }
                         else
                         {
-                            // Only the month number is compared, so a backup last written in the
-                            // same month of an earlier year is not refreshed.
-                            if (DateTime.Now.Month != bck.LastWriteTime.Month)
+                            // Month and year are compared, so a backup last written in the same
+                            // month of an earlier year is refreshed too.
+                            if (DateTime.Now.Month != bck.LastWriteTime.Month || DateTime.Now.Year != bck.LastWriteTime.Year)
                             {
                                 File.Copy(Program.fileConfig, Program.fileConfig + ".mensile.bck", true);
                             }
