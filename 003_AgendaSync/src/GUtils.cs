@@ -175,7 +175,8 @@ namespace AgendaSync
                     var cu = new OdbcCommand(string.Format("SELECT MIN({1}) FROM {0} WHERE LEN(ALLTRIM({1}))=={2} AND NOT EMPTY(ALLTRIM({1})) ; ", "appunta", "db_xxcode", 9), connUser);
                     sql = cu.CommandText;
                     object ris = cu.ExecuteScalar();
-                    if (ris != null)
+                    // MIN over no nine-character code gives a database null: the first code is used.
+                    if (ris != null && ris != DBNull.Value)
                     {
                         lastCode = ris.ToString();
                         codiceUnivoco = GetNextDBCode(ris.ToString(), true);
@@ -1316,13 +1317,14 @@ namespace AgendaSync
             string safeField = "";
             if (!String.IsNullOrEmpty(description))
             {
-                // Quotes are doubled before the maxLength cut, so a doubled quote counts as two
-                // characters.
-                safeField = description.Trim().Replace("'", "''");
+                // Quotes are doubled after the maxLength cut, so a quote counts as one character
+                // and the cut never splits a doubled quote.
+                safeField = description.Trim();
                 if (maxLength > 0 && safeField.Length > maxLength)
                 {
                     safeField = safeField.Substring(0, maxLength);
                 }
+                safeField = safeField.Replace("'", "''");
                 // Text over 200 characters is split into 200-character literals joined with ' + '
                 // before newlines become chr(13)+chr(10) joins. The result is meant to sit between
                 // single quotes in a FoxPro statement.
@@ -2188,10 +2190,10 @@ namespace AgendaSync
                 iniEsistente = ConvertiDataQuadernoToDateTime(a.db_apdata, a.db_aporein);
                 finEsistente = ConvertiDataQuadernoToDateTime(a.db_apdata, a.db_aporeou);
                 // Overlap means the existing appointment starts inside [start, end), ends inside
-                // (start, end), or encloses both ends.
+                // (start, end), or starts before the start and ends at or after the end.
                 if ((iniEsistente >= appInizio && iniEsistente < appFine)
                     || (finEsistente > appInizio && finEsistente < appFine)
-                    || (iniEsistente < appInizio && finEsistente > appFine)
+                    || (iniEsistente < appInizio && finEsistente >= appFine)
                     )
                 {
                     intervalloLibero = false;

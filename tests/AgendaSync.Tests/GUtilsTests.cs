@@ -27,6 +27,8 @@ namespace AgendaSync.Tests
         {
             Assert.Equal("l''anno'+chr(13)+chr(10)+'nuovo", GUtils.SanificaPerDbf(" l'anno\r\nnuovo "));
             Assert.Equal("abc", GUtils.SanificaPerDbf("abcdef", 3));
+            // Il taglio conta l'apice una volta e non lo lascia spaiato
+            Assert.Equal("l''", GUtils.SanificaPerDbf("l'anno", 2));
             Assert.Equal("", GUtils.SanificaPerDbf(null));
             // Oltre 200 caratteri il testo si divide in letterali da 200
             Assert.Equal(new string('a', 200) + "' + '" + new string('a', 50), GUtils.SanificaPerDbf(new string('a', 250)));
