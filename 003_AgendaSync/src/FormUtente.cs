@@ -396,6 +396,8 @@ namespace AgendaSync
                             {
                                 MessageBox.Show(response, "Contoso Software S.R.L - Google Calendar Sync", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             }
+                            // The deleted calendar leaves the local list too, so its id can no longer be chosen.
+                            dataSetConfigQuaderno1.Calendari.Where(x => x["Id"].ToString() == cmbCalendari.SelectedValue.ToString()).ToList().ForEach(x => x.Delete());
                         }
 
                         calendariBindingSource.ResetBindings(false);
@@ -471,6 +473,8 @@ namespace AgendaSync
                             // warns.
                             request.DeleteContacts = true;
                             var response = request.Execute();
+                            // The deleted group leaves the local list too, so its id can no longer be chosen.
+                            dataSetConfigQuaderno1.Gruppi.Where(x => x.Id == cmbGruppi.SelectedValue.ToString()).ToList().ForEach(x => x.Delete());
                         }
                         bindingSourceGruppi.ResetBindings(false);
                     }
