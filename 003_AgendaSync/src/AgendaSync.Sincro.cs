@@ -426,20 +426,28 @@ namespace AgendaSync
         private void TimerAggiorna_Tick(object sender, EventArgs e)
         {
             // When the update flag is raised, a running sync is cancelled first. The form only
-            // closes on a later tick, once neither worker is busy.
+            // closes on a later tick, once neither worker is busy. The worker is cancelled before
+            // the message, which is shown once: the ticks that come while it is open, or while
+            // the worker is stopping, find the cancel already pending.
             if (Modelli.Costanti.FileAggiorna)
             {
                 if (bgWorker.IsBusy)
                 {
-                    MessageBox.Show("Quaderno in aggiornamento, interrompo la sincronizzazione. Si prega di riavviare una volta terminato l'aggiornamento!", "Esempio Software S.R.L - Google Calendar Sync", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     // Only one worker is cancelled per tick. The contacts worker is handled on a
                     // following tick if it is still running.
-                    bgWorker.CancelAsync();
+                    if (!bgWorker.CancellationPending)
+                    {
+                        bgWorker.CancelAsync();
+                        MessageBox.Show("Quaderno in aggiornamento, interrompo la sincronizzazione. Si prega di riavviare una volta terminato l'aggiornamento!", "Esempio Software S.R.L - Google Calendar Sync", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
                 else if (bgWorkerContatti.IsBusy)
                 {
-                    MessageBox.Show("Quaderno in aggiornamento, interrompo la sincronizzazione. Si prega di riavviare una volta terminato l'aggiornamento!", "Esempio Software S.R.L - Google Calendar Sync", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    bgWorkerContatti.CancelAsync();
+                    if (!bgWorkerContatti.CancellationPending)
+                    {
+                        bgWorkerContatti.CancelAsync();
+                        MessageBox.Show("Quaderno in aggiornamento, interrompo la sincronizzazione. Si prega di riavviare una volta terminato l'aggiornamento!", "Esempio Software S.R.L - Google Calendar Sync", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
                 else
                 {
@@ -493,8 +501,11 @@ namespace AgendaSync
                 var medDesc = dataSetConfigQuaderno1.AGENDAMEDICI.Where(x => x.db_code == medico).First().db_agmedesc;
                 ControlloCancellazioni cc = new ControlloCancellazioni(dataSetLog1, medDesc, calendario);
                 // Returns true only when the dialog closes with OK. With no pending deletions, or
-                // when the dialog is dismissed, the result stays false.
-                if (cc.ShowDialog() == DialogResult.OK)
+                // when the dialog is dismissed, the result stays false. The dialog is disposed
+                // once closed, as it is shown again on each cycle with deletions.
+                DialogResult esito = cc.ShowDialog();
+                cc.Dispose();
+                if (esito == DialogResult.OK)
                 {
                     ret = true;
 
