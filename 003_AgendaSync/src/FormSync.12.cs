@@ -261,15 +261,15 @@ namespace AgendaSync
                         qry.Append(" -1, "); //db_apmedic
 
                         // An explicit studio wins. Otherwise the studio is looked up from the
-                        // doctor and the event's times, and -1 is stored when no doctor is set or
-                        // the lookup returns 0 or less.
+                        // doctor and the event's times, and -1 is stored when no doctor is set,
+                        // the event is all-day (it has no times) or the lookup returns 0 or less.
                         if (string.IsNullOrEmpty(studio))
                         {
                             tempNum = 0;
-                            if (uteRow.medico > 0)
+                            if (uteRow.medico > 0 && eventItem.Start.DateTime != null)
                             {
                                 // This lookup reads Start.DateTime.Value and End.DateTime.Value,
-                                // which throw InvalidOperationException for an all-day event.
+                                // which an all-day event does not have.
                                 tempNum = GUtils.GetStudioByMedico(_appuntaTableAdapter, _appantaTableAdapter, connStringUser, uteRow.medico, eventItem.Start.DateTime.Value, eventItem.End.DateTime.Value, uteRow.studio);
                             }
                             qry.Append((tempNum > 0 ? tempNum.ToString() : " -1 ") + " , "); //db_apstudi

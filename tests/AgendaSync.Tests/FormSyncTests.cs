@@ -214,6 +214,23 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void L_evento_nuovo_di_tutto_il_giorno_su_Google_entra_nel_diario()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var service = Sincronizzazione(cartella, form, out string db);
+                var utente = UtenteRossi(form, service);
+                string domani = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
+                service.Events.Insert(new Event { Summary = "Congresso", Start = new EventDateTime { Date = domani }, End = new EventDateTime { Date = domani } }, utente.idcalendario).Execute();
+
+                Finestre.Esegui(form, "PopolaArchivioDaCalendar", utente, false, false);
+
+                Assert.Equal(1, SQLiteHelp.EseguiScalar(db, "SELECT COUNT(*) FROM appucale WHERE db_operaca = 1"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())
