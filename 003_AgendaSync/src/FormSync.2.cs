@@ -35,11 +35,16 @@ namespace AgendaSync
             paziente = null;
             // CaricaDatiQuaderno is run with riprendiTutto forced on, and the caller's value is
             // put back right after, so the load here reads all the data while the flag stays
-            // unchanged for the normal sync.
+            // unchanged for the normal sync. Without the book's data the duplicate checks below
+            // would find nothing, so a failed load stops the recovery.
             bool soloGuardia = riprendiTutto;
             riprendiTutto = true;
             bool esempi = CaricaDatiQuaderno();
             riprendiTutto = soloGuardia;
+            if (!esempi)
+            {
+                throw new Exception("Recupero interrotto, impossibile caricare dati dal quaderno!");
+            }
 
             inizioSincro = DateTime.Now;
             // Events are read straight from the export file; only events with both a start and an

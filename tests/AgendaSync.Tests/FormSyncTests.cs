@@ -231,6 +231,33 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void Il_recupero_da_iCal_si_ferma_se_il_quaderno_non_si_legge()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                Assert.True(Program.config.CaricaConfigQuaderno() && Program.config.CaricaConfigurazioni());
+                typeof(FormSync).GetField("dataSetConfig1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, Program.config.DataSetConfig);
+                typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
+                var utente = Program.config.DataSetConfig.Utenti.NewUtentiRow();
+                utente.medico = 1;
+                utente.studio = 1;
+                string ics = Path.Combine(cartella.Radice, "TEMP", "agenda.ics");
+                File.WriteAllText(ics, "BEGIN:VCALENDAR\r\nBEGIN:VEVENT\r\nDTSTART:20270105T093000Z\r\nDTEND:20270105T100000Z\r\nSUMMARY:Verdi Paolo\r\nSTATUS:CONFIRMED\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n");
+
+                // Qui il quaderno non si legge (manca il driver FoxPro): senza i suoi appuntamenti
+                // il controllo dei doppioni non vale e nulla va inserito
+                Exception errore = null;
+                var finestre = Finestre.Rispondi(f => f.DialogResult = DialogResult.OK, () => errore = Record.Exception(() => form.IcalRecovery(ics, utente)));
+
+                // Il solo messaggio è l'errore di lettura del quaderno
+                Assert.Equal(new[] { "Studio Esempio S.R.L - Google Calendar Sync" }, finestre);
+                Assert.Contains("impossibile caricare dati dal quaderno", errore?.Message);
+                Assert.Equal(0, Finestre.Campo<int>(form, "errIns"));
+            }
+        }
+
+        [Fact]
         public void L_esportazione_csv_scrive_un_file_ogni_3000_contatti()
         {
             using (var cartella = new Cartella())
