@@ -247,8 +247,9 @@ namespace AgendaSync
 
                     odbcCmd = new OdbcCommand(qry.ToString(), odbcConnectionUser);
                     odbcCmd.CommandType = CommandType.Text;
-                    // data
-                    odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = evento.StartDateTime.Value.Date;
+                    // data: a timed appointment goes on the local day of its start, the day its
+                    // local hour above belongs to
+                    odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = (uteRow.medico == 0 && uteRow.studio == 0) ? evento.StartDateTime.Value.Date : dtStart.Date;
 
                     // descrizione
                     odbcCmd.Parameters.Add("@descr", OdbcType.VarChar).Value = GUtils.SanificaPerDbf(evento.Summary, Program.titoloLength) ?? "";
