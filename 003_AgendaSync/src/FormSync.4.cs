@@ -378,7 +378,7 @@ namespace AgendaSync
                                     {
                                         foreach (var item in datiExt)
                                         {
-                                            gEvent.ExtendedProperties.Shared.Add(item);
+                                            gEvent.ExtendedProperties.Shared[item.Key] = item.Value;
                                         }
                                     }
                                     else
@@ -1114,7 +1114,7 @@ namespace AgendaSync
                                             {
                                                 foreach (var item in datiExt)
                                                 {
-                                                    gEvent.ExtendedProperties.Shared.Add(item);
+                                                    gEvent.ExtendedProperties.Shared[item.Key] = item.Value;
                                                 }
                                             }
                                             else

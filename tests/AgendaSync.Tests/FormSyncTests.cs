@@ -75,6 +75,8 @@ namespace AgendaSync.Tests
             typeof(FormSync).GetField("percorsoQuaderno", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, cartella.Radice);
             var service = Utili.Google.GetService(GoogleTests.Email);
             typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, service);
+            // La query precedente della sincronizzazione, che il log ripete in caso di errore
+            typeof(FormSync).GetField("qry", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, new System.Text.StringBuilder());
             return service;
         }
 
@@ -147,12 +149,31 @@ namespace AgendaSync.Tests
                 SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_caid, db_operaca, db_operaqu, db_caseque, db_apdata, db_datatam, db_caupdat) VALUES (?, 1, ?, 11, 0, 0, ?, ?, ?)",
                     new Dictionary<string, object> { { "@xxcode", "ZZZZZZZZY" }, { "@caid", "cancellato" }, { "@data", DateTime.Today }, { "@p1", DateTime.Now }, { "@p2", DateTime.Now.AddHours(-1) } });
 
-                // La query precedente della sincronizzazione, che il log ripete in caso di errore
-                typeof(FormSync).GetField("qry", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, new System.Text.StringBuilder());
                 Finestre.Esegui(form, "EseguiOperazioni", utente);
 
                 Assert.Equal(11, SQLiteHelp.EseguiScalar(db, "SELECT db_operaca FROM appucale"));
                 Assert.Equal(0, SQLiteHelp.EseguiScalar(db, "SELECT db_operaqu FROM appucale"));
+            }
+        }
+
+        [Fact]
+        public void L_xxcode_si_scrive_anche_sull_evento_che_ha_gia_le_proprieta_condivise()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var service = Sincronizzazione(cartella, form, out string db);
+                var utente = UtenteRossi(form, service);
+                // L'evento viene da una sincronizzazione precedente e ha già pixel e studio
+                var domani = DateTime.Today.AddDays(1).AddHours(10);
+                string id = service.Events.Insert(new Event { Summary = "Verdi Paolo", Start = new EventDateTime { DateTime = domani }, End = new EventDateTime { DateTime = domani.AddMinutes(30) },
+                    ExtendedProperties = new Event.ExtendedPropertiesData { Shared = new Dictionary<string, string> { { "pixel", "1" }, { "studio", "1" } } } }, utente.idcalendario).Execute().Id;
+                SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_apstudi, db_caid, db_operaca, db_apdata, db_datatam, db_caupdat) VALUES (?, 1, 1, ?, 11, ?, ?, ?)",
+                    new Dictionary<string, object> { { "@xxcode", "ZZZZZZZZY" }, { "@caid", id }, { "@data", DateTime.Today }, { "@p1", DateTime.Now }, { "@p2", DateTime.Now.AddHours(-1) } });
+
+                Finestre.Esegui(form, "EseguiOperazioni", utente);
+
+                Assert.Equal("ZZZZZZZZY", service.Events.Get(utente.idcalendario, id).Execute().ExtendedProperties.Shared["xxcode"]);
             }
         }
 
