@@ -1790,8 +1790,10 @@ namespace AgendaSync
                                     }
                                     try
                                     {
-                                        uteRowOrig = dataSetConfig1.Utenti.Where(x => x.medico == appucale.db_apmedic).FirstOrDefault();
-                                        UteRowDest = dataSetConfig1.Utenti.Where(x => x.medico == appucale.db_capixel).FirstOrDefault();
+                                        // The event still lies on the calendar of its old doctor (db_capixel);
+                                        // db_apmedic is already the new one.
+                                        uteRowOrig = dataSetConfig1.Utenti.Where(x => x.medico == appucale.db_capixel).FirstOrDefault();
+                                        UteRowDest = dataSetConfig1.Utenti.Where(x => x.medico == appucale.db_apmedic).FirstOrDefault();
                                         if (uteRowOrig != null && UteRowDest != null)
                                         {
                                             if (uteRowOrig.email != UteRowDest.email)

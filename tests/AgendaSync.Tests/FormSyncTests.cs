@@ -178,6 +178,46 @@ namespace AgendaSync.Tests
         }
 
         [Fact]
+        public void L_appuntamento_spostato_su_un_medico_di_altro_account_passa_di_calendario()
+        {
+            using (var cartella = new Cartella())
+            using (var form = new FormSync())
+            {
+                var rossi = Sincronizzazione(cartella, form, out string db);
+                const string email = "bianchi@example.com";
+                File.Copy(Program.pathCredenziali + "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + GoogleTests.Email, Program.pathCredenziali + "Google.Apis.Auth.OAuth2.Responses.TokenResponse-" + email);
+                var bianchi = Utili.Google.GetService(email);
+                typeof(FormSync).GetField("service", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, bianchi);
+                var utenti = Finestre.Campo<DataSetConfig>(form, "dataSetConfig1").Utenti;
+                var origine = UtenteRossi(form, rossi);
+                origine.email = GoogleTests.Email;
+                utenti.AddUtentiRow(origine);
+                var utente = utenti.NewUtentiRow();
+                utente.email = email;
+                utente.calendario = "Agenda_Bianchi";
+                utente.idcalendario = bianchi.Calendars.Insert(new Calendar { Summary = "Agenda_Bianchi" }).Execute().Id;
+                utente.medico = 2;
+                utente.studio = 1;
+                utenti.AddUtentiRow(utente);
+                var quaderno = Finestre.Campo<DataSetConfigQuaderno>(form, "dataSetConfigQuaderno1");
+                quaderno.AGENDAMEDICI.AddAGENDAMEDICIRow(2, "Bianchi Anna", 0, "", TimeSpan.Zero, 1, false);
+                quaderno.AGENDASTUDI.AddAGENDASTUDIRow(1, "Studio centrale", 1, 0);
+                var domani = DateTime.Today.AddDays(1);
+                string id = rossi.Events.Insert(new Event { Summary = "Verdi Paolo", Start = new EventDateTime { DateTime = domani.AddHours(10) }, End = new EventDateTime { DateTime = domani.AddHours(10.5) },
+                    ExtendedProperties = new Event.ExtendedPropertiesData { Shared = new Dictionary<string, string> { { "pixel", "1" }, { "xxcode", "ZZZZZZZZM" } } } }, origine.idcalendario).Execute().Id;
+                // Nel quaderno l'appuntamento è passato dal medico 1 al medico 2 (operazione 4)
+                SQLiteHelp.EseguiTransazione(db, "INSERT INTO appucale (db_xxcode, db_apmedic, db_apstudi, db_apdescr, db_apdata, db_aporein, db_aporeou, db_capixel, db_caidcal, db_caid, db_cadata, db_caorein, db_caoreou, db_operaqu, db_datatam, db_caupdat) VALUES (?, 2, 1, 'Verdi Paolo', ?, 10, 10.3, 1, ?, ?, ?, 10, 10.3, 4, ?, ?)",
+                    new Dictionary<string, object> { { "@xxcode", "ZZZZZZZZM" }, { "@data", domani }, { "@caidcal", origine.idcalendario }, { "@caid", id }, { "@cadata", domani }, { "@p1", DateTime.Now }, { "@p2", DateTime.Now.AddHours(-1) } });
+
+                Finestre.Esegui(form, "EseguiOperazioni", utente);
+
+                Assert.Equal("cancelled", rossi.Events.Get(origine.idcalendario, id).Execute().Status);
+                Assert.Equal("Verdi Paolo", bianchi.Events.List(utente.idcalendario).Execute().Items.Single().Summary);
+                Assert.Equal(0, SQLiteHelp.EseguiScalar(db, "SELECT db_operaqu FROM appucale"));
+            }
+        }
+
+        [Fact]
         public void Il_nuovo_appuntamento_locale_nel_diario_SQLite_arriva_su_Google()
         {
             using (var cartella = new Cartella())
