@@ -238,11 +238,10 @@ namespace AgendaSync
                 // The appucale archive is packed before anything reads from it.
                 PackAppucale(false);
 
-                // primoavvio is cleared before the archive is created. If creation throws, the
-                // flag stays false in memory and the next run will not try again.
+                // primoavvio is cleared once the archive is created. If creation throws, the
+                // flag stays true and the next run tries again.
                 if (dataSetConfig1.Impostazioni.First().primoavvio)
                 {
-                    dataSetConfig1.Impostazioni.First().primoavvio = false;
                     if (Program.config.dbsqlite)
                     {
                         if (AgendaSync.Utili.SQLiteHelp.CreaSeNonEsiste(percorsoQuaderno + @"USER\appucale.db") == false)
@@ -257,6 +256,7 @@ namespace AgendaSync
                             GUtils.CreaArchivio(percorsoQuaderno + @"USER", "appucale");
                         }
                     }
+                    dataSetConfig1.Impostazioni.First().primoavvio = false;
                 }
                 Program.logger.Debug("Carico dataset user: " + percorsoQuaderno + "USER");
                 using (odbcConnectionUser = new OdbcConnection(connStringUser))
