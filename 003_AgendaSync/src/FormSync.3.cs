@@ -101,7 +101,8 @@ namespace AgendaSync
 
                             bgWorker.ReportProgress(percentuale++, String.Format("Verifico accesso {0} al calendario {1} - ", row.email, row.calendario) + DateTime.Now.ToString(dtFormat));
 
-                            // ottengo l'accesso alla Api di Google
+                            // ottengo l'accesso alla Api di Google; il servizio del calendario precedente non serve più
+                            service?.Dispose();
                             service = Utili.Google.GetService(row.email);
                             if (service != null)
                             {
