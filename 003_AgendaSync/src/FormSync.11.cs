@@ -276,6 +276,9 @@ namespace AgendaSync
                                             nuovoPaziente = CercaPaziente(eventItem);
                                             if (nuovoPaziente != null)
                                             {
+                                                // A name or surname missing from the event counts as empty.
+                                                nuovoPaziente.nome = nuovoPaziente.nome ?? "";
+                                                nuovoPaziente.cognome = nuovoPaziente.cognome ?? "";
                                                 Program.logger.Debug("Nuovo Paziente da importare: " + nuovoPaziente.nome + " " + nuovoPaziente.cognome + " " + nuovoPaziente.cf + " " + nuovoPaziente.piva + " " + nuovoPaziente.tel + " " + nuovoPaziente.cell + " " + nuovoPaziente.email + " ");
                                                 // This checks for an existing patient by name in
                                                 // either order, "nome cognome" or "cognome nome",
