@@ -1412,7 +1412,7 @@ namespace AgendaSync
                                 }
                                 else
                                 {
-                                    gEvent.Location = dataSetConfigQuaderno1.AGENDASTUDI.Where(s => s.db_agstcod == appucale.db_apstudi.ToString()).FirstOrDefault().db_agstdescr ?? "";
+                                    gEvent.Location = dataSetConfigQuaderno1.AGENDASTUDI.Where(s => s.db_agstcod == appucale.db_apstudi.ToString()).FirstOrDefault()?.db_agstdescr ?? "";
                                     gEvent.Start = new Google.Apis.Calendar.v3.Data.EventDateTime()
                                     {
                                         DateTime = new DateTime(appucale.db_apdata.Year, appucale.db_apdata.Month, appucale.db_apdata.Day,
@@ -1960,7 +1960,7 @@ namespace AgendaSync
                                                 }
                                                 else
                                                 {
-                                                    gEvent.Location = dataSetConfigQuaderno1.AGENDASTUDI.Where(s => s.db_agstcod == appucale.db_apstudi.ToString()).FirstOrDefault().db_agstdescr ?? "";
+                                                    gEvent.Location = dataSetConfigQuaderno1.AGENDASTUDI.Where(s => s.db_agstcod == appucale.db_apstudi.ToString()).FirstOrDefault()?.db_agstdescr ?? "";
                                                     gEvent.Start = new Google.Apis.Calendar.v3.Data.EventDateTime()
                                                     {
                                                         DateTime = new DateTime(appucale.db_apdata.Year, appucale.db_apdata.Month, appucale.db_apdata.Day,

@@ -79,7 +79,7 @@ namespace AgendaSync
       }
       else
       {
-        var studioNome = dataSetConfigQuaderno1.AGENDASTUDI.Where(x => x.db_code == appucale.db_apstudi).FirstOrDefault().db_agstdescr ?? "";
+        var studioNome = dataSetConfigQuaderno1.AGENDASTUDI.Where(x => x.db_code == appucale.db_apstudi).FirstOrDefault()?.db_agstdescr ?? "";
         evento.Location = studioNome;
         evento.Start = new EventDateTime()
         {
