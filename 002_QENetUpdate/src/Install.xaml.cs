@@ -65,13 +65,13 @@ namespace QENetUpdate
         {
             InitializeComponent();
             this.DataContext = this;
-            Gigi.Text = "Il programma " + App.config.nome + " non esiste su questo computer \nProcedere con il download?";
+            txtAvviso.Text = "Il programma " + App.config.nome + " non esiste su questo computer \nProcedere con il download?";
             QENetUpdate.Utili.Web.DownloadFinito += Web_DownloadFinito; ;
             QENetUpdate.Utili.Web.ReportStatus += Web_ReportStatus;
         }
         #endregion
         #region funzioni avvio aggiornamento
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void DownloadBTN_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -159,7 +159,7 @@ namespace QENetUpdate
         }
         #endregion
         #region funzione per uscire
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void Chiudi_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
