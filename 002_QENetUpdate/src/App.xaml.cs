@@ -354,9 +354,9 @@ namespace QENetUpdate
 					case Stato.INSTALLIB:
 						Download wd = new Download();
 						MainWindow = wd;
-						bool? rockin = wd.ShowDialog();
+						bool? esito = wd.ShowDialog();
 						// Only an explicit true proceeds; false or null falls through to Shutdown.
-						if (rockin == true)
+						if (esito == true)
 						{
 							Output("Adesso aprirò la cartella con le librerie scaricate, si prega di estrarle ed installarle, in seguito si richiede di eseguire nuovamente il programma, grazie.", AlertLevel.Warning);
 							OpenFolder(Path.Combine(quaderno.pathTmp, "DOWNLOAD"));
@@ -366,13 +366,13 @@ namespace QENetUpdate
 					case Stato.INSTALLDIP:
 						Download wdip = new Download(Dipendenze.ToList());
 						MainWindow = wdip;
-						bool? rockindip = wdip.ShowDialog();
-						if (rockindip == true)
+						bool? esitoDip = wdip.ShowDialog();
+						if (esitoDip == true)
 						{
 							string path = Path.Combine(quaderno.pathTmp, "DOWNLOAD");
 							List<Dipendenza> dipen = Dipendenze.ToList();
-							List<string> check = FindMatchingFiles(dipen, path);
-							InstallDipendenze(dipen, check);
+							List<string> fileTrovati = FindMatchingFiles(dipen, path);
+							InstallDipendenze(dipen, fileTrovati);
 
 							// Uses the versions gathered before the dependencies were installed.
 							Prosegui();
