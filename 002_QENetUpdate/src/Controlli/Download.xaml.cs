@@ -23,7 +23,7 @@ namespace QENetUpdate.Controlli
         /// Index of the item being downloaded, moved on only when a download completes, so items
         /// run one after another.
         /// </summary>
-        private int i;
+        private int indiceCorrente;
 
 
 
@@ -149,8 +149,8 @@ namespace QENetUpdate.Controlli
         {
             // The index advances even when a download reports an error in e, so one failed item
             // does not stop the rest.
-            i++;
-            if (i < daScaricare.Length)
+            indiceCorrente++;
+            if (indiceCorrente < daScaricare.Length)
             {
                 Scarica();
             }
@@ -163,7 +163,7 @@ namespace QENetUpdate.Controlli
 
         private void Scarica()
         {
-            object o = daScaricare[i];
+            object o = daScaricare[indiceCorrente];
             if (o is Dipendenza)
             {
                 Dipendenza d = o as Dipendenza;
