@@ -29,18 +29,16 @@ namespace QENetUpdate.Utili
 
             using var client = new WebClient();
 
-            var DownLink = URL;
-
             client.DownloadProgressChanged += MyWebClient_DownloadProgressChanged;
             client.DownloadFileCompleted += MyWebClient_DownloadFileCompleted;
 
             if (IsAsyncDownload)
             {
-                client.DownloadFileAsync(new Uri(DownLink), Percorso);
+                client.DownloadFileAsync(new Uri(URL), Percorso);
             }
             else
             {
-                client.DownloadFile(new Uri(DownLink), Percorso);
+                client.DownloadFile(new Uri(URL), Percorso);
             }
         }
 
