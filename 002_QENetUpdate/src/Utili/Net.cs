@@ -60,10 +60,10 @@ namespace QENetUpdate.Utili
                 progressInfo = new ProgressChangedEventArgs(percentage, Path.GetFileName(file));
                 background.ReportProgress(percentage, Path.GetFileName(file));
                 Console.WriteLine("Copio file " + file);
-                var parTemp = Path.GetDirectoryName(file.Replace(dirOrigine, dirDestinazione));
-                if (!Directory.Exists(parTemp))
+                var cartellaDestinazione = Path.GetDirectoryName(file.Replace(dirOrigine, dirDestinazione));
+                if (!Directory.Exists(cartellaDestinazione))
                 {
-                    Directory.CreateDirectory(parTemp);
+                    Directory.CreateDirectory(cartellaDestinazione);
                 }
 
                 File.Copy(file, file.Replace(dirOrigine, dirDestinazione), true);
