@@ -168,15 +168,15 @@ namespace CalbeVia
                 request.AddParameter("licenza", licenza);
                 request.AddParameter("modello", dispositivo);
 
-                IRestResponse<Accesso> response2 = this.client.Execute<Accesso>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<Accesso> response = this.client.Execute<Accesso>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "GetGuid " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "GetGuid " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -206,15 +206,15 @@ namespace CalbeVia
                 request.AddParameter("licenza", licenza);
                 request.AddParameter("modello", dispositivo);
 
-                IRestResponse<Accesso> response2 = this.client.Execute<Accesso>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<Accesso> response = this.client.Execute<Accesso>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "LinkAccesso " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "LinkAccesso " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -261,18 +261,18 @@ namespace CalbeVia
                 request.AddFile("File", doc.File, "application/pdf");
                 request.AddHeader("Content-Type", "multipart/form-data");
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "Carica " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
+                    ErrorMessage = "Carica " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
                     // Only on 400 is the response body appended, since that is where the server
                     // reports validation details.
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -301,17 +301,17 @@ namespace CalbeVia
                 RestRequest request = new RestRequest("v" + ver + "/firma/pronto", Method.POST);
                 request.AddJsonBody(doc);
 
-                IRestResponse<List<string>> response2 = this.client.Execute<List<string>>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<List<string>> response = this.client.Execute<List<string>>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     // Data may be null if the body is empty or not a JSON array, in which case
                     // ToArray throws and the caller gets a wrapped exception.
-                    ret = response2.Data.ToArray();
+                    ret = response.Data.ToArray();
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "Pronto " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "Pronto " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -340,15 +340,15 @@ namespace CalbeVia
                 RestRequest request = new RestRequest("v" + ver + "/firma/finito", Method.POST);
                 request.AddJsonBody(doc);
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "Finito " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "Finito " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -422,15 +422,15 @@ namespace CalbeVia
                 RestRequest request = new RestRequest("v" + ver + "/firma/annulla", Method.POST);
                 request.AddJsonBody(doc);
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "Annulla " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "Annulla " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -460,15 +460,15 @@ namespace CalbeVia
                 request.AddParameter("licenza", licenza);
                 request.AddParameter("guid", guid);
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "Disassocia " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "Disassocia " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -497,17 +497,17 @@ namespace CalbeVia
                 RestRequest request = new RestRequest("v" + ver + "/firma/ListaDispositivi", Method.GET);
                 request.AddParameter("licenza", licenza);
 
-                IRestResponse<List<Dispositivi>> response2 = this.client.Execute<List<Dispositivi>>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<List<Dispositivi>> response = this.client.Execute<List<Dispositivi>>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     // May be null if the body cannot be deserialized, replacing the empty list set
                     // above.
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "ListaDispositivi " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "ListaDispositivi " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
@@ -543,18 +543,18 @@ namespace CalbeVia
                 // cliente is escaped, so a name containing &, =, # or spaces reaches the server whole.
                 RestRequest request = new RestRequest(string.Format("v{0}/firmalab/creasessione?licenza={1}&cliente={2}",ver,licenza, Uri.EscapeDataString(cliente)), Method.GET);
 
-                IRestResponse<Sessione> response2 = this.client.Execute<Sessione>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<Sessione> response = this.client.Execute<Sessione>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     // Data may be null on an empty body, which throws and is wrapped by the catch
                     // below.
-                    ret = response2.Data.Pincode;
+                    ret = response.Data.Pincode;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "CreaSessioneLab " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    ErrorMessage = "CreaSessioneLab " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -599,16 +599,16 @@ namespace CalbeVia
                 request.AddFile("File", doc.Path, "application/pdf");
                 request.AddHeader("Content-Type", "multipart/form-data");
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "CaricaDocLab " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    ErrorMessage = "CaricaDocLab " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -640,16 +640,16 @@ namespace CalbeVia
 
                 RestRequest request = new RestRequest("v" + ver + "/firmalab/listafirmati?pincode=" + pincode, Method.GET);
 
-                IRestResponse<List<DocumentoLabConFile>> response2 = this.client.Execute<List<DocumentoLabConFile>>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<List<DocumentoLabConFile>> response = this.client.Execute<List<DocumentoLabConFile>>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "ListaFirmatiLab " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    ErrorMessage = "ListaFirmatiLab " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -682,16 +682,16 @@ namespace CalbeVia
 
                 RestRequest request = new RestRequest(string.Format("v{0}/firmalab/listafirmatiperlicenza?licenza={1}",ver,licenza), Method.GET);
 
-                IRestResponse<List<DocFirmati>> response2 = this.client.Execute<List<DocFirmati>>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<List<DocFirmati>> response = this.client.Execute<List<DocFirmati>>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "ListaFirmatiLab " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    ErrorMessage = "ListaFirmatiLab " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -720,16 +720,16 @@ namespace CalbeVia
 
                 RestRequest request = new RestRequest("v" + ver + "/firmalab/controllosessione?pincode=" + pincode, Method.GET);
 
-                IRestResponse<SessioneLab> response2 = this.client.Execute<SessioneLab>(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse<SessioneLab> response = this.client.Execute<SessioneLab>(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    ret = response2.Data;
+                    ret = response.Data;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "ControlloSessioneLab " + response2.StatusDescription + response2.ErrorException + response2.ErrorMessage;
-                    if (response2.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response2.Content;
+                    ErrorMessage = "ControlloSessioneLab " + response.StatusDescription + response.ErrorException + response.ErrorMessage;
+                    if (response.StatusCode == HttpStatusCode.BadRequest) ErrorMessage += Environment.NewLine + response.Content;
                 }
             }
             catch (Exception ex)
@@ -759,15 +759,15 @@ namespace CalbeVia
                 RestRequest request = new RestRequest("v" + ver + "/firmalab/finito", Method.POST);
                 request.AddJsonBody(doc);
 
-                IRestResponse response2 = this.client.Execute(request);
-                if (response2.StatusCode == HttpStatusCode.OK && response2.ResponseStatus == ResponseStatus.Completed)
+                IRestResponse response = this.client.Execute(request);
+                if (response.StatusCode == HttpStatusCode.OK && response.ResponseStatus == ResponseStatus.Completed)
                 {
                     ret = true;
                     ErrorMessage = "";
                 }
                 else
                 {
-                    ErrorMessage = "FinitoLab " + response2.StatusDescription + response2.ErrorMessage;
+                    ErrorMessage = "FinitoLab " + response.StatusDescription + response.ErrorMessage;
                 }
             }
             catch (Exception ex)
