@@ -30,13 +30,6 @@ namespace CalbeVia
 
         private RestSharp.RestClient client;
 
-        /// <summary>
-        /// Kept as named constants so the constructor can combine them into a flags value for
-        /// ServicePointManager.
-        /// </summary>
-        private const SecurityProtocolType Tls12 = SecurityProtocolType.Tls12;
-        private const SecurityProtocolType Tls11 = SecurityProtocolType.Tls11;
-
         #endregion
 
         #region pubblic
@@ -76,7 +69,7 @@ namespace CalbeVia
         {
             // Process-wide setting: it overwrites SecurityProtocol for every HTTP client in the
             // AppDomain, not just this one, and drops any other protocols previously enabled.
-            System.Net.ServicePointManager.SecurityProtocol = Tls12 | Tls11;
+            System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11;
 
             this.apiUrl = apiUrl;
             this.apiUser = apiUser;
