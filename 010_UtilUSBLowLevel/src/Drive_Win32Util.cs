@@ -40,17 +40,17 @@ namespace Util_USB_LowLevel
                     {
                         foreach (ManagementObject partition in partitions.Get())
                         {
-                            string associatorsQuery2 = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + partition["deviceId"] + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
-                            using (ManagementObjectSearcher disks2 = new ManagementObjectSearcher(associatorsQuery2))
+                            string logicalDisksQuery = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + partition["deviceId"] + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
+                            using (ManagementObjectSearcher logicalDisks = new ManagementObjectSearcher(logicalDisksQuery))
                             {
-                                foreach (ManagementObject disk2 in disks2.Get())
+                                foreach (ManagementObject logicalDisk in logicalDisks.Get())
                                 {
                                     try {
                                         // Disks with no Signature are never matched. Any failure
                                         // while reading a property only skips this logical disk,
                                         // and the search goes on.
-                                        if (disk2["DeviceId"] != null && disk[PropietàStiaticheDisco.Signature.ToString()] != null)
-                                            if (disk2["DeviceId"].ToString().ToUpper() == VolumeName.ToUpper())
+                                        if (logicalDisk["DeviceId"] != null && disk[PropietàStiaticheDisco.Signature.ToString()] != null)
+                                            if (logicalDisk["DeviceId"].ToString().ToUpper() == VolumeName.ToUpper())
                                                 return new Dictionary<PropietàStiaticheDisco, string>
                                 {
                                     { PropietàStiaticheDisco.Signature,    disk[PropietàStiaticheDisco.Signature.ToString()].ToString()}
@@ -105,18 +105,18 @@ namespace Util_USB_LowLevel
                     {
                         foreach (ManagementObject partition in partitions.Get())
                         {
-                            string associatorsQuery2 = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + partition["deviceId"] + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
-                            using (ManagementObjectSearcher disks2 = new ManagementObjectSearcher(associatorsQuery2))
+                            string logicalDisksQuery = "ASSOCIATORS OF {Win32_DiskPartition.DeviceID='" + partition["deviceId"] + "'} WHERE AssocClass = Win32_LogicalDiskToPartition";
+                            using (ManagementObjectSearcher logicalDisks = new ManagementObjectSearcher(logicalDisksQuery))
                             {
-                                foreach (ManagementObject disk2 in disks2.Get())
+                                foreach (ManagementObject logicalDisk in logicalDisks.Get())
                                 {
                                     try
                                     {
                                         // On a disk with several lettered partitions, only the
                                         // first logical disk enumerated is returned.
-                                        if (disk2["DeviceId"] != null && disk[PropietàStiaticheDisco.Signature.ToString()] != null)
+                                        if (logicalDisk["DeviceId"] != null && disk[PropietàStiaticheDisco.Signature.ToString()] != null)
                                             if (disk[PropietàStiaticheDisco.Signature.ToString()].ToString().ToUpper() == Siganture.ToUpper())
-                                                return disk2["DeviceId"].ToString();
+                                                return logicalDisk["DeviceId"].ToString();
                                     }
                                     catch (Exception)
                                     {
