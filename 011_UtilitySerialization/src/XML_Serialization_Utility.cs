@@ -127,9 +127,9 @@ namespace Utility.Serialization
         {
             // The XML root follows the runtime type of coll; T plays no part in the output.
             XmlSerializer serializer = new XmlSerializer(coll.GetType());
-            using (StreamWriter copper = new StreamWriter(file))
+            using (StreamWriter writer = new StreamWriter(file))
             {
-                serializer.Serialize(copper, coll);
+                serializer.Serialize(writer, coll);
             }
         }
     }
