@@ -59,8 +59,6 @@ namespace QENetUpdate
 		internal static Quaderno quaderno = new Quaderno();
 
 		private Splashscreen splashscreen;
-		private const SecurityProtocolType Tls12 = SecurityProtocolType.Tls12;
-		private const SecurityProtocolType Tls11 = SecurityProtocolType.Tls11;
 		public static StartupEventArgs argomenti;
 
 		private void Application_Startup(object sender, StartupEventArgs e)
@@ -69,7 +67,7 @@ namespace QENetUpdate
 
 			// Replaces the process-wide protocol set used by the connection check and the API
 			// calls.
-			ServicePointManager.SecurityProtocol = Tls12 | Tls11;
+			ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11;
 
 			splashscreen = new Splashscreen();
 			splashscreen.Show();
