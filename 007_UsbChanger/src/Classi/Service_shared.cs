@@ -56,13 +56,13 @@ namespace UsbChanger.Classi
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "\\FozaUSB";
             if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
             string source = "USB_ChangerService.exe";
-            string util = "Util_USB_LowLevel.dll";
-            string util2 = "Utility.Serialization.dll";
+            string lowLevelDll = "Util_USB_LowLevel.dll";
+            string serializationDll = "Utility.Serialization.dll";
             string enviromentpath = AppDomain.CurrentDomain.BaseDirectory;
 
             if (!System.IO.File.Exists(Path.Combine(folder, source))) System.IO.File.Copy(Path.Combine(enviromentpath, source), Path.Combine(folder, source));
-            if (!System.IO.File.Exists(Path.Combine(folder, util))) System.IO.File.Copy(Path.Combine(enviromentpath, util), Path.Combine(folder,util));
-            if (!System.IO.File.Exists(Path.Combine(folder, util2))) System.IO.File.Copy(Path.Combine(enviromentpath, util2), Path.Combine(folder, util2));
+            if (!System.IO.File.Exists(Path.Combine(folder, lowLevelDll))) System.IO.File.Copy(Path.Combine(enviromentpath, lowLevelDll), Path.Combine(folder,lowLevelDll));
+            if (!System.IO.File.Exists(Path.Combine(folder, serializationDll))) System.IO.File.Copy(Path.Combine(enviromentpath, serializationDll), Path.Combine(folder, serializationDll));
 
             Process p = new Process();
             // UseShellExecute must be false to redirect output; the child gets no elevation of its

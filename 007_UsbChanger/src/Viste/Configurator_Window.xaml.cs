@@ -64,7 +64,7 @@ namespace UsbChanger.Viste
             // The signature is read again at save time, but the check and the add and update
             // branches all use the value computed in the constructor, so they agree on the entry.
             Dictionary<Drive_Win32Util.PropietàStiaticheDisco, string> FromWin32= Util_USB_LowLevel.Drive_Win32Util.GetSignatureFromLetter(DiskToConf.Name.Replace("\\", ""));
-            string eas= Util_USB_LowLevel.Drive_Win32Util.GetLetterFromSignature(CalculatedSignature);
+            string currentLetter= Util_USB_LowLevel.Drive_Win32Util.GetLetterFromSignature(CalculatedSignature);
             // A new signature adds a Drive entry, and a known one only has its DesiredLetter
             // updated, so each signature keeps at most one entry.
             if ( Conf.Where(x => x.Signature == CalculatedSignature).Count() == 0)
