@@ -26,7 +26,7 @@ namespace UsbChanger
         public MainWindow()
         {
             InitializeComponent();
-            // Same folder as Configurator_Window.Salva_Click and Service_Shared.Installa_Click.
+            // Same folder as Configurator_Window.Salva_Click and Service_Shared.InstallaServizio.
             string file = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "\\FozaUSB\\Conf.xml";
             if (File.Exists(file)) conf = XML_Serialization_Utility.Deserializza<Drive>(file, conf);
             Aggiorna();
@@ -43,7 +43,7 @@ namespace UsbChanger
         }
         private void Installa_Click(object sender, RoutedEventArgs e)
         {
-            Service_Shared.Installa_Click();
+            Service_Shared.InstallaServizio();
             Aggiorna();
         }
         private void Configura_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -1,6 +1,6 @@
 // Stand-in for the Windows service program USB_ChangerService.exe, which is not among these
 // sources: 007 UsbChanger copies it with Util_USB_LowLevel.dll and Utility.Serialization.dll and
-// registers it with InstallUtil (Service_Shared.Installa_Click). It is only a ServiceBase named
+// registers it with InstallUtil (Service_Shared.InstallaServizio). It is only a ServiceBase named
 // Usb_logic_Service with its installer, so the install job and the state query have a service;
 // it does not apply the letters saved in Conf.xml. Windows services don't run on this machine.
 using System.ComponentModel;

@@ -51,7 +51,7 @@ namespace UsbChanger.Classi
         /// Each file is copied only if absent, so a newer build already in the folder is never
         /// overwritten.
         /// </summary>
-        public static ServiceStatus Installa_Click()
+        public static ServiceStatus InstallaServizio()
         {
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "\\FozaUSB";
             if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);

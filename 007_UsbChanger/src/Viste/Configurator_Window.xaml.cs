@@ -73,7 +73,7 @@ namespace UsbChanger.Viste
             {
                 Conf[Conf.IndexOf(Conf.Where(x => x.Signature == CalculatedSignature).First())].DesiredLetter = SelectedLetter + ":";
             }
-            // This folder is shared with Installa_Click; the service files and Conf.xml sit side
+            // This folder is shared with InstallaServizio; the service files and Conf.xml sit side
             // by side.
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "\\FozaUSB";
             if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
