@@ -66,19 +66,19 @@ namespace GetSignature
                          // Given C:\in\doc.html this gives doc.html and C:\in\, with its trailing
                          // separator kept. Replace removes every occurrence of the name, not only the last one.
                          if (i + 1 == args.Length) { System.Console.WriteLine(ConstData.TagLost); Environment.Exit(1); }
-                         String ss = Path.GetFullPath(args[i + 1]);
-                            String[] dd = ss.Split(Path.DirectorySeparatorChar);
-                            sourceFileName = dd[dd.Length - 1];
-                            sourceFilePath = ss.Replace(sourceFileName, "");
+                         String sourceFullPath = Path.GetFullPath(args[i + 1]);
+                            String[] sourceParts = sourceFullPath.Split(Path.DirectorySeparatorChar);
+                            sourceFileName = sourceParts[sourceParts.Length - 1];
+                            sourceFilePath = sourceFullPath.Replace(sourceFileName, "");
                         break;
 
                    case "-out" :  //Destination file path
                     case "--outputFile":
                             if (i + 1 == args.Length) { System.Console.WriteLine(ConstData.TagLost); Environment.Exit(1); }
-                            String ss2 = Path.GetFullPath(args[i+1]);
-                            String[] dd2 = ss2.Split(Path.DirectorySeparatorChar);
-                            destinationFileName = dd2[dd2.Length-1];
-                            destinationFilePath = ss2.Replace(destinationFileName, "");
+                            String destinationFullPath = Path.GetFullPath(args[i+1]);
+                            String[] destinationParts = destinationFullPath.Split(Path.DirectorySeparatorChar);
+                            destinationFileName = destinationParts[destinationParts.Length-1];
+                            destinationFilePath = destinationFullPath.Replace(destinationFileName, "");
 
                         break;
 
@@ -159,15 +159,15 @@ namespace GetSignature
             if (destinationFilePath == "")
             {
                 destinationFilePath = sourceFilePath;
-                String[] ss3 = (sourceFileName.Contains(".") ? sourceFileName : sourceFileName + ".").Split('.');
-                ss3[ss3.Length - 1] = "pdf";
+                String[] nameParts = (sourceFileName.Contains(".") ? sourceFileName : sourceFileName + ".").Split('.');
+                nameParts[nameParts.Length - 1] = "pdf";
                 destinationFileName = "";
 
-                for (int i = 0; i < ss3.Length - 1; i++)
+                for (int i = 0; i < nameParts.Length - 1; i++)
                 {
-                    destinationFileName = destinationFileName + (i > 0 ? "." : "") + ss3[i];
+                    destinationFileName = destinationFileName + (i > 0 ? "." : "") + nameParts[i];
                 }
-                destinationFileName = destinationFileName + "." + ss3[ss3.Length - 1];
+                destinationFileName = destinationFileName + "." + nameParts[nameParts.Length - 1];
 
             }
 
@@ -261,18 +261,18 @@ namespace GetSignature
                     int vpos = 0;
                     int pag = 1;
 
-                    string[] ss = node.GetAttributeValue("content", "").Split('#');
-                     foreach (String p in ss)
+                    string[] pairs = node.GetAttributeValue("content", "").Split('#');
+                     foreach (String pair in pairs)
                      {
-                         string[] p2 = p.Split(':');
-                         if (p2[0] == "who") { who = p2[1]; }
-                         if (p2[0] == "why") { why = p2[1]; }
-                         if (p2[0] == "what") { what = p2[1]; }
-                         if (p2[0] == "height") { height = int.Parse(p2[1]); }
-                         if (p2[0] == "width") { width = int.Parse(p2[1]); }
-                         if (p2[0] == "hpos") { hpos = int.Parse(p2[1]); }
-                         if (p2[0] == "vpos") { vpos = int.Parse(p2[1]); }
-                         if (p2[0] == "pag") { pag = int.Parse(p2[1]); }
+                         string[] keyValue = pair.Split(':');
+                         if (keyValue[0] == "who") { who = keyValue[1]; }
+                         if (keyValue[0] == "why") { why = keyValue[1]; }
+                         if (keyValue[0] == "what") { what = keyValue[1]; }
+                         if (keyValue[0] == "height") { height = int.Parse(keyValue[1]); }
+                         if (keyValue[0] == "width") { width = int.Parse(keyValue[1]); }
+                         if (keyValue[0] == "hpos") { hpos = int.Parse(keyValue[1]); }
+                         if (keyValue[0] == "vpos") { vpos = int.Parse(keyValue[1]); }
+                         if (keyValue[0] == "pag") { pag = int.Parse(keyValue[1]); }
                      }
 
                      if (pageFormat == ConstData.A5)
