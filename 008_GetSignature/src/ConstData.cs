@@ -78,8 +78,8 @@ namespace GetSignature
         /// Default attribute name and value that mark a signature place, so &lt;div
         /// name="firma"&gt; or &lt;meta name="firma"&gt; is matched unless -tn or -tv is given.
         /// </summary>
-        public const String Type = "name";
-        public const String Signature = "firma";
+        public const String DefaultTagName = "name";
+        public const String DefaultTagValue = "firma";
 
         //page  default
         public const String A3 = "A3";

@@ -43,8 +43,8 @@ namespace GetSignature
             String sourceFileName = ""; //Source file name
             String destinationFilePath = ""; //Destination file path
             String destinationFileName = ""; //Destination file name
-            String tagName = ConstData.Type;
-            String tagValue = ConstData.Signature;
+            String tagName = ConstData.DefaultTagName;
+            String tagValue = ConstData.DefaultTagValue;
             String pageFormat = ConstData.A4;
             String author = "";
             String title = ConstData.DefaultTitle;
