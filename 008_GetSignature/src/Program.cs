@@ -353,7 +353,7 @@ namespace GetSignature
                     tmpImageFilePathList.Add(tmpImageFilePath);
                     // The signature is rendered at the box size as a 32-bit PNG with a transparent
                     // background.
-                    signatureOjb.RenderBitmap(tmpImageFilePath, width, height, "image/png", ConstData.INK_WIDTH, (uint)ConstData.INK_COLOR, 0xFFFFFF, -1, -1, RBFlags.RenderEncodeData | RBFlags.RenderColor32BPP | RBFlags.RenderBackgroundTransparent | RBFlags.RenderOutputFilename);
+                    signatureOjb.RenderBitmap(tmpImageFilePath, width, height, "image/png", ConstData.INK_WIDTH, ConstData.INK_COLOR, 0xFFFFFF, -1, -1, RBFlags.RenderEncodeData | RBFlags.RenderColor32BPP | RBFlags.RenderBackgroundTransparent | RBFlags.RenderOutputFilename);
 
                     System.Console.WriteLine(ConstData.SignatureImmageCreated);
 

@@ -30,9 +30,7 @@ namespace GetSignature
                 
                     System.Console.WriteLine(ConstData.SignatureCaptured);
 
-                    SigObj signatureOjb = (SigObj)sigCtl.Signature;
-
-                    return signatureOjb;
+                    return (SigObj)sigCtl.Signature;
                 }
                 else
                 {
