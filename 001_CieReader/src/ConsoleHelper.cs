@@ -19,7 +19,7 @@ namespace CieReader
             Scrivi(ConsoleColor.Gray, string.Empty);
         }
 
-        public static void WriteStep(string num, string text) { Scrivi(ConsoleColor.Cyan, "[" + num + "] " + text); }
+        public static void WriteStep(string numero, string text) { Scrivi(ConsoleColor.Cyan, "[" + numero + "] " + text); }
 
         public static void WriteComplete(string text) { Scrivi(ConsoleColor.Green, "    ✓ " + text); }
 

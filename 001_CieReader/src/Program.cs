@@ -363,8 +363,8 @@ namespace CieReader
 
         private static SmartCard HandleTS(SmartCard sc)
         {
-            SmartCardClass.SmartCardClass smartCardObj = new SmartCardClass.SmartCardClass();
-            foreach (string dato in smartCardObj.GetDataFromSmartCard())
+            SmartCardClass.SmartCardClass tesseraSanitaria = new SmartCardClass.SmartCardClass();
+            foreach (string dato in tesseraSanitaria.GetDataFromSmartCard())
                 ConsoleHelper.WriteInfo(dato);
             return sc;
         }
