@@ -442,7 +442,7 @@ namespace CieReader.SmartCardEvents
             {
                 // A null or empty OutputFolder makes Path.Combine produce a relative path or
                 // throw; either way the catch only logs it.
-                string logPath = Path.Combine(Program.OutputFolder, "CieReader.log");
+                string logPath = Path.Combine(Program.OutputFolder, Program.logName);
                 // Il log viene riscritto per intero per aggiornare la prima riga:
                 // va usata la stessa codifica di append (CP-1252), altrimenti le
                 // scritture successive e la rilettura concatenerebbero codifiche

@@ -13,7 +13,7 @@ namespace CieReader.SmartCardEvents
             Diagnostica.Scrivi("Carta rimossa dal lettore: " + reader);
             try
             {
-                string logPath = Path.Combine(Program.OutputFolder, "CieReader.log");
+                string logPath = Path.Combine(Program.OutputFolder, Program.logName);
                 // Append mode with CP-1252 keeps this entry in the same encoding that
                 // UpdateLogHeader reads back. Write is used with no line ending, so the next text
                 // continues on the same line.
