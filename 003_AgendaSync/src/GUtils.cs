@@ -159,7 +159,7 @@ namespace AgendaSync
             string lastCode = "";
             bool esito = false;
             string codiceUnivoco = "";
-            int s = 1;
+            int tentativi = 1;
             try
             {
                 using (var connUser = new OdbcConnection(GetConnectionString(percorsoQuaderno + "USER", true, true, false)))
@@ -199,7 +199,7 @@ namespace AgendaSync
                         }
                         else
                         {
-                            s++;
+                            tentativi++;
                             codiceUnivoco = GetNextDBCode(codiceUnivoco, true);
                         }
                     }
@@ -529,7 +529,7 @@ namespace AgendaSync
         /// </summary>
         internal static bool DataTableIntoDBF(string percorso, string fileName, DataTable dataTable)
         {
-            bool outputAsExcelFile = false;
+            bool creato = false;
             try
             {
                 List<string> headerNames = new List<string>();
@@ -541,7 +541,7 @@ namespace AgendaSync
                 string strCreate = "create table " + fileName + " (";
                 foreach (DataColumn column in dataTable.Columns)
                 {
-                    string addSpecialChar = column.ColumnName;
+                    string nomeColonna = column.ColumnName;
                     string type = column.DataType.ToString();
                     // String maps to varchar(100) and Boolean to varchar(10). Any other unlisted
                     // .NET type keeps its full type name in the DDL, the create fails, and the
@@ -564,8 +564,8 @@ namespace AgendaSync
                             type = "TimeStamp";
                             break;
                     }
-                    strCreate = strCreate + "[" + addSpecialChar + "] " + type + ",";
-                    headerNames.Add(addSpecialChar);
+                    strCreate = strCreate + "[" + nomeColonna + "] " + type + ",";
+                    headerNames.Add(nomeColonna);
                 }
                 // Drops the trailing comma. With no columns this cuts the opening parenthesis
                 // instead, giving "create table name )".
@@ -582,13 +582,13 @@ namespace AgendaSync
                 }
                 // Reached only after the table was created; every failure path throws, so the
                 // method never returns false.
-                outputAsExcelFile = true;
+                creato = true;
             }
             catch (Exception e)
             {
                 throw new Exception("Errore creazione tabella dbf!" + Environment.NewLine + e.Message);
             }
-            return outputAsExcelFile;
+            return creato;
         }
 
 
@@ -901,7 +901,7 @@ namespace AgendaSync
         /// </summary>
         internal static void RecuperoConfig(DataSetConfig dataSetConfig1, DataSetConfigLocale dataSetConfigLocale, DataSetConfigQuaderno dataSetConfigQuaderno1)
         {
-            DateTime Now = DateTime.Now;
+            DateTime adesso = DateTime.Now;
             try
             {
                 if (File.Exists(Program.pathServer + @"CONFIG\PALM_VE3.PIX")
@@ -979,7 +979,7 @@ namespace AgendaSync
                                     }
                                     else
                                     {
-                                        row.ultimosync = Now;
+                                        row.ultimosync = adesso;
                                     }
                                 }
                                 // A row is added only at the thirtieth line of its block, so a
@@ -1118,13 +1118,13 @@ namespace AgendaSync
         /// </summary>
         internal static void RecuperoStorico(DataSetConfig dataSetConfig1 = null, DataSetConfigLocale dataSetConfigLocale = null, bool storico = false)
         {
-            string ps = Path.Combine(Program.pathLocale, "CONFIG");
-            string st = Path.Combine(ps, "STARTUP.PIX");
-            Program.logger.Debug("Avvio procedura calcolo storico: " + st);
-            if (File.Exists(st))
+            string cartellaConfig = Path.Combine(Program.pathLocale, "CONFIG");
+            string fileStartup = Path.Combine(cartellaConfig, "STARTUP.PIX");
+            Program.logger.Debug("Avvio procedura calcolo storico: " + fileStartup);
+            if (File.Exists(fileStartup))
             {
                 Program.logger.Debug("Startup trovato!");
-                string[] rStartup = File.ReadAllLines(st);
+                string[] rStartup = File.ReadAllLines(fileStartup);
                 /* la posizione nei file di startup è 
                  * array[9] = unità di disco
                  * array[10] = percorso file
@@ -1629,9 +1629,9 @@ namespace AgendaSync
         /// </summary>
         internal static bool ContainsMarkup(string input)
         {
-            foreach (var kvp in GUtils.unicodeMap)
+            foreach (var coppia in GUtils.unicodeMap)
             {
-                if (input.Contains(kvp[1]))
+                if (input.Contains(coppia[1]))
                 {
                     return true;
                 }
@@ -1640,9 +1640,9 @@ namespace AgendaSync
         }
         internal static bool ContainsEmoji(string input)
         {
-            foreach (var kvp in GUtils.unicodeMap)
+            foreach (var coppia in GUtils.unicodeMap)
             {
-                if (input.Contains(kvp[0]))
+                if (input.Contains(coppia[0]))
                 {
                     return true;
                 }
@@ -1739,17 +1739,17 @@ namespace AgendaSync
 
         internal static string EncodeEmoji(string input)
         {
-            foreach (var kvp in GUtils.unicodeMap)
+            foreach (var coppia in GUtils.unicodeMap)
             {
-                input = input.Replace(kvp[0], kvp[1]);
+                input = input.Replace(coppia[0], coppia[1]);
             }
             return input;
         }
         internal static string DecodeEmoji(string input)
         {
-            foreach (var kvp in GUtils.unicodeMap)
+            foreach (var coppia in GUtils.unicodeMap)
             {
-                input = input.Replace(kvp[1], kvp[0]);
+                input = input.Replace(coppia[1], coppia[0]);
             }
 
             return input;
@@ -1808,26 +1808,26 @@ namespace AgendaSync
         {
             try
             {
-                string[] arr;
+                string[] fileDaCopiare;
                 if (Program.config.dbsqlite)
                 {
-                    arr = new string[]{ percorso+ @"\appucale.db" } ;
+                    fileDaCopiare = new string[]{ percorso+ @"\appucale.db" } ;
                 }
                 else
                 {
-                    arr = new string[] { percorso + @"\appucale.dbf",
+                    fileDaCopiare = new string[] { percorso + @"\appucale.dbf",
                                 percorso + @"\appucale.fpt"} ;
 
                 }
-                foreach (var nomef in arr)
+                foreach (var nomef in fileDaCopiare)
                 {
                     FileInfo info = new FileInfo(nomef);
                     // Empty files are never copied, so an emptied table does not overwrite a good
                     // backup.
                     if (info.Length > 0)
                     {
-                        FileInfo infoMezzogiorno = new FileInfo(nomef + ".mattina.bck");
-                        if (!infoMezzogiorno.Exists)
+                        FileInfo infoMattina = new FileInfo(nomef + ".mattina.bck");
+                        if (!infoMattina.Exists)
                         {
                             File.Copy(nomef, nomef + ".mattina.bck", true);
                         }
@@ -1837,7 +1837,7 @@ namespace AgendaSync
                             // compares the day the copied data was last written, not the day the
                             // copy was made, and the morning copy is refreshed while its data is
                             // from an earlier day.
-                            if (DateTime.Now.DayOfYear != infoMezzogiorno.LastWriteTime.DayOfYear)
+                            if (DateTime.Now.DayOfYear != infoMattina.LastWriteTime.DayOfYear)
                             {
                                 File.Copy(nomef, nomef + ".mattina.bck", true);
                             }
@@ -1862,7 +1862,7 @@ namespace AgendaSync
         {
             int righeMattina = 0;
             int righeUltimo = 0;
-            string appuDBF = percorso + @"USER\appucale.db";
+            string appuSqlite = percorso + @"USER\appucale.db";
             string appudbf = percorso + @"USER\appucale.dbf";
             string appufpt = percorso + @"USER\appucale.fpt";
             // Backups are copied into TEMP under table-like names because the driver opens a table
@@ -1881,13 +1881,13 @@ namespace AgendaSync
                 Directory.CreateDirectory(percorso + @"TEMP");
                 if (Program.config.dbsqlite)
                 {
-                    if (new FileInfo(appuDBF + ".mattina.bck").Exists)
+                    if (new FileInfo(appuSqlite + ".mattina.bck").Exists)
                     {
-                        File.Copy(appuDBF + ".mattina.bck", dbfAndFpt[4], true);
+                        File.Copy(appuSqlite + ".mattina.bck", dbfAndFpt[4], true);
                     }
-                    if (new FileInfo(appuDBF + ".ultimo.bck").Exists)
+                    if (new FileInfo(appuSqlite + ".ultimo.bck").Exists)
                     {
-                        File.Copy(appuDBF + ".ultimo.bck", dbfAndFpt[5], true);
+                        File.Copy(appuSqlite + ".ultimo.bck", dbfAndFpt[5], true);
                     }
                     // Row counts decide which backup is restored; a missing backup is not copied
                     // into TEMP.
@@ -1896,12 +1896,12 @@ namespace AgendaSync
                     //ripristina dal db più grande
                     if (righeUltimo >= righeMattina && righeUltimo > 0)
                     {
-                        File.Copy(dbfAndFpt[5], appuDBF, true);
+                        File.Copy(dbfAndFpt[5], appuSqlite, true);
                         File.Delete(dbfAndFpt[5]);
                     }
                     else if (righeMattina > righeUltimo && righeMattina > 0)
                     {
-                        File.Copy(dbfAndFpt[4], appuDBF, true);
+                        File.Copy(dbfAndFpt[4], appuSqlite, true);
                         File.Delete(dbfAndFpt[4]);
                     }
                     else
@@ -2055,7 +2055,7 @@ namespace AgendaSync
         /// so the connection passed in is not used. Rows are filled into dataSetDati.prevent, which
         /// changes the caller's dataset too.
         /// </summary>
-        internal static string[] GetPreventByApXxcode(DataSetDatiTableAdapters.preventTableAdapter  odbcDataAdapter , DataSetDati dataSetDati, OdbcConnection odbcConnectionDati, string connString, string db_xxcode, bool includiCancellati = false)
+        internal static string[] GetPreventByApXxcode(DataSetDatiTableAdapters.preventTableAdapter  preventTableAdapter , DataSetDati dataSetDati, OdbcConnection odbcConnectionDati, string connString, string db_xxcode, bool includiCancellati = false)
         {
             Program.logger.Debug("cerco prestazioni legate all'appuntamento: " + db_xxcode);
             string[] result = null;
@@ -2068,8 +2068,8 @@ namespace AgendaSync
                     {
                         new OdbcCommand("Set Deleted Off;", odbcConnectionDati).ExecuteNonQuery();
                     }
-                    odbcDataAdapter.Connection = odbcConnectionDati;
-                    odbcDataAdapter.FillByApXxcod(dataSetDati.prevent, db_xxcode);
+                    preventTableAdapter.Connection = odbcConnectionDati;
+                    preventTableAdapter.FillByApXxcod(dataSetDati.prevent, db_xxcode);
                     if(dataSetDati.prevent.Count > 0)
                     {
                         result = dataSetDati.prevent.AsEnumerable().Select(row => row["db_proncod"]?.ToString()).ToArray();
@@ -2116,9 +2116,9 @@ namespace AgendaSync
                 }
                 foreach (var eGiorno in eccezioniGiorno.ToList())
                 {
-                    DateTime dt = ConvertiDataQuadernoToDateTime(eGiorno.db_apdata, eGiorno.db_aporein);
-                    DateTime t = ConvertiDataQuadernoToDateTime(eGiorno.db_apdata, eGiorno.db_aporeou);
-                    if (dt <= appInizio && appInizio <= t)
+                    DateTime inizioEccezione = ConvertiDataQuadernoToDateTime(eGiorno.db_apdata, eGiorno.db_aporein);
+                    DateTime fineEccezione = ConvertiDataQuadernoToDateTime(eGiorno.db_apdata, eGiorno.db_aporeou);
+                    if (inizioEccezione <= appInizio && appInizio <= fineEccezione)
                     {
                         // Room numbers must fit a byte.
                         result = (byte)eGiorno.db_apstudi;
@@ -2236,9 +2236,9 @@ namespace AgendaSync
             bool studioNonAssociato = true;
             foreach (DataSetUser.appantaRow e in eccezioniGiorno.Where(x => x.db_apstudi == iStudio).ToList())
             {
-                DateTime dt = ConvertiDataQuadernoToDateTime(e.db_apdata, e.db_aporein);
-                DateTime t = ConvertiDataQuadernoToDateTime(e.db_apdata, e.db_aporeou);
-                if (dt <= inizioApp && inizioApp <= t)
+                DateTime inizioEccezione = ConvertiDataQuadernoToDateTime(e.db_apdata, e.db_aporein);
+                DateTime fineEccezione = ConvertiDataQuadernoToDateTime(e.db_apdata, e.db_aporeou);
+                if (inizioEccezione <= inizioApp && inizioApp <= fineEccezione)
                 {
                     studioNonAssociato = false;
                 }
