@@ -99,7 +99,7 @@ namespace AgendaSync
             {
                 // record / Math.Pow is a double division, so Floor takes the digit at position i;
                 // the remainder on the next line then drops it.
-                stringa += caratteri[(Int32)Math.Floor((double)(record / Math.Pow(caratteri.Length, i)))].ToString();
+                stringa += caratteri[(Int32)Math.Floor(record / Math.Pow(caratteri.Length, i))].ToString();
                 record = (Int32)(record % Math.Pow(caratteri.Length, i));
             }
             return stringa;
@@ -116,7 +116,7 @@ namespace AgendaSync
             int offset = (isXxcode) ? 8 : 5 ;
             for (int i = offset; i >= 0; i--)
             {
-                stringa += caratteri[(Int32)Math.Floor((double)(record / Math.Pow(caratteri.Length, i)))].ToString();
+                stringa += caratteri[(Int32)Math.Floor(record / Math.Pow(caratteri.Length, i))].ToString();
                 record = (Int32)(record % Math.Pow(caratteri.Length, i));
             }
             return stringa;
@@ -868,8 +868,7 @@ namespace AgendaSync
         /// </summary>
         private static string ReplaceEscape(string str)
         {
-            str = str.Replace("'", "''");
-            return str;
+            return str.Replace("'", "''");
 
         }
         /// <summary>

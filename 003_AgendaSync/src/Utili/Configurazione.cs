@@ -177,7 +177,7 @@ namespace AgendaSync.Utili
                                 // Six non-blank lines per doctor, one per weekday, but i also
                                 // counts blank lines, so a blank line shifts the grouping. Line 7
                                 // (i=6) belongs to Medici[1].
-                                tempNum = (int)(i / 6);
+                                tempNum = i / 6;
                                 // Reading stops at the first group with no matching doctor.
                                 if (Medici.Count <= tempNum)
                                 {
@@ -209,7 +209,7 @@ namespace AgendaSync.Utili
                             if (!string.IsNullOrWhiteSpace(line))
                             {
                                 // Array indicizzato da 0 a 49 quindi non devo fare la conversione...
-                                tempNum = (int)(i / 6);
+                                tempNum = i / 6;
                                 // i % 6 + 1 maps the six lines to Monday..Saturday; Sunday is
                                 // never set.
                                 DayOfWeek settimana = (DayOfWeek)(Convert.ToByte(i % 6) + 1);
@@ -263,7 +263,6 @@ namespace AgendaSync.Utili
                         }
 
                         // Setto i dati di default
-                        i = 1;
                         i = 1;
                         while (i <= numMaxStudi)
                         {
