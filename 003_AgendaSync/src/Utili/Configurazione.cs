@@ -630,17 +630,17 @@ namespace AgendaSync.Utili
                     if ((this.DataSetConfig.Impostazioni.First().IsstoricoNull() == false && this.DataSetConfig.Impostazioni.First().storico == true) || (this.DataSetConfig.Impostazioni.First().IsstoricoNull() == true && File.Exists(Program.pathServer + @"CONFIG\PALM_PE3.PIX")))
                     {
                         // Se il percorso salvato in precedenza è diverso da quello corrente salvalo 
-                        string percorsoconfronta1 = this.DataSetConfigLocale.Configurazioni.First().PercorsoServer.Trim().ToLower();
+                        string percorsoPrima = this.DataSetConfigLocale.Configurazioni.First().PercorsoServer.Trim().ToLower();
                         // The flag is captured before RecuperoStorico so a change it makes can be
                         // detected afterwards and trigger a save; a file without it gives null,
                         // which any value set by RecuperoStorico differs from.
-                        bool? percorsoconfronta2 = this.DataSetConfig.Impostazioni.First().IsstoricoNull() ? (bool?)null : this.DataSetConfig.Impostazioni.First().storico;
+                        bool? storicoPrima = this.DataSetConfig.Impostazioni.First().IsstoricoNull() ? (bool?)null : this.DataSetConfig.Impostazioni.First().storico;
 
                         try
                         {
                             GUtils.RecuperoStorico(this.DataSetConfig, this.DataSetConfigLocale, true);
                             // Se lo storico è cambiato salvo la configurazione
-                            if (percorsoconfronta2 != this.DataSetConfig.Impostazioni.First().storico)
+                            if (storicoPrima != this.DataSetConfig.Impostazioni.First().storico)
                             {
                                 salva = true;
                             }
@@ -662,8 +662,8 @@ namespace AgendaSync.Utili
 
                         // The server path is compared before and after recovery; the local file is
                         // rewritten only if RecuperoStorico changed it.
-                        string percorsoconfronta3 = this.DataSetConfigLocale.Configurazioni.First().PercorsoServer.Trim().ToLower();
-                        if (percorsoconfronta1 != percorsoconfronta3)
+                        string percorsoDopo = this.DataSetConfigLocale.Configurazioni.First().PercorsoServer.Trim().ToLower();
+                        if (percorsoPrima != percorsoDopo)
                         {
                             this.DataSetConfigLocale.WriteXml(Program.fileConfigLocal);
                         }
