@@ -59,10 +59,10 @@ namespace AgendaSync
             this.cmbGruppi = new System.Windows.Forms.ComboBox();
             this.bindingSourceGruppi = new System.Windows.Forms.BindingSource(this.components);
             this.label8 = new System.Windows.Forms.Label();
-            this.checkBox4 = new System.Windows.Forms.CheckBox();
-            this.checkBox3 = new System.Windows.Forms.CheckBox();
+            this.chkEspFornitori = new System.Windows.Forms.CheckBox();
+            this.chkEspRubrica = new System.Windows.Forms.CheckBox();
             this.label7 = new System.Windows.Forms.Label();
-            this.checkBox2 = new System.Windows.Forms.CheckBox();
+            this.chkEspPazienti = new System.Windows.Forms.CheckBox();
             this.BtnSalva = new System.Windows.Forms.Button();
             this.BtnDefault = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.utentiBindingSource)).BeginInit();
@@ -531,7 +531,7 @@ namespace AgendaSync
             this.chkEsporta.TabIndex = 19;
             this.chkEsporta.Text = "Abilita";
             this.chkEsporta.UseVisualStyleBackColor = true;
-            this.chkEsporta.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkEsporta.CheckedChanged += new System.EventHandler(this.chkEsporta_CheckedChanged);
             // 
             // panel4
             // 
@@ -539,11 +539,11 @@ namespace AgendaSync
             this.panel4.Controls.Add(this.cmbGruppi);
             this.panel4.Controls.Add(this.label8);
             this.panel4.Controls.Add(this.BtCancellaGruppo);
-            this.panel4.Controls.Add(this.checkBox4);
-            this.panel4.Controls.Add(this.checkBox3);
+            this.panel4.Controls.Add(this.chkEspFornitori);
+            this.panel4.Controls.Add(this.chkEspRubrica);
             this.panel4.Controls.Add(this.BtAggiornaGruppi);
             this.panel4.Controls.Add(this.label7);
-            this.panel4.Controls.Add(this.checkBox2);
+            this.panel4.Controls.Add(this.chkEspPazienti);
             this.panel4.Controls.Add(this.BtNuovoGruppo);
             this.panel4.Location = new System.Drawing.Point(12, 435);
             this.panel4.Name = "panel4";
@@ -584,29 +584,29 @@ namespace AgendaSync
             this.label8.TabIndex = 23;
             this.label8.Text = "Etichette Gruppi";
             // 
-            // checkBox4
+            // chkEspFornitori
             // 
-            this.checkBox4.AutoSize = true;
-            this.checkBox4.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "espfornitori", true));
-            this.checkBox4.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.checkBox4.Location = new System.Drawing.Point(266, 67);
-            this.checkBox4.Name = "checkBox4";
-            this.checkBox4.Size = new System.Drawing.Size(71, 19);
-            this.checkBox4.TabIndex = 22;
-            this.checkBox4.Text = "Fornitori";
-            this.checkBox4.UseVisualStyleBackColor = true;
+            this.chkEspFornitori.AutoSize = true;
+            this.chkEspFornitori.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "espfornitori", true));
+            this.chkEspFornitori.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.chkEspFornitori.Location = new System.Drawing.Point(266, 67);
+            this.chkEspFornitori.Name = "chkEspFornitori";
+            this.chkEspFornitori.Size = new System.Drawing.Size(71, 19);
+            this.chkEspFornitori.TabIndex = 22;
+            this.chkEspFornitori.Text = "Fornitori";
+            this.chkEspFornitori.UseVisualStyleBackColor = true;
             // 
-            // checkBox3
+            // chkEspRubrica
             // 
-            this.checkBox3.AutoSize = true;
-            this.checkBox3.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "esprubrica", true));
-            this.checkBox3.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.checkBox3.Location = new System.Drawing.Point(191, 67);
-            this.checkBox3.Name = "checkBox3";
-            this.checkBox3.Size = new System.Drawing.Size(69, 19);
-            this.checkBox3.TabIndex = 21;
-            this.checkBox3.Text = "Rubrica";
-            this.checkBox3.UseVisualStyleBackColor = true;
+            this.chkEspRubrica.AutoSize = true;
+            this.chkEspRubrica.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "esprubrica", true));
+            this.chkEspRubrica.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.chkEspRubrica.Location = new System.Drawing.Point(191, 67);
+            this.chkEspRubrica.Name = "chkEspRubrica";
+            this.chkEspRubrica.Size = new System.Drawing.Size(69, 19);
+            this.chkEspRubrica.TabIndex = 21;
+            this.chkEspRubrica.Text = "Rubrica";
+            this.chkEspRubrica.UseVisualStyleBackColor = true;
             // 
             // label7
             // 
@@ -619,17 +619,17 @@ namespace AgendaSync
             this.label7.TabIndex = 20;
             this.label7.Text = "Esporti contatti";
             // 
-            // checkBox2
+            // chkEspPazienti
             // 
-            this.checkBox2.AutoSize = true;
-            this.checkBox2.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "esppazienti", true));
-            this.checkBox2.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.checkBox2.Location = new System.Drawing.Point(116, 67);
-            this.checkBox2.Name = "checkBox2";
-            this.checkBox2.Size = new System.Drawing.Size(69, 19);
-            this.checkBox2.TabIndex = 19;
-            this.checkBox2.Text = "Pazienti";
-            this.checkBox2.UseVisualStyleBackColor = true;
+            this.chkEspPazienti.AutoSize = true;
+            this.chkEspPazienti.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.utentiBindingSource, "esppazienti", true));
+            this.chkEspPazienti.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.chkEspPazienti.Location = new System.Drawing.Point(116, 67);
+            this.chkEspPazienti.Name = "chkEspPazienti";
+            this.chkEspPazienti.Size = new System.Drawing.Size(69, 19);
+            this.chkEspPazienti.TabIndex = 19;
+            this.chkEspPazienti.Text = "Pazienti";
+            this.chkEspPazienti.UseVisualStyleBackColor = true;
             // 
             // BtnSalva
             // 
@@ -736,10 +736,10 @@ namespace AgendaSync
         private System.Windows.Forms.Label label6;
         private System.Windows.Forms.Panel panel4;
         private System.Windows.Forms.CheckBox chkEsporta;
-        private System.Windows.Forms.CheckBox checkBox4;
-        private System.Windows.Forms.CheckBox checkBox3;
+        private System.Windows.Forms.CheckBox chkEspFornitori;
+        private System.Windows.Forms.CheckBox chkEspRubrica;
         private System.Windows.Forms.Label label7;
-        private System.Windows.Forms.CheckBox checkBox2;
+        private System.Windows.Forms.CheckBox chkEspPazienti;
         private System.Windows.Forms.BindingSource bindingSourceGruppi;
         private System.Windows.Forms.ComboBox cmbGruppi;
         private System.Windows.Forms.Label label8;

@@ -341,11 +341,11 @@ namespace AgendaSync
                     var service = Utili.Google.GetPeopleService(txtGmail.Text.Trim());
                     if (service != null)
                     {
-                        var glist = service.ContactGroups.List().Execute();
+                        var elencoGruppi = service.ContactGroups.List().Execute();
 
-                        if ((glist.ContactGroups != null) && (glist.ContactGroups.Count > 0))
+                        if ((elencoGruppi.ContactGroups != null) && (elencoGruppi.ContactGroups.Count > 0))
                         {
-                            foreach (ContactGroup item in glist.ContactGroups)
+                            foreach (ContactGroup item in elencoGruppi.ContactGroups)
                             {
                                 if (!string.IsNullOrEmpty(item.Name))
                                 {
@@ -499,7 +499,7 @@ namespace AgendaSync
             }
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkEsporta_CheckedChanged(object sender, EventArgs e)
         {
             if (chkEsporta.Checked)
             {
