@@ -20,14 +20,14 @@ namespace AgendaSync
         /// Hide-delay countdown: timerHide does nothing for its first ticks (100, plus the 300 of
         /// the pause once the box has risen), about a second per 100 at the 10 ms interval.
         /// </summary>
-        int y = 100;
+        int hideDelay = 100;
 
         private System.ComponentModel.IContainer components;
         private Panel leftBorder;
         private PictureBox picIcon;
         private Label lblTipo;
         private Label lblMessaggio;
-        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Timer timerShow;
         private System.Windows.Forms.Timer timerHide;
 
         public AlertBox(string msg, TipoAlert tipo = TipoAlert.SUCCESS)
@@ -67,7 +67,7 @@ namespace AgendaSync
             this.Position();
         }
 
-        void timer1_Tick(object sender, EventArgs e)
+        void timerShow_Tick(object sender, EventArgs e)
         {
             boxY -= 10;
             this.Location = new System.Drawing.Point(boxX, boxY);
@@ -75,19 +75,19 @@ namespace AgendaSync
             // takes 8 ticks and ends 10 px above the bottom.
             if (boxY <= (screenH - this.Height) - 5)
             {
-                timer1.Stop();
+                timerShow.Stop();
                 // Holds the box still for about 3 s more (300 idle ticks of timerHide) before hiding
                 // begins, while the UI thread goes on painting and taking input.
-                y += 300;
+                hideDelay += 300;
                 timerHide.Start();
             }
         }
 
         private void timerHide_Tick(object sender, EventArgs e)
         {
-            y -= 1;  //slow down the movement a little  
+            hideDelay -= 1;  //slow down the movement a little  
 
-            if (y <= 0)
+            if (hideDelay <= 0)
             {
                 boxY += 1;
                 // Combined with the line above, each tick moves the box down 11 px.
@@ -95,7 +95,7 @@ namespace AgendaSync
                 if (boxY > screenH)   // if window completely below bottm of screen  
                 {
                     timerHide.Stop();
-                    y = 100;
+                    hideDelay = 100;
                     this.Close();
                 }
             }
@@ -130,7 +130,7 @@ namespace AgendaSync
             this.picIcon = new PictureBox();
             this.lblTipo = new Label();
             this.lblMessaggio = new Label();
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.timerShow = new System.Windows.Forms.Timer(this.components);
             this.timerHide = new System.Windows.Forms.Timer(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.picIcon)).BeginInit();
             this.SuspendLayout();
@@ -173,11 +173,11 @@ namespace AgendaSync
             this.lblMessaggio.TabIndex = 4;
             this.lblMessaggio.Text = "Message";
             // 
-            // timer1
+            // timerShow
             // 
-            this.timer1.Enabled = true;
-            this.timer1.Interval = 10;
-            this.timer1.Tick += new EventHandler(this.timer1_Tick);
+            this.timerShow.Enabled = true;
+            this.timerShow.Interval = 10;
+            this.timerShow.Tick += new EventHandler(this.timerShow_Tick);
             // 
             // timerHide
             // 
