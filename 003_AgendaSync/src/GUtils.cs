@@ -172,9 +172,9 @@ namespace AgendaSync
                     sql = cmdu.CommandText;
                     cmdu.ExecuteNonQuery();
                     // Calcolo codice univoco
-                    var cu = new OdbcCommand(string.Format("SELECT MIN({1}) FROM {0} WHERE LEN(ALLTRIM({1}))=={2} AND NOT EMPTY(ALLTRIM({1})) ; ", "appunta", "db_xxcode", 9), connUser);
-                    sql = cu.CommandText;
-                    object ris = cu.ExecuteScalar();
+                    var cmdMinimo = new OdbcCommand(string.Format("SELECT MIN({1}) FROM {0} WHERE LEN(ALLTRIM({1}))=={2} AND NOT EMPTY(ALLTRIM({1})) ; ", "appunta", "db_xxcode", 9), connUser);
+                    sql = cmdMinimo.CommandText;
+                    object ris = cmdMinimo.ExecuteScalar();
                     // MIN over no nine-character code gives a database null: the first code is used.
                     if (ris != null && ris != DBNull.Value)
                     {
@@ -188,11 +188,11 @@ namespace AgendaSync
                     // At most ten candidates, each one above the last, are tried before giving up.
                     for (int i = 0; i < 10; i++)
                     {
-                        var cuid = new OdbcCommand(string.Format("SELECT COUNT(*) FROM {0} WHERE {1} = '{2}'; ", "appunta", "db_xxcode", codiceUnivoco), connUser);
-                        sql = cuid.CommandText;
-                        object cuidr = cuid.ExecuteScalar();
+                        var cmdConta = new OdbcCommand(string.Format("SELECT COUNT(*) FROM {0} WHERE {1} = '{2}'; ", "appunta", "db_xxcode", codiceUnivoco), connUser);
+                        sql = cmdConta.CommandText;
+                        object conteggio = cmdConta.ExecuteScalar();
                         // The unboxing cast requires the driver to return COUNT(*) as a decimal.
-                        if (cuidr != null && (decimal)cuidr == 0)
+                        if (conteggio != null && (decimal)conteggio == 0)
                         {
                             esito = true;
                             break;
@@ -1258,43 +1258,43 @@ namespace AgendaSync
             try
             {
                 int nomeIndex;
-                int insertSpaces;
+                int spaziIniziali;
                 int spaceIndex;
 
                 string eval = nominativo.Trim() + " ";
 
                 // eval is trimmed but nominativo is not, so the count of leading spaces shifts
                 // positions found in eval back onto nominativo.
-                insertSpaces = nominativo.Length - nominativo.TrimStart(' ').Length;
+                spaziIniziali = nominativo.Length - nominativo.TrimStart(' ').Length;
 
                 // Regex counts non-overlapping matches, so three spaces in a row count once here.
-                int counterdue = Regex.Matches(eval.Trim(), @"  ").Count;
-                int countersingle = Regex.Matches(eval.Trim(), @" ").Count;
+                int doppiSpazi = Regex.Matches(eval.Trim(), @"  ").Count;
+                int spazi = Regex.Matches(eval.Trim(), @" ").Count;
                 spaceIndex = eval.IndexOf(" ");
                 nomeIndex = eval.IndexOf(" ");
 
                 // With more than two single spaces (four or more words), the split moves one
                 // character past the first space. Trim removes that space again, so the first word
                 // still goes to element 1.
-                if (countersingle > 2 && spaceIndex >= 0)
+                if (spazi > 2 && spaceIndex >= 0)
                 {
                     if (eval.Substring(spaceIndex).Trim().IndexOf(" ") >= 0 || eval.Substring(0, spaceIndex).Trim().IndexOf(" ") >= 0)
                     {
-                        nomeIndex = spaceIndex + 1 + insertSpaces;
+                        nomeIndex = spaceIndex + 1 + spaziIniziali;
                     }
                     else
                     {
-                        nomeIndex = insertSpaces + nomeIndex;
+                        nomeIndex = spaziIniziali + nomeIndex;
                     }
                 }
                 else
                 {
-                    nomeIndex = insertSpaces + nomeIndex;
+                    nomeIndex = spaziIniziali + nomeIndex;
                 }
 
                 cogNom[1] = nominativo.Substring(0, nomeIndex).Trim();
                 cogNom[0] = nominativo.Substring(nomeIndex).Trim();
-                if (counterdue >= 2 || (spaceIndex < 0 && (cogNom[1].Trim().IndexOf(" ") >= 0 || cogNom[0].Trim().IndexOf(" ") >= 0)))
+                if (doppiSpazi >= 2 || (spaceIndex < 0 && (cogNom[1].Trim().IndexOf(" ") >= 0 || cogNom[0].Trim().IndexOf(" ") >= 0)))
                 {
                     cogNom[1] = nominativo;
                     cogNom[0] = " ";
