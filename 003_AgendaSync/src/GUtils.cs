@@ -725,7 +725,7 @@ namespace AgendaSync
                 Dictionary<int, Modelli.AppuntaDaSanificare> dic = new Dictionary<int, Modelli.AppuntaDaSanificare>();
                 int id;
                 bool daUpdare = false;
-                Modelli.AppuntaDaSanificare tmp;
+                Modelli.AppuntaDaSanificare campi;
                 // The reader is drained into dic before any update runs. Record numbers are
                 // unique, so Add never meets a duplicate key.
                 using (var reader = selectCmd.ExecuteReader())
@@ -733,18 +733,18 @@ namespace AgendaSync
                     while (reader.Read())
                     {
                         daUpdare = false;
-                        tmp = new Modelli.AppuntaDaSanificare();
+                        campi = new Modelli.AppuntaDaSanificare();
                         id = reader.GetInt32(0);
-                        if (CheckNullValues(reader, "db_xxcode", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_appacod", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_apdescr", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_note", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_guardia", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_apopzio", tmp)) daUpdare = true;
-                        if (CheckNullValues(reader, "db_applcod", tmp)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_xxcode", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_appacod", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_apdescr", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_note", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_guardia", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_apopzio", campi)) daUpdare = true;
+                        if (CheckNullValues(reader, "db_applcod", campi)) daUpdare = true;
                         if (daUpdare)
                         {
-                            dic.Add(id, tmp);
+                            dic.Add(id, campi);
                         }
                     }
                 }
