@@ -1,1037 +1,681 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Forms;
+using System.Security.Principal;
+using System.Windows.Threading;
+using System.Windows.Interop;
+using AxAcroPDFLib;
 
 namespace QEFirma
 {
-    #region funzioni comuni
-
     /// <summary>
-    /// Helpers for Wacom STU signature pads. Failures are written to App.fileLog and never thrown
-    /// to the caller.
+    /// Interaction logic for App.xaml
     /// </summary>
-    internal static class STUUtils
+    public partial class App : System.Windows.Application
     {
-        #region funzioni comuni
-
+        #region costanti e variabili
+        public static String[] args;
+        public static string fileLog = "log.pix";
+        public static string outputpdf;
+        public static string fileConfig = "config.xml";
+        public static string fileDispositivo = "disposit.pix";
+        public static string fileHtml = "preview_firma.html";
+        public static Boolean isHtml = false;
+        internal const string infoCaption = "Quaderno Elettronico Firma";
+        internal const string errCaption = "Quaderno Elettronico Firma Errore!";
+        public static string password;
+        public static Boolean isSviluppo = false;
+        public static Boolean horiz = false;
+        public static Boolean A5 = false;
+        public static Boolean FEA = false;
+        public static Boolean FirmaOnline = false;
+        public static Boolean FirmaTimbro = false;
+        public static Boolean stepover = false;
+        public static string concate = "";
+        public static string firmabase64 = "";
+        internal static string currDir, currExe, pathConfig, tempFolder, configFolder;
+        internal static Parametri parametri;
+        internal static Config config;
+        internal static Boolean libNuove;
+        internal static Boolean isLandscape;
         /// <summary>
-        /// Returns true whenever PadConnect succeeds, even if the model is not supported. In that
-        /// case App.Tavoletta is set to Nessuna and App.Pad keeps its previous value, so callers
-        /// must check App.Tavoletta as well as the result.
+        /// Values equal the model numbers matched from config.tipopad.
         /// </summary>
-        internal static bool RilevoModello()
-        {
-            bool connesso = false;
-            try
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Verifico Presenza di una tavoletta STU" + Environment.NewLine);
-
-                FlWizCOMLib.WizCtl fl1 = new FlWizCOMLib.WizCtl();
-
-                if (App.libNuove)
-                {
-                    // The licence string is assigned only when the newer libraries are in use.
-                    fl1.Licence = "<WACOM_SIGNATURE_SDK_LICENCE>";
-                }
-
-                if (fl1.PadConnect())
-                {
-                    Console.WriteLine("Pad detected: " + fl1.PadWidth.ToString() + " x " + fl1.PadHeight.ToString());
-
-                    // The pad width is what tells the models apart. Width 320 selects the 430
-                    // layout, width 800 selects the 520/530/540 layout, and any other width is
-                    // treated as unsupported.
-                    if (fl1.PadWidth == 320)
-                    {
-                        System.IO.File.AppendAllText(App.fileLog, "Rilevato modello 430 " + Environment.NewLine);
-                        App.Tavoletta = App.Tavolette.Quattroetrenta;
-
-                        // Arguments are model label, signature line Y, "who" Y, "why" Y, text font
-                        // size, button font size, signature line font size and button width, in
-                        // pad pixels.
-                        App.Pad = new tPad("STU-430 or ePad", 100, 130, 150, 10, 12, 16, 110);
-                    }
-                    else if (fl1.PadWidth == 800)
-                    {
-                        System.IO.File.AppendAllText(App.fileLog, "Rilevato modello 530-540 " + Environment.NewLine);
-                        App.Tavoletta = App.Tavolette.Cinquetrenta;
-
-                        App.Pad = new tPad("STU-520 or STU-530 or STU-540", 300, 360, 390, 16, 22, 32, 110);
-                    }
-                    else
-                    {
-                        System.IO.File.AppendAllText(App.fileLog, "Modello non compatibile " + Environment.NewLine);
-                        App.Tavoletta = App.Tavolette.Nessuna;
-                    }
-
-                    connesso = true;
-                    // Clears the screen and releases the pad so a later PadConnect can open it
-                    // again.
-                    fl1.Reset();
-                    fl1.Display();
-                    fl1.PadDisconnect();
-                }
-                else
-                {
-                    System.IO.File.AppendAllText(App.fileLog, "Impossibile connettersi al tablet STU" + Environment.NewLine);
-                }
-            }
-            catch (System.IO.FileNotFoundException a)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare i driver Wacom - assicurati che le librerie Signature SDK e i componenti .NET siano stati installati. " + a.Message + Environment.NewLine);
-            }
-            catch (System.Exception a)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare il tablet: " + a.Message + Environment.NewLine);
-            }
-            return connesso;
-        }
-
-        /// <summary>
-        /// Shows the logo on the pad in one of two ways. Under RDP it drives the tablet directly
-        /// through wgssSTU, over USB when RemoteFX is on and over the configured COM port
-        /// otherwise. Without RDP it uses the wizard control, and only when the newer libraries are
-        /// present.
-        /// </summary>
-        internal static void VisualizzaLogo()
-        {
-            try
-            {
-                if (App.config.RDP)
-                {
-                    wgssSTU.Tablet tablet = new wgssSTU.Tablet();
-                    wgssSTU.ProtocolHelper protocolHelper = new wgssSTU.ProtocolHelper();
-                    wgssSTU.IUsbDevice iUsbDevice = null;
-
-                    if (App.config.RemoteFX)
-                    {
-                        wgssSTU.UsbDevices usbDevices = new wgssSTU.UsbDevices();
-                        // This exception is caught by the outer handler and only logged.
-                        if (usbDevices.Count == 0)
-                        {
-                            throw new Exception("Nessuna Tavoletta Wacom STU rilevata!");
-                        }
-                        iUsbDevice = usbDevices[0];
-                    }
-                    wgssSTU.IErrorCode errorCode;
-
-                    if (App.config.RemoteFX)
-                    {
-                        errorCode = tablet.usbConnect(iUsbDevice, true);
-                    }
-                    else
-                    {
-                        errorCode = tablet.serialConnect(App.config.com, (uint)App.config.baud, true);
-                    }
-
-                    if (errorCode.value == 0)
-                    {
-                        wgssSTU.ICapability capability = tablet.getCapability();
-                        tablet.getInformation();
-                        // A blank bitmap at screen size is created first. It is always replaced by
-                        // a logo file, and if no logo file exists the method throws before the
-                        // bitmap is used.
-                        System.Drawing.Image orig = new System.Drawing.Bitmap((int)capability.screenWidth, (int)capability.screenHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-
-                        // logo_studio.png takes priority over logo.png.
-                        if (File.Exists(App.currDir + "\\Risorse\\logo_studio.png"))
-                        {
-                            orig = System.Drawing.Image.FromFile(App.currDir + "\\Risorse\\logo_studio.png");
-                        }
-                        else if (File.Exists(App.currDir + "\\Risorse\\logo.png"))
-                        {
-                            orig = System.Drawing.Image.FromFile(App.currDir + "\\Risorse\\logo.png");
-                        }
-                        else
-                        {
-                            tablet.disconnect();
-                            throw new Exception("Immagine logo non presente!");
-                        }
-
-                        MemoryStream memoryStream = new MemoryStream();
-                        orig.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
-                        // The image is encoded to PNG and handed over with the pad's screen
-                        // dimensions. It is not resized here, so the dimensions passed are those
-                        // of the screen, not of the logo.
-                        byte[] imageData = (byte[])protocolHelper.flattenColor24(memoryStream.ToArray(), capability.screenWidth, capability.screenHeight);
-                        tablet.writeImage(4, imageData);
-                        protocolHelper = null;
-                        memoryStream.Dispose();
-                        tablet.disconnect();
-                        tablet = null;
-                    }
-                    else
-                    {
-                        throw new Exception(errorCode.message);
-                    }
-                }
-                else
-                {
-                    // Without RDP, nothing is shown unless the newer libraries are in use.
-                    if (!App.libNuove) return;
-
-                    System.IO.File.AppendAllText(App.fileLog, "Visualizzo logo alla fine" + Environment.NewLine);
-                    FlWizCOMLib.WizCtl wizard = new FlWizCOMLib.WizCtl();
-
-                    if (App.libNuove)
-                    {
-                        wizard.Licence = "<WACOM_SIGNATURE_SDK_LICENCE>";
-                    }
-
-                    if (wizard.PadConnect())
-                    {
-                        Console.WriteLine("Pad detected: " + wizard.PadWidth.ToString() + " x " + wizard.PadHeight.ToString());
-
-                        // Only width 800 is recognised on this path. A 320-wide pad is marked
-                        // Nessuna here and gets no logo, unlike in RilevoModello.
-                        if (wizard.PadWidth == 800)
-                        {
-                            System.IO.File.AppendAllText(App.fileLog, "Rilevato modello 530-540 " + Environment.NewLine);
-                            App.Tavoletta = App.Tavolette.Cinquetrenta;
-                        }
-                        else
-                        {
-                            System.IO.File.AppendAllText(App.fileLog, "Modello non compatibile " + Environment.NewLine);
-                            App.Tavoletta = App.Tavolette.Nessuna;
-                        }
-
-                        // On success the pad is left connected. PadDisconnect is called only on
-                        // the error path.
-                        if (App.Tavoletta == App.Tavolette.Cinquetrenta)
-                        {
-                            try
-                            {
-                                if (File.Exists(App.currDir + "\\Risorse\\logo_studio.png"))
-                                {
-                                    wizard.Reset();
-                                    ((FlWizCOMLib.IWizCtl2)wizard).AddObject(FlWizCOMLib.ObjectType.ObjectImage, "Image", "center", "middle", App.currDir + "\\Risorse\\logo_studio.png", null);
-                                    wizard.Display();
-                                }
-                                else if (File.Exists(App.currDir + "\\Risorse\\logo.png"))
-                                {
-                                    wizard.Reset();
-                                    ((FlWizCOMLib.IWizCtl2)wizard).AddObject(FlWizCOMLib.ObjectType.ObjectImage, "Image", "center", "middle", App.currDir + "\\Risorse\\logo.png", null);
-                                    wizard.Display();
-                                }
-                            }
-                            catch (Exception a)
-                            {
-                                System.IO.File.AppendAllText(App.fileLog, "Errore nella visualizzazione del logo: " + a.Message + Environment.NewLine);
-                                try
-                                {
-                                    // The nested try keeps a failure in Reset or PadDisconnect
-                                    // from hiding the original logo error, which has already been
-                                    // logged.
-                                    if (wizard != null)
-                                    {
-                                        wizard.Reset();
-                                        wizard.PadDisconnect();
-                                    }
-                                }
-                                catch (Exception e)
-                                {
-                                    System.IO.File.AppendAllText(App.fileLog, "Disconnessione non riuscita: " + e.Message + Environment.NewLine);
-                                }
-                            }
-                        }
-                    }
-                    else
-                    {
-                        System.IO.File.AppendAllText(App.fileLog, "Impossibile connettersi al tablet" + Environment.NewLine);
-                    }
-                }
-            }
-            catch (System.IO.FileNotFoundException e)
-            {
-                string str = "Impossibile inizializzare la libreria Wacom Signature Control - assicurati che i componenti siano installati.  Ulteriori informazioni:\n\n" + e.Message;
-                System.IO.File.AppendAllText(App.fileLog, str + Environment.NewLine);
-            }
-            catch (Exception e)
-            {
-                System.IO.File.AppendAllText(App.fileLog, e.Message + Environment.NewLine);
-            }
-        }
-
-        /// <summary>
-        /// Returns true only if the COM class is registered, its InprocServer32 file exists, and
-        /// that file's product major version is greater than 3. A missing key makes OpenSubKey
-        /// return null, and the chained call then throws; that exception is logged and the method
-        /// returns false.
-        /// </summary>
-        internal static bool ControlloVersione()
-        {
-            bool siDrivers = false;
-            try
-            {
-                if (Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("CLSID\\{963B1D81-38B8-492E-ACBE-74801D009E9E}").OpenSubKey("InprocServer32").GetValue("").ToString() is string strpathdll3 && (System.IO.File.Exists(strpathdll3) && System.Diagnostics.FileVersionInfo.GetVersionInfo(strpathdll3).ProductMajorPart > 3)) siDrivers = true;
-            }
-            catch (Exception e)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore recupero versione librerie Florentis: " + e.Message + Environment.NewLine);
-            }
-
-            return siDrivers;
-        }
-
+        internal enum Tavolette { Nessuna = 0, Quattroetrenta = 430, Cinquetrenta = 530, Milletrentuno = 1031 };
+        internal static Tavolette Tavoletta = Tavolette.Milletrentuno;
+        internal static tPad Pad;
+        internal static Quaderno quaderno = new Quaderno();
+        internal static NamirialSDK namirialSDK;
+        internal const String docAutFirma = "CONSENSO ARCHIVIAZIONE SOSTITUTIVA";
         #endregion
 
-    }
-
-    /// <summary>
-    /// Screen layout for one pad model. The fonts are built as OLE IFontDisp objects because the
-    /// COM signature control expects that type.
-    /// </summary>
-    class tPad
-    {
-        public string Model;
-        public stdole.IFontDisp TextFont;
-        public stdole.IFontDisp ButtonFont;
-        public stdole.IFontDisp SigLineFont;
-        public int signatureLineY;
-        public int whoY;
-        public int whyY;
-        public int buttonWith;
-
-        private string padFont = "Verdana";
-
-        internal tPad(string model, int signatureLineY, int whoY, int whyY, int textFontSize, int buttonFontSize, int signLineSize, int buttonWith)
+        private void Application_Startup(object sender, StartupEventArgs e)
         {
-            this.Model = model;
-            this.signatureLineY = signatureLineY;
-            this.whoY = whoY;
-            this.whyY = whyY;
-            this.buttonWith = buttonWith;
-
-            this.TextFont = this.SetFontProperties(padFont, textFontSize);
-            this.ButtonFont = this.SetFontProperties(padFont, buttonFontSize);
-            this.SigLineFont = this.SetFontProperties(padFont, signLineSize);
-        }
-
-        /// <summary>
-        /// Every font uses padFont; only the size varies between them.
-        /// </summary>
-        private stdole.IFontDisp SetFontProperties(string fontName, int fontSize)
-        {
-            stdole.IFontDisp pfont = (stdole.IFontDisp)new stdole.StdFontClass();
-            pfont.Name = fontName;
-            pfont.Size = fontSize;
-            return pfont;
-        }
-    }
-
-    class Vertice
-    {
-        public float X { get; set; }
-        public float Y { get; set; }
-
-        public Vertice(float x, float y)
-        {
-            X = x;
-            Y = y;
-        }
-    }
-
-    public static class Helper
-    {
-        /// <summary>
-        /// On a 64-bit OS the Internet Explorer key is read through the Wow6432Node view.
-        /// </summary>
-        private static string InternetExplorerRootKey
-        {
-            get
+            args = e.Args;
+            if (args.Length == 0)
             {
-                return Environment.Is64BitOperatingSystem
-                    ? @"SOFTWARE\\Wow6432Node\\Microsoft\\Internet Explorer"
-                    : @"SOFTWARE\\Microsoft\\Internet Explorer";
+                System.Windows.MessageBox.Show("Il programma non può essere lanciato senza parametri!", errCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                this.Shutdown();
+                return;
             }
-        }
 
-        /// <summary>
-        /// This is a static field built from the property above, so its value is fixed once, when
-        /// the type is initialised.
-        /// </summary>
-        private static string BrowserEmulationKey = InternetExplorerRootKey + @"\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
-
-
-        /// <summary>
-        /// Get the major Internet Explorer version number.
-        /// </summary>
-        /// <returns>IE major version number.</returns>
-        public static int GetInternetExplorerMajorVersion()
-        {
-            // Stays 0 when the key or value is missing, when the value has no '.', or when the
-            // leading part is not numeric.
-            int result = 0;
-
-            try
+            // The unlock check is skipped only when isSviluppo is set.
+            if (!isSviluppo && !ControlloCodiceSblocco(args[0]))
             {
-                Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(InternetExplorerRootKey);
+                System.Windows.MessageBox.Show("Il codice di sblocco non è valido!", errCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                this.Shutdown();
+                return;
+            }
 
-                if (rk != null)
+            currExe = Assembly.GetExecutingAssembly().Location;
+            currDir = Path.GetDirectoryName(currExe);
+
+            // Both folders lie two levels above the executable directory.
+            tempFolder = Path.GetFullPath(Path.Combine(currDir, @"..\..\TEMP\"));
+            configFolder = Path.GetFullPath(Path.Combine(currDir, @"..\..\CONFIG\"));
+
+            fileLog = Path.Combine(currDir, fileLog);
+
+            // The log is recreated on every run and starts with the raw arguments, one per line.
+            if (File.Exists(fileLog))
+            {
+                File.Delete(fileLog);
+            }
+            File.WriteAllLines(fileLog, args);
+            File.AppendAllText(fileLog, "Directory corrente: " + currDir + Environment.NewLine);
+            File.AppendAllText(fileLog, "Utente loggato: " + Environment.UserName + Environment.NewLine);
+            File.AppendAllText(fileLog, "Run as: " + WindowsIdentity.GetCurrent().Name + Environment.NewLine);
+            // The result selects model detection and preview handling below.
+            libNuove = STUUtils.ControlloVersione();
+            File.AppendAllText(fileLog, "Versione librerie wacom: " + (libNuove ? ">4" : "3") + Environment.NewLine);
+
+            pathConfig = Path.Combine(currDir, "CONFIG", fileConfig);
+            config = Config.CaricaConfigurazioni(pathConfig);
+            fileDispositivo = Path.Combine(currDir, "CONFIG", fileDispositivo);
+
+            if (!Helper.ControlloConfigQuaderno())
+            {
+                this.Shutdown();
+                return;
+            }
+
+
+            // From here on args[1] is either a mode keyword or the PDF path; without it the run
+            // stops at the missing-PDF message below.
+            if (args.Length > 1 && args[1] == "lab")
+            {
+                // Lab mode needs a third argument naming one of four methods.
+                if (args.Length < 3 || (args[2] != "pincode" && args[2] != "carico" && args[2] != "scarico" && args[2] != "controllo"))
                 {
-                    // The svcVersion takes priority over version. 
-                    // When fixes are required, for example going from IE 11.0.9 to 11.0.10, only the svcVersion is updated.
-                    object svcVersion = rk.GetValue("svcVersion", null) ?? rk.GetValue("Version", null);
+                    System.Windows.MessageBox.Show("Il metodo passato per la firma non è corretto!", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    this.Shutdown();
+                    return;
+                }
+                if (!ControlloTipoFirma()) return;
+                AlertLab aw = new AlertLab(args[2]);
+                aw.Show();
+                return;
+            }
 
-                    if (svcVersion != null)
+            if (args.Length > 1 && args[1] == "qrcode")
+            {
+                QRCode qr = new QRCode();
+                qr.Show();
+                return;
+            }
+
+            if (args.Length > 1 && args[1] == "configcert")
+            {
+                CertUtils.SelezioneCertificato();
+                this.Shutdown();
+                return;
+            }
+
+            if (args.Length > 1 && args[1] == "cert")
+            {
+                pdfsealer.RegistraCertificato();
+                this.Shutdown();
+                return;
+            }
+
+            if (args.Length > 1 && args[1] == "logo")
+            {
+                STUUtils.VisualizzaLogo();
+                this.Shutdown();
+                return;
+            }
+
+            if (!ControlloTipoFirma()) return;
+
+            parametri = new Parametri();
+
+            #region controlligenerali
+            if (args.Length < 2 || String.IsNullOrEmpty(args[1]))
+            {
+                System.Windows.MessageBox.Show("Nessun pdf in ingresso specificato", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                this.Shutdown();
+                return;
+            }
+            // The extension is compared case-insensitively; only .pdf is accepted.
+            if (!File.Exists(args[1]) || Path.GetExtension(args[1]).ToLower() != ".pdf")
+            {
+                System.Windows.MessageBox.Show("Il file:\n" + args[1] + "\n da firmare non esiste o non è valido", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                this.Shutdown();
+                return;
+            }
+            parametri.percorso = args[1];
+            if (args.Length < 3 || String.IsNullOrEmpty(args[2]))
+            {
+                System.Windows.MessageBox.Show("Manca il motivo della firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                this.Shutdown();
+                return;
+            }
+            parametri.motivo = args[2];
+            #endregion
+
+            // The slot read here is the first signature's page. A page of "0" opens the placement
+            // editor instead of using the positions from the command line.
+            if (args.Length > 6 && args[6] == "0")
+            {
+                // Set before the dialog so that closing the editor, the only window, does not end
+                // the application.
+                System.Windows.Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+
+
+                List<string> firmatari = new List<string>();
+                // Editor labels are suffix and name joined by a space, taken from the first
+                // signature block. A second signer comes from the second block (arguments 11 and
+                // 12) only when it is present.
+                if (!String.IsNullOrEmpty(args[4])) { firmatari.Add((args[3] != null ? (args[3] + " ") : "") + args[4]); }
+                if (args.Length > 12 && !String.IsNullOrEmpty(args[12])) { firmatari.Add((args[11] != null ? (args[11] + " ") : "") + args[12]); }
+
+                EditorPdf ep = new EditorPdf(firmatari.ToArray());
+                Boolean? esito = ep.ShowDialog();
+                if (esito != null && (Boolean)esito)
+                {
+                    parametri.firme = ep.firme;
+                    // In stepover mode only the chosen positions are written to a .fir file and no
+                    // signature is captured.
+                    if (stepover)
                     {
-                        string version = svcVersion.ToString();
-                        // The major version is the text before the first dot. For example
-                        // "11.0.9600.18540" gives 11.
-                        int separator = version.IndexOf('.');
-
-                        if (separator != -1)
-                        {
-                            int.TryParse(version.Substring(0, separator), out result);
-                        }
+                        ScrivoFileFir();
+                        this.Shutdown();
+                        return;                       
                     }
                 }
-            }
-            catch (System.Security.SecurityException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (UnauthorizedAccessException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (Exception ex)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore: " + ex.Message + Environment.NewLine);
-            }
-
-            return result;
-        }
-
-        /// <summary>
-        /// Get the Browser Emulation Version
-        /// </summary>
-        public static BrowserEmulationVersion GetBrowserEmulationVersion()
-        {
-            BrowserEmulationVersion result = BrowserEmulationVersion.Default;
-
-            try
-            {
-                // A missing FEATURE_BROWSER_EMULATION key leaves the result at Default.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(BrowserEmulationKey, writable: true);
-                if (key != null)
+                else
                 {
-                    // The registry value name is this program's executable file name with the
-                    // directory removed.
-                    string programName = System.IO.Path.GetFileName(Environment.GetCommandLineArgs()[0]);
-                    object value = key.GetValue(programName, null);
-
-                    if (null != value)
-                    {
-                        result = (BrowserEmulationVersion)Convert.ToInt32(value);
-                    }
+                    this.Shutdown();
+                    return;
                 }
             }
-            catch (System.Security.SecurityException )
+            else
             {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (UnauthorizedAccessException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (Exception ex)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore: " + ex.Message + Environment.NewLine);
-            }
-
-            return result;
-        }
-
-
-        /// <summary>
-        /// Set the desired Browser Emulation version.
-        /// </summary>
-        /// <param name="browserEmulationVersion">Desired browser emulation version.</param>
-        /// <returns>True if the change was successful, otherwise false.</returns>
-        public static bool SetBrowserEmulationVersion(BrowserEmulationVersion browserEmulationVersion)
-        {
-            bool result = false;
-            try
-            {
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(BrowserEmulationKey, writable: true);
-
-                // If the FEATURE_BROWSER_EMULATION key does not exist, nothing is created and the
-                // method returns false.
-                if (key != null)
+                #region controllofirme
+                // Arguments 0 to 2 are unlock code, PDF and reason. Each signature then takes 8
+                // more: suffix, name, preview, page, left, top, right, bottom. 19 arguments give 2
+                // signatures; exactly 3 gives no signature positions.
+                if ((args.Length - 3) % 8 != 0)
                 {
-                    string programName = System.IO.Path.GetFileName(Environment.GetCommandLineArgs()[0]);
+                    System.Windows.MessageBox.Show("Il numero di parametri che identificano i campi di firma non sono corretti!", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    this.Shutdown();
+                    return;
+                }
 
-                    if (browserEmulationVersion != BrowserEmulationVersion.Default)
+                // On false the method has already shown the error and called Shutdown.
+                if (!RicavoPosizioniFirme())
+                    return;
+                #endregion
+            }
+
+            if (FirmaOnline)
+            {
+                // Online and stamp signing end the run when their main window closes. Online is
+                // checked first, so it wins when both flags are set.
+                System.Windows.Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
+
+                FirmaOnline firOnline = new FirmaOnline();
+                firOnline.Avvia();
+
+                return;
+            }
+
+            if (FirmaTimbro)
+            {
+                System.Windows.Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
+
+                FirmaConTimbro firTimbro = new FirmaConTimbro();
+                firTimbro.Avvia();
+
+                return;
+            }
+
+            // Signing opens and closes several windows in turn, so the run must end only through
+            // the explicit Shutdown below.
+            System.Windows.Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            #region controlllo tavoletta
+            // A configured model overrides detection; any unknown value means no pad. Only an
+            // empty setting triggers detection, which needs the newer libraries and a local
+            // session; otherwise the 530 is assumed.
+            if (!String.IsNullOrEmpty(config.tipopad))
+            {
+                switch (config.tipopad)
+                {
+                    case "1031":
+                        Tavoletta = Tavolette.Milletrentuno;
+                        break;
+                    case "530":
+                        Tavoletta = Tavolette.Cinquetrenta;
+                        break;
+                    case "430":
+                        Tavoletta = Tavolette.Quattroetrenta;
+                        break;
+                    default:
+                        Tavoletta = Tavolette.Nessuna;
+                        break;
+                }
+            }
+            else
+            {
+                if (!config.RDP && libNuove)
+                {
+                    STUUtils.RilevoModello();                    
+                }
+                else
+                {
+                    Tavoletta = Tavolette.Cinquetrenta;
+                }
+            }
+            #endregion
+
+            #region firme
+            Primary prim = null;
+            foreach (PosizioneFirma signature in parametri.firme)
+            {
+                Alert aw = new Alert(parametri.motivo, signature.suffisso, signature.nominativo);
+                aw.Show();
+                // Opened per signer and closed after, only when a pad screen index is set.
+                if (config.indiceSchermoWacom > 0)
+                {
+                    prim = new Primary();
+                    prim.Show();
+                }
+
+                // The SDK is created once and reused for later signatures. If it fails to
+                // initialise, this and all remaining signatures are skipped.
+                if (FEA && namirialSDK == null)
+                {
+                    namirialSDK = new NamirialSDK();
+                    if (!namirialSDK.init)
                     {
-                        // if it's a valid value, update or create the value
-                        key.SetValue(programName, (int)browserEmulationVersion, Microsoft.Win32.RegistryValueKind.DWord);
+                        aw.Close();
+                        break;
+                    }
+                }
+
+                // Preview 1 always shows the preview window. Preview 2 shows it only with the old
+                // libraries, the 430 pad or a remote session; otherwise preview 2 is handled
+                // through the flag passed below.
+                if (signature.preview == 1 || (signature.preview == 2 && (!libNuove || (libNuove && (Tavoletta == Tavolette.Quattroetrenta || config.RDP)))))
+                {
+                    #region accertamento video primario
+                    // Starts from the first listed screen and moves to any non-primary screen
+                    // reaching further right. Its orientation picks the landscape or portrait
+                    // window.
+                    System.Windows.Forms.Screen chosen = System.Windows.Forms.Screen.AllScreens[0];
+                    foreach (var third in Screen.AllScreens.Where(s => s.Primary == false))
+                    {
+                        if (third.WorkingArea.Right > chosen.WorkingArea.Right)
+                            chosen = third;
+                    }
+                    #endregion
+
+                    isLandscape = chosen.Bounds.Width > chosen.Bounds.Height;
+
+                    if (!Helper.CheckAdobeReader() || config.forceHtmlViewer)
+                    {
+                        Helper.GeneraHtml();
                     }
                     else
                     {
-                        // otherwise, remove the existing value
-                        key.DeleteValue(programName, throwOnMissingValue: false);
+                        File.AppendAllText(fileLog, "Adobe reader rilevato" + Environment.NewLine);
                     }
-                    System.IO.File.AppendAllText(App.fileLog, "Impostata versione web browser: " +browserEmulationVersion.ToString() + Environment.NewLine);
-                    // True means the key was written or the value removed; it does not check that
-                    // the browser control picks up the change.
-                    result = true;
-                }
-            }
-            catch (System.Security.SecurityException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (UnauthorizedAccessException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (Exception ex)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore: " + ex.Message + Environment.NewLine);
-            }
 
-            return result;
+                    Boolean? esito = null;
+                    if (isLandscape)
+                    {
+                        esito = new MainWindow() { txtSuffisso = { Text = signature.suffisso }, txtNome = { Text = signature.nominativo } }.ShowDialog();
+                    }
+                    else
+                    {
+                        esito = new MainVert() { txtSuffisso = { Text = signature.suffisso }, txtNome = { Text = signature.nominativo } }.ShowDialog();
+                    }
+
+                    // A cancelled or closed preview skips capture for this signer.
+                    if (esito != null && (Boolean)esito)
+                    {
+                        lanciafirma.iniziaFirma(signature, false);
+                    }
+                }
+                else
+                {
+                    // True only for preview 2 on a local session with the newer libraries and the
+                    // 530 pad. For the 1031 or no pad, preview 2 passes false.
+                    lanciafirma.iniziaFirma(signature, !config.RDP && signature.preview == 2 && libNuove && Tavoletta == Tavolette.Cinquetrenta);
+                }
+                aw.Close();
+
+                if (prim != null)
+                { prim.Close(); }
+
+                // Signatures run in argument order, and the first one left unsigned stops the
+                // rest.
+                if (!signature.firmato)
+                { break; }
+            }
+            #endregion
+
+            // The logo is shown only on a local session and when CONFIG\nologo.pix is absent.
+            if (!config.RDP && !File.Exists(Path.Combine(currDir, "CONFIG", "nologo.pix"))) { STUUtils.VisualizzaLogo(); }
+            this.Shutdown();
         }
 
         /// <summary>
-        /// Determine the proper Browser Emulation version and set it.
+        /// Writes one line per signature to a file beside the PDF with the same name and a .fir
+        /// extension, overwriting it. Each line is top;left;page, so top 700, left 50, page 1 gives
+        /// "700;50;1". With no signatures the file is empty.
         /// </summary>
-        /// <returns>True if the change was successful, otherwise false.</returns>
-        public static bool SetBrowserEmulationVersion()
+        private void ScrivoFileFir()
         {
-            int ieVersion = GetInternetExplorerMajorVersion();
+            String fil = Path.Combine(Path.GetDirectoryName(parametri.percorso), Path.GetFileNameWithoutExtension(parametri.percorso) + ".fir");
 
-            BrowserEmulationVersion emulationCode;
-            // Mapping from IE version to emulation code: 11 or higher gives Version11, then 10, 9
-            // and 8 map to their own codes. Anything lower, including 0 when the version could not
-            // be read, falls back to Version7.
-            if (ieVersion >= 11)
+            String scrivi = "";
+            foreach (PosizioneFirma pf2 in parametri.firme)
             {
-                emulationCode = BrowserEmulationVersion.Version11;
+                scrivi += pf2.sopra.ToString() + ";" + pf2.sinistra.ToString() + ";" + pf2.pagina.ToString() + Environment.NewLine;
+            }
+
+            File.WriteAllText(fil, scrivi);
+        }
+
+        /// <summary>
+        /// Controlla se la firma è a tavoletta o firma elettronica semplice
+        /// </summary>
+        private Boolean ControlloTipoFirma()
+        {
+            // The first line selects the mode: 1 stepover, 4 FEA, 5 online; any other value leaves
+            // the pad path. A fourth line of 0 enables stamp signing independently of the first
+            // line.
+            if(File.Exists(Path.Combine(configFolder, "systable.pix")))
+            {
+                String[] sys = File.ReadAllLines(Path.Combine(configFolder, "systable.pix"));
+                if (sys.Length > 0)
+                {
+                    if (sys[0].Trim() == "1")
+                    {
+                        stepover = true;
+                    }
+
+                    else if (sys[0].Trim() == "4")
+                    {
+                        FEA = true;
+                    }
+                    else if (sys[0].Trim() == "5")
+                    {
+                        FirmaOnline = true;
+                    }
+                }
+  
+                if(sys.Length > 3 && sys[3].Trim() == "0")
+                {
+                    FirmaTimbro = true;
+                }
             }
             else
             {
-                switch (ieVersion)
-                {
-                    case 10:
-                        emulationCode = BrowserEmulationVersion.Version10;
-                        break;
-                    case 9:
-                        emulationCode = BrowserEmulationVersion.Version9;
-                        break;
-                    case 8:
-                        emulationCode = BrowserEmulationVersion.Version8;
-                        break;
-                    default:
-                        emulationCode = BrowserEmulationVersion.Version7;
-                        break;
-                }
-            }
-
-            return SetBrowserEmulationVersion(emulationCode);
+                System.Windows.MessageBox.Show("Controlla la configurazione per la firma da Quaderno->Add-On->Configura->Firma Elettronica. File systable.pix assente!", errCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                this.Shutdown();
+                return false;
+            }                      
+            return true;
         }
 
         /// <summary>
-        /// Determine if the browser emulation is set.
+        /// Fills one PosizioneFirma per block of 8 arguments. A block is added only after its
+        /// eighth field, so counts that are not a multiple of 8 must be rejected beforehand. Each
+        /// numeric field must parse as Int32; a non-number or overflow shows the message and
+        /// returns false. The suffix may be empty.
         /// </summary>
-        /// <returns>True is the browser emulation is properly set, otherwise false.</returns>
-        public static bool IsBrowserEmulationSet() {
-            System.IO.File.AppendAllText(App.fileLog, "Leggo versione di web browser impostata" + Environment.NewLine);
-            // Any stored value counts as set, whether or not it matches the installed IE version.
-            return GetBrowserEmulationVersion() != BrowserEmulationVersion.Default;
-        }
-
-        /// <summary>
-        /// Looks for Acrobat Reader under HKLM\SOFTWARE\Adobe, falling back to
-        /// HKLM\SOFTWARE\Policies\Adobe. Returns false when neither key exists or the registry
-        /// cannot be read.
-        /// </summary>
-        public static bool CheckAdobeReader()
+        private Boolean RicavoPosizioniFirme() 
         {
-            bool ret = false;
-            try
+            PosizioneFirma pos = null;
+            int conta = 0;
+            for (int i = 3; i < args.Length; i++)
             {
-                Microsoft.Win32.RegistryKey Key = null;
-                Microsoft.Win32.RegistryKey AdobeKey = null;
-                Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE");
-                if (Key != null)
+                switch (conta)
                 {
-                    AdobeKey = Key.OpenSubKey("Adobe");
-                    if (AdobeKey == null)
-                    {
-                        Microsoft.Win32.RegistryKey PolicyKey = Key.OpenSubKey("Policies");
-                        if (PolicyKey != null)
+                    case 0:
+                        pos = new PosizioneFirma();
+                        pos.suffisso = args[i];
+                        break;
+                    case 1:
+                        if (String.IsNullOrEmpty(args[i]))
                         {
-                            AdobeKey = PolicyKey.OpenSubKey("Adobe");
-                        }
-                        else
-                        {
+                            System.Windows.MessageBox.Show("Manca il nome del firmatario", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
                             return false;
                         }
-                    }
-                }
-
-
-                if (AdobeKey != null)
-                {
-                    Microsoft.Win32.RegistryKey AcrobatKey = AdobeKey.OpenSubKey("Acrobat Reader");
-                    if (AcrobatKey != null)
-                    {
-
-                        string[] arrAcrobatKey = AcrobatKey.GetSubKeyNames();
-                        // For a DC install, the InstallPath default value must name an existing
-                        // directory. For any other install, having at least one version subkey is
-                        // enough.
-                        if (arrAcrobatKey.Contains("DC"))
-                        {
-
-                            try
-                            {
-                                Microsoft.Win32.RegistryKey RegistrySubKey = null;
-                                Microsoft.Win32.RegistryKey DCsk =AcrobatKey.OpenSubKey("DC");
-                                if (DCsk != null)
-                                {
-                                    RegistrySubKey = DCsk.OpenSubKey("InstallPath");
-                                        
-                                }
-
-                                if(RegistrySubKey == null)
-                                {
-                                    // If "Adobe Acrobat", "DC" or "InstallPath" is missing, the
-                                    // chained call throws. That exception is rethrown with a
-                                    // message, logged by the outer handler, and the method returns
-                                    // false.
-                                    RegistrySubKey = AdobeKey.OpenSubKey("Adobe Acrobat")
-                                                                 .OpenSubKey("DC")
-                                                                 .OpenSubKey("InstallPath");
-                                }
-
-
-                                if (RegistrySubKey != null)
-                                {
-                                    // The default value is read; if it is missing, ToString throws
-                                    // and the outer handler returns false.
-                                    object objInstallPath = RegistrySubKey.GetValue("");
-                                    var strInstallPath = objInstallPath.ToString();
-                                    if (!string.IsNullOrEmpty(strInstallPath) && System.IO.Directory.Exists(strInstallPath))
-                                    {
-                                        ret = true;
-                                    }
-                                }
-
-                            }
-
-                            catch (Exception ex)
-                            {
-                                throw new Exception("Chiave di registro Adobe Acrobat DC non trovata: " + ex.Message);
-                            }
-                        }
-                        else
-                        {
-                            if (arrAcrobatKey.Length > 0)
-                            {
-                                ret = true;
-                            }
-                        }
-                    }
-                }
-            }
-            catch (System.Security.SecurityException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (UnauthorizedAccessException )
-            {
-                System.IO.File.AppendAllText(App.fileLog, "L'utente non ha i permessi per leggere dal registro di Windows" + Environment.NewLine);
-            }
-            catch (Exception ex)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore: " + ex.Message + Environment.NewLine);
-            }
-            return ret;
-        }
-
-        /// <summary>
-        /// Side effects: sets App.isHtml and rewrites App.fileHtml as a path inside App.tempFolder.
-        /// Path.Combine returns the second argument unchanged when it is already absolute, so a
-        /// second call keeps the same path. Returns one JPEG path per page, in page order.
-        /// </summary>
-        internal static List<string> GeneraImmagini()
-        {
-            System.IO.File.AppendAllText(App.fileLog, "Preparo HTML" + Environment.NewLine);
-            App.isHtml = true;
-
-            App.fileHtml = System.IO.Path.Combine(App.tempFolder, App.fileHtml);
-            // File.Delete does not throw when the file is absent.
-            System.IO.File.Delete(App.fileHtml);
-
-            List<string> lstImages = new List<string>();
-
-            iTextSharp.text.pdf.PdfReader r = new iTextSharp.text.pdf.PdfReader(App.parametri.percorso);
-            // Only page 1 is measured.
-            int w = (int)r.GetPageSize(1).Width;
-            int h = (int)r.GetPageSize(1).Height;
-            int NumberOfPages = r.NumberOfPages;
-            // The reader is closed before Ghostscript opens the same file.
-            r.Close();
-
-            string filePDF = App.parametri.percorso;
-
-            String nameFile = App.tempFolder;
-            
-            for (int i = 1; i <= NumberOfPages; i++)
-            {
-                nameFile = System.IO.Path.Combine(App.tempFolder, string.Format("html_page_{0}.jpeg", i));
-                // Pages are numbered from 1. Each page is rendered at 300 x 300 resolution, and
-                // the file names html_page_N.jpeg overwrite those from earlier runs.
-                GhostscriptSharp.GhostscriptWrapper.GeneratePageThumb(filePDF, nameFile, i, 300, 300);
-                lstImages.Add(nameFile);
-            }
-
-            return lstImages;
-        }
-
-        internal static void GeneraHtml()
-        {
-
-            var lstImages = GeneraImmagini();
-
-            var sb = new System.Text.StringBuilder();
-            sb.AppendLine("<!DOCTYPE html>");
-            sb.AppendLine("<html>");
-            sb.AppendLine("<head>");
-            sb.AppendLine("</head>");
-            sb.AppendLine("<body>");
-
-            foreach (var image in lstImages)
-            {
-                // Image paths are inserted into the src attribute exactly as they are, with no
-                // escaping.
-                sb.AppendLine("<div><img src='"+ image +"' style='width:100%;'></div>");
-            }
-
-            sb.AppendLine("</body>");
-            sb.AppendLine("</html>");
-
-            System.IO.File.WriteAllText(App.fileHtml, sb.ToString());
-
-        }
-
-        /// <summary>
-        /// Takes ownership of image and disposes it, so the caller must not use it afterwards. The
-        /// output is stretched to width x height without keeping the aspect ratio.
-        /// </summary>
-        internal static System.Drawing.Bitmap ResizeImage(System.Drawing.Image image, int width, int height)
-        {
-            var destRect = new System.Drawing.Rectangle(0, 0, width, height);
-            var destImage = new System.Drawing.Bitmap(width, height);
-
-            using (image)
-            {
-                destImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-
-                using (var graphics = System.Drawing.Graphics.FromImage(destImage))
-                {
-                    graphics.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
-                    graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
-                    graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                    graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-                    graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
-
-                    using (var wrapMode = new System.Drawing.Imaging.ImageAttributes())
-                    {
-                        // TileFlipXY mirrors the edge pixels during sampling, which keeps the
-                        // bicubic filter from blending a dark fringe into the borders.
-                        wrapMode.SetWrapMode(System.Drawing.Drawing2D.WrapMode.TileFlipXY);
-                        graphics.DrawImage(image, destRect, 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel, wrapMode);
-                    }
-                }
-            }
-
-            return destImage;
-        }
-
-        /// <summary>
-        /// Copies region sor of the file, in source pixels, into dest on a new bitmap. Any part of
-        /// the bitmap that dest does not cover stays white.
-        /// </summary>
-        internal static System.Drawing.Bitmap cropAtRect(string image, System.Drawing.Rectangle dest, System.Drawing.Rectangle sor)
-        {
-            var b = new System.Drawing.Bitmap(dest.Width, dest.Height);
-
-            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
-            {
-                g.FillRectangle(System.Drawing.Brushes.White, 0, 0, dest.Width, dest.Height);
-            }
-            using (var img = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(image))
-            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
-            { 
-                g.DrawImage(img, dest, sor, System.Drawing.GraphicsUnit.Pixel);
-            }
-            return b;
-        }
-
-
-        internal static bool ControlloConfigQuaderno()
-        {
-            // The order matters. ControlloConfAzienda reads pathServer, which only
-            // ControlloConfRete sets, and && skips the second check when the first fails.
-            return ControlloConfRete()  && ControlloConfAzienda();
-        }
-
-        internal static bool ControlloConfRete()
-        {
-
-            App.quaderno.pathLocale = System.IO.Path.GetDirectoryName(
-                   System.Reflection.Assembly.GetEntryAssembly().Location);
-
-            // Goes two folders up from the executable. The trailing "..\..\" makes GetFullPath
-            // keep a final backslash, which the string concatenations below rely on.
-            App.quaderno.pathLocale = System.IO.Path.GetFullPath(System.IO.Path.Combine(App.quaderno.pathLocale, @"..\..\"));
-            
-            
-            //inizializziamo pathserver col percorso locale, che poi modificheremo se c'è CONFRETE.pix
-            if (System.IO.File.Exists(App.quaderno.pathLocale + "CONFIG\\CONFRETE.pix"))
-            {
-                //un file di configurazione rete è presente significa che l'installazione è un client
-                //quindi si leggono i percorsi di rete da mettere poi nei percorsi di lavoro
-                App.quaderno.isServer = false;
-                string[] pixArrayLinesRete;
-                pixArrayLinesRete = System.IO.File.ReadAllLines(App.quaderno.pathLocale + "CONFIG\\CONFRETE.pix");
-                // An empty first line, or an empty CONFRETE.pix, means this machine is itself the
-                // server.
-                if (pixArrayLinesRete.Length == 0 || string.IsNullOrEmpty(pixArrayLinesRete[0]))
-                {
-                    App.quaderno.isServer = true;
-                    App.quaderno.pathServer = PathAddBackslash(App.quaderno.pathLocale);
-                }
-                else
-                {
-                    //if server path not exist then error
-                    if (!System.IO.Directory.Exists(pixArrayLinesRete[0].Trim()))
-                    {
-                        System.Windows.MessageBox.Show("Il pc è un client ma il percorso server non è raggiungibile!", "Quaderno Elettronico Firma Errore!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
-                        return false;
-                    }
-
-                    // The path is trimmed and must exist; otherwise the user is warned and the
-                    // check fails.
-                    App.quaderno.pathServer = PathAddBackslash(pixArrayLinesRete[0].Trim());
-                }
-
-            }
-            else
-            {
-                App.quaderno.pathServer = PathAddBackslash(App.quaderno.pathLocale);
-            }
-
-            return true;
-        }
-
-        /// <summary>
-        /// Ensures exactly one trailing separator, keeping the style already used in the path. For
-        /// example "C:\Dati" becomes "C:\Dati\" and "//srv/share" becomes "//srv/share/". A path
-        /// already ending in either separator is returned as is, after trailing whitespace is
-        /// trimmed.
-        /// </summary>
-        internal static string PathAddBackslash(string path)
-        {
-            string DIR_BACKSLASH = System.IO.Path.DirectorySeparatorChar.ToString();
-            string DIR_SLASH = System.IO.Path.AltDirectorySeparatorChar.ToString();
-            path = path.TrimEnd();
-            if (path.EndsWith(DIR_BACKSLASH) || path.EndsWith(DIR_SLASH))
-            {
-                return path;
-            }
-
-            if(path.Contains(DIR_SLASH))
-            {
-                return path + DIR_SLASH;
-            }
-            else 
-            {
-                return path + DIR_BACKSLASH;
-            }
-        }
-
-        internal static bool ControlloConfAzienda()
-        {
-
-          
-            if (System.IO.File.Exists(System.IO.Path.GetFullPath(System.IO.Path.Combine(App.quaderno.pathServer, @"CONFIG", "AZIENDA.PIX"))))
-            {
-                var pixArrayLinesAzienda = System.IO.File.ReadAllLines(System.IO.Path.GetFullPath(System.IO.Path.Combine(App.quaderno.pathServer, @"CONFIG", "AZIENDA.PIX")));
-
-                int _codaz;
-                
-                // The company code is the five characters after the first one on line 1. For
-                // example "X01234..." gives 1234. A non-numeric value parses as 0, and a line
-                // shorter than six characters throws.
-                int.TryParse(pixArrayLinesAzienda[0].Substring(1, 5), out _codaz);
-
-                // Accepted range is 1 to 99998.
-                if (_codaz > 0 && _codaz < 99999)
-                {
-                    App.quaderno.licenza = _codaz;
-                }
-                else
-                {
-                    System.Windows.MessageBox.Show("Attenzione, non è possibile ricavare il codice azienda dell'installazione di Quaderno Elettronico!", "Quaderno Elettronico Firma Errore!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
-                    return false;
-                }
-                
-            }
-            else
-            {
-                System.Windows.MessageBox.Show("Attenzione, il programma non risiede nel percorso predefinito!", "Quaderno Elettronico Firma Errore!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
-                return false;
-            }
-
-            return true;
-        }
-
-        /// <summary> 
-        /// Passing a reference of a UIElement object as a parameter, function copies XAML of this UIElement 
-        /// into a stream, loads content into a  newly created object and returns it. Thus, a deep copy of a 
-        /// UIElement object is created. 
-        /// </summary>  
-        /// <param name="element">A reference of a UIElement to be copied. </param>  
-        /// <returns>Returns a deep copy of an input parameter.</returns> 
-        public static T DeepCopy<T>(this T element) where T : System.Windows.UIElement
-        {
-            // This is a XAML round trip, so only what XamlWriter serialises survives; event
-            // handlers are not copied. The element must be serialisable, or Save throws.
-            return (T)System.Windows.Markup.XamlReader.Load(
-            new System.Xml.XmlTextReader(new System.IO.StringReader(System.Windows.Markup.XamlWriter.Save(element))));
-        }
-
-
-        /// <summary>
-        /// Calculates the MAC address for the machine QE Firma is ruuning on
-        /// </summary>
-        public static string GetMacAddress()
-        {
-               
-            // Returned when no Ethernet or Gigabit Ethernet interface is found, or when
-            // enumeration fails.
-            string physicalAddress = "non disponibile";
-
-            try
-            {
-
-                foreach (System.Net.NetworkInformation.NetworkInterface nic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
-                {
-                    // The first matching interface wins, in the order the system lists them. The
-                    // result is hex bytes joined by ':', for example "00:1A:2B:3C:4D:5E".
-                    if (nic.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Ethernet ||
-                        nic.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.GigabitEthernet)
-                    {
-                        physicalAddress = string.Join(":", nic.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2")).ToArray());
+                        pos.nominativo = args[i];
                         break;
-                    }
-
+                    case 2:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito il tipo di anteprima su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.preview = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Parametro tipo di anteprima non valido " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
+                    case 3:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito il numero di pagina su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.pagina = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Parametro numero di pagina non valido " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
+                    case 4:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito la posizione sinistra su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.sinistra = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Posizione sinistra non valida " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
+                    case 5:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito la posizione sopra su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.sopra = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Posizione sopra non valida " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
+                    case 6:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito la posizione destra su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.destra = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Posizione destra non valida " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
+                    case 7:
+                        if (String.IsNullOrEmpty(args[i]))
+                        {
+                            System.Windows.MessageBox.Show("Non è stato inserito la posizione sotto su cui apporre la firma", errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        try
+                        {
+                            pos.sotto = Convert.ToInt32(args[i]);
+                        }
+                        catch (Exception exc)
+                        {
+                            System.Windows.MessageBox.Show("Posizione sotto non valida " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                            this.Shutdown();
+                            return false;
+                        }
+                        break;
                 }
-                
-
+                conta++;
+                if (conta == 8)
+                {
+                    parametri.firme.Add(pos);
+                    conta = 0;
+                }
             }
-            catch (Exception ex)
-            {
-                System.IO.File.AppendAllText(App.fileLog, "Errore: " + ex.Message + Environment.NewLine);
-            }
-
-
-            return physicalAddress;
+            return true;
         }
 
-
-        public static string CalculateMD5(string input)
-        {
-            // ASCII encoding turns every non-ASCII character into '?', so inputs that differ only
-            // in such characters hash the same.
-            byte[] bufferInput = System.Text.Encoding.ASCII.GetBytes(input);
-            var md5Calculator = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            byte[] bufferMd5 = md5Calculator.ComputeHash(bufferInput);
-            return ByteArrayToString(bufferMd5);
-        }
-
-        public static string ByteArrayToString(byte[] arrInput)
-        {
-            int i;
-            var sOutput = new System.Text.StringBuilder(arrInput.Length);
-            for (i = 0; i <= arrInput.Length - 1; i++)
-            {
-                sOutput.Append(arrInput[i].ToString("X2"));
-            }
-            return sOutput.ToString();
-        }
-
-    }
-
-    public static class XmlUtils
-    {
         /// <summary>
-        /// Returns "" for a null document.
+        /// Cleanup runs before the kill. When nologo.pix exists the process is ended immediately
+        /// instead of finishing the normal exit.
         /// </summary>
-        public static string GetXMLAsString(System.Xml.XmlDocument xml)
+        private void Application_Exit(object sender, ExitEventArgs e)
         {
-            string xmlString = "";
-            if (xml != null)
+            File.AppendAllText(fileLog, "Svuoto immagini e chiudo"+ Environment.NewLine);
+            SvuotaImmagini();
+            if (!String.IsNullOrEmpty(currDir) && File.Exists(Path.Combine(currDir,"CONFIG","nologo.pix")))
             {
-                System.IO.StringWriter sw = new System.IO.StringWriter();
-                System.Xml.XmlTextWriter tx = new System.Xml.XmlTextWriter(sw);
-                xml.WriteTo(tx);
-                xmlString = sw.ToString();
-            }
-
-            return xmlString;
-        }
-
-        internal static void SerializeObjectToXMLFile<T>(string XmlFilename, T obj)
-        {
-            // A null or empty file name does nothing, with no error.
-            if (String.IsNullOrEmpty(XmlFilename))
-                return;
-
-            try
-            {
-                var xs = new System.Xml.Serialization.XmlSerializer(typeof(T));
-                // XmlWriter.Create overwrites an existing file.
-                using (var xw = System.Xml.XmlWriter.Create(XmlFilename))
-
-                    xs.Serialize(xw, obj);
-            }
-            catch (Exception ex)
-            {
-                throw ex;
+                Process.GetCurrentProcess().Kill();
             }
         }
 
-        internal static T DeserializeXMLFileToObject<T>(string XmlFilename)
+        /// <summary>
+        /// Deletes every PNG in the executable directory, plus thumbnail and HTML page images in
+        /// the temp folder. The first failing delete stops the rest and shows a message.
+        /// </summary>
+        private void SvuotaImmagini()
         {
-            T returnObject = default(T);
-
-            // A null or empty name returns default(T). A missing file makes the FileStream
-            // constructor throw.
-            if (String.IsNullOrEmpty(XmlFilename))
-                return default(T);
-
             try
             {
-                var xs = new System.Xml.Serialization.XmlSerializer(typeof(T));
-                using (var rd = new System.IO.FileStream(XmlFilename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
-
-                    returnObject = (T)xs.Deserialize(rd);
+                if (!String.IsNullOrEmpty(currDir) && Directory.Exists(currDir))
+                {
+                    foreach (string delfile in Directory.GetFiles(currDir, "*.png"))
+                    {
+                        File.Delete(delfile);
+                    }
+                }
+                if (!String.IsNullOrEmpty(tempFolder) && Directory.Exists(tempFolder))
+                {
+                    foreach (string delfile in Directory.GetFiles(tempFolder, "firma_thumb_page_*.png"))
+                    {
+                        File.Delete(delfile);
+                    }
+                    foreach (string delfile in Directory.GetFiles(tempFolder, "html_page_*.jpeg"))
+                    {
+                        File.Delete(delfile);
+                    }
+                }
+                if (isHtml)
+                {
+                    File.Delete(fileHtml);
+                }
             }
-            catch (Exception ex)
+            catch (Exception exc)
             {
-                throw ex;
+                System.Windows.MessageBox.Show("Eccezione Cancellazione Immagini! " + exc.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
             }
+        }
 
-            return returnObject;
+        /// <summary>
+        /// Cleans temp images before shutting down so an unexpected error does not leave them
+        /// behind.
+        /// </summary>
+        private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            System.Windows.MessageBox.Show("Eccezione imprevista! " + e.Exception.Message, errCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+            SvuotaImmagini();
+            this.Shutdown();
+        }
+
+        /// <summary>
+        /// Accepts a code built from the local clock: day without leading zero, two-digit month,
+        /// four-digit year, then seconds since midnight without padding, read as one number. For
+        /// day 5, month 03 at 10:00:30 the digits are "503", the year, then "36030". The passed
+        /// code must lie within 59 of it.
+        /// </summary>
+        private Boolean ControlloCodiceSblocco(String codice)
+        {
+            DateTime now = DateTime.Now;
+            int now_sec = now.Hour * 3600 + now.Minute * 60 + now.Second;
+            UInt64 code = UInt64.Parse(now.ToString("dMMyyyy") + now_sec.ToString());
+            UInt64 code_passed = 0;
+            // A code that does not parse leaves code_passed at 0, which is always below the
+            // window, so it is rejected.
+            UInt64.TryParse(codice, out code_passed);
+
+            // The window is numeric, so it only maps to seconds while the seconds part keeps its
+            // digit count. A code computed on another day differs in its date digits and falls
+            // outside.
+            if ((code - 60 < code_passed) && (code_passed < code + 60))
+                return true;
+            return false;
         }
     }
-
-    #endregion
 }
