@@ -27,22 +27,22 @@ namespace QEFirma
             {
                 System.IO.File.AppendAllText(App.fileLog, "Verifico Presenza di una tavoletta STU" + Environment.NewLine);
 
-                FlWizCOMLib.WizCtl fl1 = new FlWizCOMLib.WizCtl();
+                FlWizCOMLib.WizCtl wizard = new FlWizCOMLib.WizCtl();
 
                 if (App.libNuove)
                 {
                     // The licence string is assigned only when the newer libraries are in use.
-                    fl1.Licence = "<WACOM_SIGNATURE_SDK_LICENCE>";
+                    wizard.Licence = "<WACOM_SIGNATURE_SDK_LICENCE>";
                 }
 
-                if (fl1.PadConnect())
+                if (wizard.PadConnect())
                 {
-                    Console.WriteLine("Pad detected: " + fl1.PadWidth.ToString() + " x " + fl1.PadHeight.ToString());
+                    Console.WriteLine("Pad detected: " + wizard.PadWidth.ToString() + " x " + wizard.PadHeight.ToString());
 
                     // The pad width is what tells the models apart. Width 320 selects the 430
                     // layout, width 800 selects the 520/530/540 layout, and any other width is
                     // treated as unsupported.
-                    if (fl1.PadWidth == 320)
+                    if (wizard.PadWidth == 320)
                     {
                         System.IO.File.AppendAllText(App.fileLog, "Rilevato modello 430 " + Environment.NewLine);
                         App.Tavoletta = App.Tavolette.Quattroetrenta;
@@ -52,7 +52,7 @@ namespace QEFirma
                         // pad pixels.
                         App.Pad = new tPad("STU-430 or ePad", 100, 130, 150, 10, 12, 16, 110);
                     }
-                    else if (fl1.PadWidth == 800)
+                    else if (wizard.PadWidth == 800)
                     {
                         System.IO.File.AppendAllText(App.fileLog, "Rilevato modello 530-540 " + Environment.NewLine);
                         App.Tavoletta = App.Tavolette.Cinquetrenta;
@@ -68,22 +68,22 @@ namespace QEFirma
                     connesso = true;
                     // Clears the screen and releases the pad so a later PadConnect can open it
                     // again.
-                    fl1.Reset();
-                    fl1.Display();
-                    fl1.PadDisconnect();
+                    wizard.Reset();
+                    wizard.Display();
+                    wizard.PadDisconnect();
                 }
                 else
                 {
                     System.IO.File.AppendAllText(App.fileLog, "Impossibile connettersi al tablet STU" + Environment.NewLine);
                 }
             }
-            catch (System.IO.FileNotFoundException a)
+            catch (System.IO.FileNotFoundException ex)
             {
-                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare i driver Wacom - assicurati che le librerie Signature SDK e i componenti .NET siano stati installati. " + a.Message + Environment.NewLine);
+                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare i driver Wacom - assicurati che le librerie Signature SDK e i componenti .NET siano stati installati. " + ex.Message + Environment.NewLine);
             }
-            catch (System.Exception a)
+            catch (System.Exception ex)
             {
-                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare il tablet: " + a.Message + Environment.NewLine);
+                System.IO.File.AppendAllText(App.fileLog, "Impossibile inizializzare il tablet: " + ex.Message + Environment.NewLine);
             }
             return connesso;
         }
@@ -215,9 +215,9 @@ namespace QEFirma
                                     wizard.Display();
                                 }
                             }
-                            catch (Exception a)
+                            catch (Exception ex)
                             {
-                                System.IO.File.AppendAllText(App.fileLog, "Errore nella visualizzazione del logo: " + a.Message + Environment.NewLine);
+                                System.IO.File.AppendAllText(App.fileLog, "Errore nella visualizzazione del logo: " + ex.Message + Environment.NewLine);
                                 try
                                 {
                                     // The nested try keeps a failure in Reset or PadDisconnect
@@ -264,7 +264,7 @@ namespace QEFirma
             bool siDrivers = false;
             try
             {
-                if (Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("CLSID\\{963B1D81-38B8-492E-ACBE-74801D009E9E}").OpenSubKey("InprocServer32").GetValue("").ToString() is string strpathdll3 && (System.IO.File.Exists(strpathdll3) && System.Diagnostics.FileVersionInfo.GetVersionInfo(strpathdll3).ProductMajorPart > 3)) siDrivers = true;
+                if (Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("CLSID\\{963B1D81-38B8-492E-ACBE-74801D009E9E}").OpenSubKey("InprocServer32").GetValue("").ToString() is string percorsoDll && (System.IO.File.Exists(percorsoDll) && System.Diagnostics.FileVersionInfo.GetVersionInfo(percorsoDll).ProductMajorPart > 3)) siDrivers = true;
             }
             catch (Exception e)
             {
