@@ -329,10 +329,10 @@ namespace QEFirma
                     // reaching further right. Its orientation picks the landscape or portrait
                     // window.
                     System.Windows.Forms.Screen chosen = System.Windows.Forms.Screen.AllScreens[0];
-                    foreach (var third in Screen.AllScreens.Where(s => s.Primary == false))
+                    foreach (var screen in Screen.AllScreens.Where(s => s.Primary == false))
                     {
-                        if (third.WorkingArea.Right > chosen.WorkingArea.Right)
-                            chosen = third;
+                        if (screen.WorkingArea.Right > chosen.WorkingArea.Right)
+                            chosen = screen;
                     }
                     #endregion
 

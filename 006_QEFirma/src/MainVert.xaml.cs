@@ -69,12 +69,12 @@ namespace QEFirma
             {
                 // indiceSchermoWacom counts from 1; 0 means choose automatically, and so does a
                 // value above the screen count (e.g. the tablet's monitor is unplugged).
-                var process = forms.Screen.AllScreens[App.config.indiceSchermoWacom - 1];
+                var screen = forms.Screen.AllScreens[App.config.indiceSchermoWacom - 1];
                 
                 // The window is pinned to the bottom-right corner of the chosen screen's working
                 // area.
-                this.Left = process.WorkingArea.Right - this.Width;
-                this.Top = process.WorkingArea.Bottom - this.Height;
+                this.Left = screen.WorkingArea.Right - this.Width;
+                this.Top = screen.WorkingArea.Bottom - this.Height;
             }
             else
             {   

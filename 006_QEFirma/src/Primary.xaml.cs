@@ -20,10 +20,10 @@ namespace QEFirma
             //
             // For going to fullscreen, we need to do this after the window handle has been created, which happens when calling "show".
             // So we move to the desired monitor in this event handler, which is triggered after the window handle has been created.
-            SourceInitialized += MainWindow_SourceInitialized;
+            SourceInitialized += Primary_SourceInitialized;
         }
         /****************************************************************/
-        void MainWindow_SourceInitialized(object sender, EventArgs e)
+        void Primary_SourceInitialized(object sender, EventArgs e)
         {
             MaximizeToSecondaryMonitor();
         }
