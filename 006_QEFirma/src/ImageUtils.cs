@@ -37,7 +37,7 @@ namespace QEFirma
             RenderTargetBitmap tb = new RenderTargetBitmap((Int32)rr.Width, (Int32)rr.Height, 96, 96, PixelFormats.Pbgra32);
             DrawingVisual dv = new DrawingVisual();
             DrawingContext dc = dv.RenderOpen();
-            dc.DrawRectangle(null, null, new Rect(0, 0, (double)(Int32)rr.Width, (double)(Int32)rr.Height));
+            dc.DrawRectangle(null, null, new Rect(0, 0, (Int32)rr.Width, (Int32)rr.Height));
             DrawingAttributes da = new DrawingAttributes();
             da.Color = Colors.Black;
 

@@ -53,9 +53,9 @@ namespace QEFirma
                 }
             }
             //
-            Left = (double)secondaryScreen.WorkingArea.Left;
+            Left = secondaryScreen.WorkingArea.Left;
             // Only the position is set, not the size.
-            Top = (double)secondaryScreen.WorkingArea.Top;
+            Top = secondaryScreen.WorkingArea.Top;
             //
             File.AppendAllText(App.fileLog, "Acquisisco schermo principale " + App.config.indiceSchermoWacom.ToString() +  " in posizione: " + Left.ToString() + " " + Top.ToString() + Environment.NewLine);
             //

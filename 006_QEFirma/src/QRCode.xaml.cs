@@ -272,7 +272,7 @@ namespace QEFirma
             }
             catch (Exception exc)
             {
-                MessageBox.Show(exc.Message.ToString());
+                MessageBox.Show(exc.Message);
                 _isLoading = false;
             }
         }
@@ -297,7 +297,7 @@ namespace QEFirma
             }
             catch (Exception exc)
             {
-                MessageBox.Show(exc.Message.ToString());
+                MessageBox.Show(exc.Message);
                 _isLoading = false;
             }
         }
@@ -347,7 +347,7 @@ namespace QEFirma
             }
             catch (Exception exc)
             {
-                MessageBox.Show(exc.Message.ToString());
+                MessageBox.Show(exc.Message);
                 return;
             }
             finally
