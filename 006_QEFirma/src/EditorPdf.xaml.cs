@@ -544,15 +544,8 @@ namespace QEFirma
         }
         private void ResetBtns()
         {
-            ToggleButton d = btnDisegna;
-            ToggleButton fir1 = btnFirma;
-            ToggleButton fir2 = btnFirma2;
-            ToggleButton g = btnGomma;
-            ToggleButton s = btnSeleziona;
-            ToggleButton sp = btnSpunta;
-            ToggleButton t = btnTesto;
             // All mode buttons are cleared so that at most one stays checked after each handler.
-            t.IsChecked = sp.IsChecked = s.IsChecked = g.IsChecked = fir2.IsChecked = fir1.IsChecked = d.IsChecked = false;
+            btnTesto.IsChecked = btnSpunta.IsChecked = btnSeleziona.IsChecked = btnGomma.IsChecked = btnFirma2.IsChecked = btnFirma.IsChecked = btnDisegna.IsChecked = false;
         }
     }
 }

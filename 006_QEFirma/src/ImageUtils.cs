@@ -63,8 +63,7 @@ namespace QEFirma
             ms.Flush();
             // GDI+ needs its stream open for the bitmap's whole life, so the stream is left open
             // and goes with the bitmap.
-            System.Drawing.Bitmap img = new System.Drawing.Bitmap(ms);
-            return img;
+            return new System.Drawing.Bitmap(ms);
         }
         public static ImageSource BitmapFromUri(string filePath)
         {
