@@ -419,7 +419,7 @@ namespace QEFirma
                 // left open.
                 File.AppendAllText(App.fileLog, "Errore: " + _error + Environment.NewLine);
                 //
-                MessageBox.Show(_error, "Quaderno Elettronico Firma Errore!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                MessageBox.Show(_error, App.errCaption, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
             }
             //
             this.Close();

@@ -98,7 +98,7 @@ namespace QEFirma
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Impossibile visualizzare anteprima del documento: " + ex.Message, "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show("Impossibile visualizzare anteprima del documento: " + ex.Message, App.errCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                 // If the preview cannot be built, the window closes.
                 this.Close();
             }
@@ -175,7 +175,7 @@ namespace QEFirma
                             // leaves the file untouched and can be repeated.
                             if (String.IsNullOrEmpty((item as SignCursor).Firmatario))
                             {
-                                MessageBox.Show("Si deve inserire un nominativo per ogni firma!", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Error);
+                                MessageBox.Show("Si deve inserire un nominativo per ogni firma!", App.errCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                                 return;
                             }
                         }
@@ -233,7 +233,7 @@ namespace QEFirma
                 this.Close();
                 return;
             }
-            MessageBox.Show("Si deve inserire almeno un campo di firma!", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Warning);
+            MessageBox.Show("Si deve inserire almeno un campo di firma!", App.errCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
         }
         private void ModificaPdf(int pagina, Stroke stroke, Image element = null, TextBox textBox = null)
         {

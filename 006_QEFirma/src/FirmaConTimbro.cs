@@ -48,7 +48,7 @@ namespace QEFirma
             // has stopped.
             if (!string.IsNullOrEmpty(_error))
             {
-                MessageBox.Show(_error, "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(_error, App.errCaption, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             info.Close();
         }
@@ -90,7 +90,7 @@ namespace QEFirma
             if (string.IsNullOrEmpty(this.fileTimbroName))
             {
                 MessageBox.Show("Prima di firmare si deve caricare un immagine (timbro o firma scannerizzata)! Adesso aprirò la schermata di configurazione, si prega di selezionare un file immagine valido (png/jpg) con rapporto 16/9 o dimensioni 200x100 pixel e preferibilmente sfondo trasparente. Se non hai un immagine a disposizione, puoi generarne una tramite cellulare, andando su www.servizio-tratto.example e selezionando il servizio Acquisizione Tratto.",
-                    "Quaderno Elettronico Firma", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    App.infoCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 
                 System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
                 openFileDialog1.Filter = "Image Files(*.PNG;*.JPG)|*.PNG;*.JPG";

@@ -179,7 +179,7 @@ namespace QEFirma
                 }
                 else
                 {
-                    MessageBox.Show("Errore reset documento!", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show("Errore reset documento!", App.errCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                     info.Close();
                 }
             }
@@ -191,7 +191,7 @@ namespace QEFirma
                     // A failed or timed-out run cancels the upload so the tablet does not keep an
                     // unsigned document waiting.
                     _apiClient.Annulla("1", doc);
-                    MessageBox.Show(_error, "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(_error, App.errCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 
                 if(!string.IsNullOrEmpty(_apiClient.ErrorMessage))
@@ -248,7 +248,7 @@ namespace QEFirma
                         int cntFiles = 0;
                         // For the archiving consent the tablet also supplies an ID image, which is
                         // added as an extra last page.
-                        if(doc.Titolo.Trim().Equals("CONSENSO ARCHIVIAZIONE SOSTITUTIVA", StringComparison.InvariantCultureIgnoreCase))
+                        if(doc.Titolo.Trim().Equals(App.docAutFirma, StringComparison.InvariantCultureIgnoreCase))
                         {   
                             string pathFileOutputIDCard = System.IO.Path.Combine(App.currDir,  "firma_ID.png");
                             this.AppendiFileAlPdf(doc.NomeFile + "-ID.png", pathFileOutputIDCard);
@@ -433,7 +433,7 @@ namespace QEFirma
             // closes the window and nothing is uploaded.
             if (String.IsNullOrEmpty(guid))
             {
-                MessageBox.Show("Prima di firmare si deve associare un tablet a questo pc! Adesso aprirò la schermata di configurazione, inserisci un nome per identificare il dispositivo.", "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show("Prima di firmare si deve associare un tablet a questo pc! Adesso aprirò la schermata di configurazione, inserisci un nome per identificare il dispositivo.", App.errCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 QRCode code = new QRCode();
                 code.ShowDialog();
                 if (File.Exists(App.fileDispositivo))

@@ -812,7 +812,7 @@ namespace QEFirma
                     //if server path not exist then error
                     if (!System.IO.Directory.Exists(pixArrayLinesRete[0].Trim()))
                     {
-                        System.Windows.MessageBox.Show("Il pc è un client ma il percorso server non è raggiungibile!", "Quaderno Elettronico Firma Errore!", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                        System.Windows.MessageBox.Show("Il pc è un client ma il percorso server non è raggiungibile!", App.errCaption, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                         return false;
                     }
 

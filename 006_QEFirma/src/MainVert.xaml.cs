@@ -47,7 +47,7 @@ namespace QEFirma
             }
             catch (Exception ex)
             {
-                if (MessageBox.Show("Impossibile visualizzare anteprima del documento: " + ex.Message + Environment.NewLine + "Passo al visualizzatore alternativo?", "Quaderno Elettronico Firma Errore!", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+                if (MessageBox.Show("Impossibile visualizzare anteprima del documento: " + ex.Message + Environment.NewLine + "Passo al visualizzatore alternativo?", App.errCaption, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
                     webBrowser.Source = null;
                     // The browser takes the place of the PDF viewer, which may already have been

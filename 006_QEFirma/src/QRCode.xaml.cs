@@ -91,7 +91,7 @@ namespace QEFirma
                 // failure can leave the list and the workers unassigned, so the error is shown and
                 // Aggiungi is disabled.
                 File.AppendAllText(App.fileLog, exc.Message + Environment.NewLine + _apiClient?.ErrorMessage);
-                MessageBox.Show(exc.Message, "Quaderno Elettronico Firma Errore!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(exc.Message, App.errCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                 btnAggiungi.IsEnabled = false;
             }
         }
@@ -264,7 +264,7 @@ namespace QEFirma
                         {
                             File.WriteAllLines(App.fileDispositivo, new string[] { dispositivo.Modello, dispositivo.Id });
 
-                            MessageBox.Show("Dispositivo Associato! Adesso puoi procedere con la firma dei documenti.", "Quaderno Elettronico Firma", MessageBoxButton.OK, MessageBoxImage.Information);
+                            MessageBox.Show("Dispositivo Associato! Adesso puoi procedere con la firma dei documenti.", App.infoCaption, MessageBoxButton.OK, MessageBoxImage.Information);
                         }
                     }
                     _isLoading = false;
