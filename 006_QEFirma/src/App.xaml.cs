@@ -393,15 +393,15 @@ namespace QEFirma
         /// </summary>
         private void ScrivoFileFir()
         {
-            String fil = Path.Combine(Path.GetDirectoryName(parametri.percorso), Path.GetFileNameWithoutExtension(parametri.percorso) + ".fir");
+            String fileFir = Path.Combine(Path.GetDirectoryName(parametri.percorso), Path.GetFileNameWithoutExtension(parametri.percorso) + ".fir");
 
             String scrivi = "";
-            foreach (PosizioneFirma pf2 in parametri.firme)
+            foreach (PosizioneFirma posizione in parametri.firme)
             {
-                scrivi += pf2.sopra.ToString() + ";" + pf2.sinistra.ToString() + ";" + pf2.pagina.ToString() + Environment.NewLine;
+                scrivi += posizione.sopra.ToString() + ";" + posizione.sinistra.ToString() + ";" + posizione.pagina.ToString() + Environment.NewLine;
             }
 
-            File.WriteAllText(fil, scrivi);
+            File.WriteAllText(fileFir, scrivi);
         }
 
         /// <summary>

@@ -590,10 +590,10 @@ namespace QEFirma
                             try
                             {
                                 Microsoft.Win32.RegistryKey RegistrySubKey = null;
-                                Microsoft.Win32.RegistryKey DCsk =AcrobatKey.OpenSubKey("DC");
-                                if (DCsk != null)
+                                Microsoft.Win32.RegistryKey dcKey =AcrobatKey.OpenSubKey("DC");
+                                if (dcKey != null)
                                 {
-                                    RegistrySubKey = DCsk.OpenSubKey("InstallPath");
+                                    RegistrySubKey = dcKey.OpenSubKey("InstallPath");
                                         
                                 }
 
@@ -669,13 +669,13 @@ namespace QEFirma
 
             List<string> lstImages = new List<string>();
 
-            iTextSharp.text.pdf.PdfReader r = new iTextSharp.text.pdf.PdfReader(App.parametri.percorso);
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(App.parametri.percorso);
             // Only page 1 is measured.
-            int w = (int)r.GetPageSize(1).Width;
-            int h = (int)r.GetPageSize(1).Height;
-            int NumberOfPages = r.NumberOfPages;
+            int w = (int)reader.GetPageSize(1).Width;
+            int h = (int)reader.GetPageSize(1).Height;
+            int NumberOfPages = reader.NumberOfPages;
             // The reader is closed before Ghostscript opens the same file.
-            r.Close();
+            reader.Close();
 
             string filePDF = App.parametri.percorso;
 
@@ -754,10 +754,10 @@ namespace QEFirma
         }
 
         /// <summary>
-        /// Copies region sor of the file, in source pixels, into dest on a new bitmap. Any part of
+        /// Copies region src of the file, in source pixels, into dest on a new bitmap. Any part of
         /// the bitmap that dest does not cover stays white.
         /// </summary>
-        internal static System.Drawing.Bitmap cropAtRect(string image, System.Drawing.Rectangle dest, System.Drawing.Rectangle sor)
+        internal static System.Drawing.Bitmap cropAtRect(string image, System.Drawing.Rectangle dest, System.Drawing.Rectangle src)
         {
             var b = new System.Drawing.Bitmap(dest.Width, dest.Height);
 
@@ -768,7 +768,7 @@ namespace QEFirma
             using (var img = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(image))
             using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
             { 
-                g.DrawImage(img, dest, sor, System.Drawing.GraphicsUnit.Pixel);
+                g.DrawImage(img, dest, src, System.Drawing.GraphicsUnit.Pixel);
             }
             return b;
         }

@@ -30,19 +30,19 @@ namespace QEFirma
         /// </summary>
         public static byte[] DoImgFromStroke(System.Windows.Ink.Stroke stroke) {
             byte[] b = null;
-            Rect rr = stroke.GetBounds();
+            Rect bounds = stroke.GetBounds();
 
             // Width and height are cut to whole pixels at 96 dpi; a stroke with zero-size bounds
             // cannot give a bitmap.
-            RenderTargetBitmap tb = new RenderTargetBitmap((Int32)rr.Width, (Int32)rr.Height, 96, 96, PixelFormats.Pbgra32);
+            RenderTargetBitmap tb = new RenderTargetBitmap((Int32)bounds.Width, (Int32)bounds.Height, 96, 96, PixelFormats.Pbgra32);
             DrawingVisual dv = new DrawingVisual();
             DrawingContext dc = dv.RenderOpen();
-            dc.DrawRectangle(null, null, new Rect(0, 0, (Int32)rr.Width, (Int32)rr.Height));
+            dc.DrawRectangle(null, null, new Rect(0, 0, (Int32)bounds.Width, (Int32)bounds.Height));
             DrawingAttributes da = new DrawingAttributes();
             da.Color = Colors.Black;
 
             //Sottrae le coordinate del container dello stroke dalla traslazione dello stroke, per centrare la firma
-            stroke.Transform(new MatrixTransform( 1, 0, 0, 1, 0 - rr.Left, 0 - rr.Top).Matrix, false);
+            stroke.Transform(new MatrixTransform( 1, 0, 0, 1, 0 - bounds.Left, 0 - bounds.Top).Matrix, false);
 
             stroke.Draw(dc);
             dc.Close();
