@@ -23,7 +23,7 @@ namespace QEFirma
         private string _cliente;
         private string _percorsoOut;
         private string _xxlavoro;
-        private int _fi;
+        private int _indiceFirma;
         private BackgroundWorker worker;
         private DocumentoLabConFile _doc;
         private OpenApiClient _apiClient;
@@ -121,7 +121,7 @@ namespace QEFirma
         private void FirmaDigitale()
         {
             //
-            int fyerrori = 0;
+            int documentiConErrori = 0;
             //
             File.AppendAllText(App.fileLog, "Inizio firma documenti per il pincode: " + _pincode + Environment.NewLine);
             //
@@ -172,13 +172,13 @@ namespace QEFirma
                         App.parametri.firme.Add(item);
                     }
                     //
-                    _fi = 0;
+                    _indiceFirma = 0;
                     //
                     foreach (var item in App.parametri.firme)
                     {
-                        // _fi advances only on success, so the png names follow the remote names
+                        // _indiceFirma advances only on success, so the png names follow the remote names
                         // "NomeFile-0.png", "NomeFile-1.png" and so on.
-                        var filepng = String.Format("firma_{0}.png", _fi);
+                        var filepng = String.Format("firma_{0}.png", _indiceFirma);
                         var tempFile = Path.Combine(App.currDir, filepng);
                         //
                         File.AppendAllText(App.fileLog, "Scarico: " + filepng + Environment.NewLine);
@@ -187,7 +187,7 @@ namespace QEFirma
                         {
                             SessioneId = p.SessioneId,
                             Lavoro = p.Lavoro,
-                            NomeFile = p.NomeFile + "-" + _fi.ToString() + ".png",
+                            NomeFile = p.NomeFile + "-" + _indiceFirma.ToString() + ".png",
                         }, tempFile);
                         //
                         if (item.firmato)
@@ -199,12 +199,12 @@ namespace QEFirma
                             // it uses the downloaded png.
                             pdfsealer.iniziadigitale(item);
                             //
-                            _fi++;
+                            _indiceFirma++;
                         }
                         else
                         {
                             //ci sono errori
-                            fyerrori++;
+                            documentiConErrori++;
                             //
                             File.AppendAllText(App.fileLog, "Una firma non è stata acquisita correttamente per il documento: " + App.parametri.percorso + Environment.NewLine);
                             //
@@ -238,14 +238,14 @@ namespace QEFirma
                 {
                     File.AppendAllText(App.fileLog, "Fallito scaricamento file pdf del documento!" + Environment.NewLine);
                     //
-                    fyerrori++;
+                    documentiConErrori++;
                 }
             }
             //
-            if (fyerrori > 0)
+            if (documentiConErrori > 0)
             {
                 // The pincode file is written only when every document succeeded.
-                _error = String.Format("Ci sono errori su {0} documenti, consultare il log per maggiori informazioni!", fyerrori);
+                _error = String.Format("Ci sono errori su {0} documenti, consultare il log per maggiori informazioni!", documentiConErrori);
             }
             else
             {

@@ -363,13 +363,13 @@ namespace QEFirma
                         stamper.InsertPage(totalPages + 1, pageSize);
                         itextsharp::text.pdf.PdfContentByte content = stamper.GetOverContent(totalPages + 1);
                                 
-                        itextsharp::text.Image img2 = itextsharp::text.Image.GetInstance(inputPngStream);
+                        itextsharp::text.Image img = itextsharp::text.Image.GetInstance(inputPngStream);
                         // The 10-point margin keeps the image inside the page: it is fitted to
                         // width-10 by height-10 and placed at (10,10).
-                        img2.ScaleToFit(pageSize.Width - 10, pageSize.Height - 10);
+                        img.ScaleToFit(pageSize.Width - 10, pageSize.Height - 10);
 
-                        img2.SetAbsolutePosition(10, 10);
-                        content.AddImage(img2);
+                        img.SetAbsolutePosition(10, 10);
+                        content.AddImage(img);
                                 
                         stamper.Close();
 
@@ -377,13 +377,13 @@ namespace QEFirma
 
                     OpOk = true;
                 }
-                catch (itextsharp::text.DocumentException ex3)
+                catch (itextsharp::text.DocumentException ex)
                 {
-                    File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex3.Message + Environment.NewLine);
+                    File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex.Message + Environment.NewLine);
                     throw;
                 }
-                catch (IOException ex3) {
-                    File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex3.Message + Environment.NewLine);
+                catch (IOException ex) {
+                    File.AppendAllText(App.fileLog, "Errore aggiunta immagine ID: " + ex.Message + Environment.NewLine);
                     throw;
                 }
                 // The original is only deleted after the new file was fully written; a failed
