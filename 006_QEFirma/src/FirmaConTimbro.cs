@@ -92,12 +92,12 @@ namespace QEFirma
                 MessageBox.Show("Prima di firmare si deve caricare un immagine (timbro o firma scannerizzata)! Adesso aprirò la schermata di configurazione, si prega di selezionare un file immagine valido (png/jpg) con rapporto 16/9 o dimensioni 200x100 pixel e preferibilmente sfondo trasparente. Se non hai un immagine a disposizione, puoi generarne una tramite cellulare, andando su www.servizio-tratto.example e selezionando il servizio Acquisizione Tratto.",
                     App.infoCaption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 
-                System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
-                openFileDialog1.Filter = "Image Files(*.PNG;*.JPG)|*.PNG;*.JPG";
-                openFileDialog1.Multiselect = false;
-                openFileDialog1.CheckFileExists = true;
-                openFileDialog1.CheckPathExists = true;
-                if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                System.Windows.Forms.OpenFileDialog dialogo = new System.Windows.Forms.OpenFileDialog();
+                dialogo.Filter = "Image Files(*.PNG;*.JPG)|*.PNG;*.JPG";
+                dialogo.Multiselect = false;
+                dialogo.CheckFileExists = true;
+                dialogo.CheckPathExists = true;
+                if (dialogo.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
 
 
@@ -105,7 +105,7 @@ namespace QEFirma
                     // file that an Image loaded from is not allowed by GDI+. The picked file is
                     // released once copied.
                     System.Drawing.Bitmap bmp;
-                    using (System.Drawing.Image scelta = System.Drawing.Image.FromFile(openFileDialog1.FileName))
+                    using (System.Drawing.Image scelta = System.Drawing.Image.FromFile(dialogo.FileName))
                         bmp = new System.Drawing.Bitmap(scelta);
                     // White pixels become transparent so the stamp does not hide the text beneath
                     // it on the PDF.

@@ -291,17 +291,17 @@ namespace QEFirma
         public int signatureLineY;
         public int whoY;
         public int whyY;
-        public int buttonWith;
+        public int buttonWidth;
 
         private string padFont = "Verdana";
 
-        internal tPad(string model, int signatureLineY, int whoY, int whyY, int textFontSize, int buttonFontSize, int signLineSize, int buttonWith)
+        internal tPad(string model, int signatureLineY, int whoY, int whyY, int textFontSize, int buttonFontSize, int signLineSize, int buttonWidth)
         {
             this.Model = model;
             this.signatureLineY = signatureLineY;
             this.whoY = whoY;
             this.whyY = whyY;
-            this.buttonWith = buttonWith;
+            this.buttonWidth = buttonWidth;
 
             this.TextFont = this.SetFontProperties(padFont, textFontSize);
             this.ButtonFont = this.SetFontProperties(padFont, buttonFontSize);
