@@ -7,7 +7,7 @@ namespace AgendaSync
         /// </summary>
         private delegate bool ApriControlloCancellazioni(bool isNoteGiornaliere, int medico, string calendario);
 
-        // I campi sono dichiarati in AgendaSync.Sincro.cs, Dispose in FormSync.13.cs; gli eventi dei
+        // I campi sono dichiarati in AgendaSync.Sincro.cs, Dispose in FormSync.ModificaAppuntaDaQuaderno.cs; gli eventi dei
         // timer e dei worker sono collegati in FormSync_Load.
 
         #region Windows Form Designer generated code
