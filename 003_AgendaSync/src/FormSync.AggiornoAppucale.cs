@@ -23,7 +23,7 @@ namespace AgendaSync
   {
     private Event GeneraNuovoEventoCalendar(DataSetUser.appucaleRow appucale)
     {
-      Event evento = (Event) null;
+      Event evento = null;
 
       // These shared properties travel with the event and tie it back to the doctor, the studio,
       // the local xxcode and the licence.
@@ -59,7 +59,7 @@ namespace AgendaSync
         Description = gestConfermati ? GUtils.DecodeEmoji(appucale.db_note.Trim()) : appucale.db_note.Trim(),
         ExtendedProperties = new Event.ExtendedPropertiesData()
         {
-          Shared = (IDictionary<string, string>) extendedProperties
+          Shared = extendedProperties
         }
       };
 
@@ -107,7 +107,7 @@ namespace AgendaSync
         {
           // The new connection is also stored in the field, so later code sees the same object the
           // using block disposes.
-          using (OdbcConnection connection = this.odbcConnectionUser = new OdbcConnection(this.connStringUser))
+          using (this.odbcConnectionUser = new OdbcConnection(this.connStringUser))
             new DataSetUserTableAdapters.appucaleTableAdapter()
             {
               Connection = this.odbcConnectionUser
@@ -124,13 +124,13 @@ namespace AgendaSync
     {
       try
       {
-        int num = 0;
+        int cancellati = 0;
         if (Program.config.dbsqlite)
         {
           // Among xxcodes that occur more than once, only rows with a blank or null db_caid are
           // deleted. Rows already linked to a calendar event survive.
           StringBuilder qry = new StringBuilder("DELETE FROM appucale WHERE (db_caid IS NULL OR TRIM(db_caid) = '') AND db_xxcode IN (SELECT db_xxcode FROM (SELECT db_xxcode, COUNT(*) as cnt FROM appucale GROUP BY db_xxcode HAVING COUNT(*) > 1))");
-          num = SQLiteHelp.EseguiTransazione(Path.Combine(this.percorsoQuaderno, "USER", "appucale.db"), qry.ToString(), (Dictionary<string, object>) null);
+          cancellati = SQLiteHelp.EseguiTransazione(Path.Combine(this.percorsoQuaderno, "USER", "appucale.db"), qry.ToString(), null);
         }
         else
         {
@@ -140,27 +140,27 @@ namespace AgendaSync
             // Only db_xxcode is selected, so the typed table holds just the duplicated codes.
             this.odbcCmd = new OdbcCommand(string.Format("SELECT db_xxcode FROM appucale GROUP BY db_xxcode HAVING COUNT(*) > 1 ; "), this.odbcConnectionUser);
             this.odbcDataAdapter = new OdbcDataAdapter(this.odbcCmd);
-            this.odbcDataAdapter.Fill((DataTable) dataTable);
+            this.odbcDataAdapter.Fill(dataTable);
           }
-          using (OdbcConnection connection = this.odbcConnectionUser = new OdbcConnection(this.connStringUser))
+          using (this.odbcConnectionUser = new OdbcConnection(this.connStringUser))
           {
             // One open connection serves every per-code delete, and their affected counts add up
-            // into num.
+            // into cancellati.
             this.odbcConnectionUser.Open();
-            foreach (DataSetUser.appucaleRow row in (TypedTableBase<DataSetUser.appucaleRow>) dataTable)
+            foreach (DataSetUser.appucaleRow row in dataTable)
             {
               StringBuilder qry = new StringBuilder("DELETE FROM appucale WHERE (ISNULL(db_caid) OR EMPTY(ALLTRIM(db_caid))) AND db_xxcode = ?");
               this.odbcCmd = new OdbcCommand(qry.ToString(), this.odbcConnectionUser);
               this.odbcCmd.CommandType = CommandType.Text;
-              this.odbcCmd.Parameters.AddWithValue("@p1", (object) row.db_xxcode);
-              num += this.odbcCmd.ExecuteNonQuery();
+              this.odbcCmd.Parameters.AddWithValue("@p1", row.db_xxcode);
+              cancellati += this.odbcCmd.ExecuteNonQuery();
             }
           }
         }
         // Nothing is logged when no duplicates were removed.
-        if (num <= 0)
+        if (cancellati <= 0)
           return;
-        Program.logger.Info("Cancellati " + (object) num + " record duplicati in appucale");
+        Program.logger.Info("Cancellati " + cancellati + " record duplicati in appucale");
       }
       catch (Exception ex)
       {
@@ -229,28 +229,26 @@ namespace AgendaSync
           if (Program.config.dbsqlite)
           {
             this.sqliteParams.Clear();
-            this.sqliteParams.Add("@p1", (object) appu.db_apdata.Date);
-            Dictionary<string, object> sqliteParams = this.sqliteParams;
-            string key = "@titolo";
-            string str;
+            this.sqliteParams.Add("@p1", appu.db_apdata.Date);
+            string descrizione;
             // Outside initials mode the title is cut to titoloLength characters, and null becomes
             // "".
             if (!uteRow.iniziali)
-              str = appu.db_apdescr == null || appu.db_apdescr.Length <= Program.titoloLength ? appu.db_apdescr ?? "" : appu.db_apdescr.Substring(0, Program.titoloLength);
+              descrizione = appu.db_apdescr == null || appu.db_apdescr.Length <= Program.titoloLength ? appu.db_apdescr ?? "" : appu.db_apdescr.Substring(0, Program.titoloLength);
             else
-              str = this.iniziali;
-            sqliteParams.Add(key, (object) str);
-            this.sqliteParams.Add("@note", (object) (appu.db_note ?? ""));
-            this.sqliteParams.Add("@p2", (object) appu.db_datatim);
-            this.sqliteParams.Add("@p3", (object) appu.db_apdatai);
+              descrizione = this.iniziali;
+            this.sqliteParams.Add("@titolo", descrizione);
+            this.sqliteParams.Add("@note", appu.db_note ?? "");
+            this.sqliteParams.Add("@p2", appu.db_datatim);
+            this.sqliteParams.Add("@p3", appu.db_apdatai);
             if (setXcode)
             {
-              this.sqliteParams.Add("@xxcode", (object) (appucale.db_xxcode ?? ""));
-              this.sqliteParams.Add("@caid", (object) (appucale.db_caid ?? ""));
-              this.sqliteParams.Add("@caidcal", (object) (appucale.db_caidcal ?? ""));
+              this.sqliteParams.Add("@xxcode", appucale.db_xxcode ?? "");
+              this.sqliteParams.Add("@caid", appucale.db_caid ?? "");
+              this.sqliteParams.Add("@caidcal", appucale.db_caidcal ?? "");
             }
             else
-              this.sqliteParams.Add("@xxcode", (object) (appu.db_xxcode ?? ""));
+              this.sqliteParams.Add("@xxcode", appu.db_xxcode ?? "");
             SQLiteHelp.EseguiTransazione(Path.Combine(this.percorsoQuaderno, "USER", "appucale.db"), this.qry.ToString(), this.sqliteParams);
           }
           else
@@ -261,18 +259,18 @@ namespace AgendaSync
             {
               this.odbcCmd = new OdbcCommand(this.qry.ToString(), this.odbcConnectionUser);
               this.odbcCmd.CommandType = CommandType.Text;
-              this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = (object) appu.db_apdata.Date;
-              this.odbcCmd.Parameters.Add("@note", OdbcType.Text).Value = (object) (appu.db_note ?? "");
-              this.odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = (object) appu.db_datatim;
-              this.odbcCmd.Parameters.Add("@p3", OdbcType.DateTime).Value = (object) appu.db_apdatai;
+              this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = appu.db_apdata.Date;
+              this.odbcCmd.Parameters.Add("@note", OdbcType.Text).Value = appu.db_note ?? "";
+              this.odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = appu.db_datatim;
+              this.odbcCmd.Parameters.Add("@p3", OdbcType.DateTime).Value = appu.db_apdatai;
               if (setXcode)
               {
-                this.odbcCmd.Parameters.AddWithValue("@xxcode", (object) (appucale.db_xxcode ?? ""));
-                this.odbcCmd.Parameters.AddWithValue("@caid", (object) (appucale.db_caid ?? ""));
-                this.odbcCmd.Parameters.AddWithValue("@caidcal", (object) (appucale.db_caidcal ?? ""));
+                this.odbcCmd.Parameters.AddWithValue("@xxcode", appucale.db_xxcode ?? "");
+                this.odbcCmd.Parameters.AddWithValue("@caid", appucale.db_caid ?? "");
+                this.odbcCmd.Parameters.AddWithValue("@caidcal", appucale.db_caidcal ?? "");
               }
               else
-                this.odbcCmd.Parameters.AddWithValue("@xxcode", (object) (appu.db_xxcode ?? ""));
+                this.odbcCmd.Parameters.AddWithValue("@xxcode", appu.db_xxcode ?? "");
               this.odbcConnectionUser.Open();
               this.odbcCmd.ExecuteNonQuery();
             }
@@ -327,7 +325,7 @@ namespace AgendaSync
             if (hasOrganizerEmail)
               this.qry.Append(" db_caidcal = ? , ");
             // Sequence is written as 0 when missing and capped at 999, e.g. 1500 is stored as 999.
-            this.qry.Append(" db_caseque = " + (!evento.Sequence.HasValue ? (object) 0 : (evento.Sequence.Value > 999 ? (object) 999 : (object) evento.Sequence.Value)).ToString() + " , ");
+            this.qry.Append(" db_caseque = " + (!evento.Sequence.HasValue ? 0 : (evento.Sequence.Value > 999 ? 999 : evento.Sequence.Value)).ToString() + " , ");
             this.qry.Append(" db_capixel = " + this.CercaPixel(uteRow, evento, true) + " , ");
             if (evento.Start.DateTime.HasValue)
             {
@@ -356,33 +354,29 @@ namespace AgendaSync
             if (Program.config.dbsqlite)
             {
               this.sqliteParams.Clear();
-              Dictionary<string, object> sqliteParams1 = this.sqliteParams;
-              string key1 = "@titolo";
-              string str1 = evento.Summary == null || evento.Summary.Length <= Program.titoloLength ? evento.Summary ?? "" : evento.Summary.Substring(0, Program.titoloLength);
-              sqliteParams1.Add(key1, (object) str1);
-              Dictionary<string, object> sqliteParams2 = this.sqliteParams;
-              string key2 = "@note";
-              string str2;
+              string titoloEvento = evento.Summary == null || evento.Summary.Length <= Program.titoloLength ? evento.Summary ?? "" : evento.Summary.Substring(0, Program.titoloLength);
+              this.sqliteParams.Add("@titolo", titoloEvento);
+              string noteEvento;
               if (!this.gestConfermati)
-                str2 = evento.Description ?? "";
+                noteEvento = evento.Description ?? "";
               else
-                str2 = GUtils.EncodeEmoji(evento.Description ?? "");
-              sqliteParams2.Add(key2, (object) str2);
-              this.sqliteParams.Add("@caid", (object) (evento.Id ?? ""));
+                noteEvento = GUtils.EncodeEmoji(evento.Description ?? "");
+              this.sqliteParams.Add("@note", noteEvento);
+              this.sqliteParams.Add("@caid", evento.Id ?? "");
               if (hasOrganizerEmail)
-                this.sqliteParams.Add("@caidcal", (object) evento.Organizer.Email.Trim());
+                this.sqliteParams.Add("@caidcal", evento.Organizer.Email.Trim());
               // Each conditional value here must be added under the same condition that added its
               // ? to the query above. Otherwise every later value shifts by one column.
               if (evento.Start.DateTime.HasValue)
-                this.sqliteParams.Add("@p1", (object) evento.Start.DateTime.Value.Date);
+                this.sqliteParams.Add("@p1", evento.Start.DateTime.Value.Date);
               else if (evento.Start.Date != null)
-                this.sqliteParams.Add("@p1", (object) evento.Start.Date);
+                this.sqliteParams.Add("@p1", evento.Start.Date);
               if (evento.Created.HasValue)
-                this.sqliteParams.Add("@p2", (object) evento.Created.Value);
+                this.sqliteParams.Add("@p2", evento.Created.Value);
               if (evento.Updated.HasValue)
-                this.sqliteParams.Add("@p3", (object) evento.Updated.Value);
-              this.sqliteParams.Add("@request", (object) (request ?? ""));
-              this.sqliteParams.Add("@xxcode", (object) (appucale.db_xxcode ?? ""));
+                this.sqliteParams.Add("@p3", evento.Updated.Value);
+              this.sqliteParams.Add("@request", request ?? "");
+              this.sqliteParams.Add("@xxcode", appucale.db_xxcode ?? "");
               SQLiteHelp.EseguiTransazione(Path.Combine(this.percorsoQuaderno, "USER", "appucale.db"), this.qry.ToString(), this.sqliteParams);
             }
             else
@@ -391,20 +385,20 @@ namespace AgendaSync
               // fills it.
               this.odbcCmd = new OdbcCommand(this.qry.ToString(), this.odbcConnectionUser);
               this.odbcCmd.CommandType = CommandType.Text;
-              this.odbcCmd.Parameters.Add("@note", OdbcType.Text).Value = !this.gestConfermati ? (object) (evento.Description ?? "") : (object) GUtils.EncodeEmoji(evento.Description ?? "");
-              this.odbcCmd.Parameters.AddWithValue("@caid", (object) (evento.Id ?? ""));
+              this.odbcCmd.Parameters.Add("@note", OdbcType.Text).Value = !this.gestConfermati ? evento.Description ?? "" : GUtils.EncodeEmoji(evento.Description ?? "");
+              this.odbcCmd.Parameters.AddWithValue("@caid", evento.Id ?? "");
               if (hasOrganizerEmail)
-                this.odbcCmd.Parameters.AddWithValue("@caidcal", (object) evento.Organizer.Email.Trim());
+                this.odbcCmd.Parameters.AddWithValue("@caidcal", evento.Organizer.Email.Trim());
               if (evento.Start.DateTime.HasValue)
-                this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = (object) evento.Start.DateTime.Value.Date;
+                this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = evento.Start.DateTime.Value.Date;
               else if (evento.Start.Date != null)
-                this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = (object) evento.Start.Date;
+                this.odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = evento.Start.Date;
               if (evento.Created.HasValue)
-                this.odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = (object) evento.Created.Value;
+                this.odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = evento.Created.Value;
               if (evento.Updated.HasValue)
-                this.odbcCmd.Parameters.Add("@p3", OdbcType.DateTime).Value = (object) evento.Updated.Value;
-              this.odbcCmd.Parameters.AddWithValue("@request", (object) (request ?? ""));
-              this.odbcCmd.Parameters.AddWithValue("@xxcode", (object) (appucale.db_xxcode ?? ""));
+                this.odbcCmd.Parameters.Add("@p3", OdbcType.DateTime).Value = evento.Updated.Value;
+              this.odbcCmd.Parameters.AddWithValue("@request", request ?? "");
+              this.odbcCmd.Parameters.AddWithValue("@xxcode", appucale.db_xxcode ?? "");
               if (this.odbcConnectionUser.State != ConnectionState.Open)
                 this.odbcConnectionUser.Open();
               this.odbcCmd.ExecuteNonQuery();
@@ -603,13 +597,13 @@ namespace AgendaSync
         else
         {
           Program.logger.Error("Errore durante la procedura di esportazione");
-          int num = (int) MessageBox.Show("Errore durante la procedura di esportazione");
+          MessageBox.Show("Errore durante la procedura di esportazione");
         }
       }
       catch (Exception ex)
       {
         Program.logger.Error("Errore durante la procedura di esportazione: " + ex.Message);
-        int num = (int) MessageBox.Show("Errore durante la procedura di esportazione: " + ex.Message);
+        MessageBox.Show("Errore durante la procedura di esportazione: " + ex.Message);
       }
       // The cursor is reset after both success and a caught error.
       Cursor.Current = Cursors.Default;
