@@ -510,12 +510,12 @@ namespace AgendaSync
                 int cnt = resourceNames.Count;
                 // Members are added in batches of 50. For example, 120 names give three batches:
                 // indexes 0–49, 50–99 and 100–119.
-                for (int i1 = 0; i1 < cnt; i1 += 50)
+                for (int inizio = 0; inizio < cnt; inizio += 50)
                 {
                     // Each batch gets up to three attempts, with pauses of 1, 2 and 3 seconds
                     // after each failure. After the third failure the batch is skipped, and those
                     // contacts stay outside the group. No error counter is increased.
-                    for (int i2 = 1; i2 < 4; i2++)
+                    for (int tentativo = 1; tentativo < 4; tentativo++)
                     {
                         try
                         {
@@ -524,14 +524,14 @@ namespace AgendaSync
                             // outer loop runs only once.
                             if (cnt > 50)
                             {
-                                // The last batch takes only the remaining cnt - i1 names, so
+                                // The last batch takes only the remaining cnt - inizio names, so
                                 // GetRange never reads past the end of the list.
-                                if (i1 + 50 < cnt)
+                                if (inizio + 50 < cnt)
                                 {
-                                    gpRequest.ResourceNamesToAdd = resourceNames.GetRange(i1, 50);
+                                    gpRequest.ResourceNamesToAdd = resourceNames.GetRange(inizio, 50);
                                 }
                                 else
-                                { gpRequest.ResourceNamesToAdd = resourceNames.GetRange(i1, cnt - i1); }
+                                { gpRequest.ResourceNamesToAdd = resourceNames.GetRange(inizio, cnt - inizio); }
                             }
                             else { gpRequest.ResourceNamesToAdd = resourceNames; }
                             ContactGroupsResource.MembersResource.ModifyRequest request = peopleService.ContactGroups.Members.Modify(gpRequest, ur.idgruppo);
@@ -543,7 +543,7 @@ namespace AgendaSync
                         catch (Exception ex)
                         {
                             bgWorkerContatti.ReportProgress(percentuale++, "Errore API google: " + ex.Message);
-                            System.Threading.Thread.Sleep(1000 * i2);
+                            System.Threading.Thread.Sleep(1000 * tentativo);
                             continue;
                         }
                         // Reached only on success, and it stops the retry loop for this batch.

@@ -31,7 +31,7 @@ namespace AgendaSync
                 int qtt_online = 0;
                 int pag = 1;
                 DateTime dataElab = DateTime.Now;
-                bool onlineOk = false;
+                bool erroreOnline = false;
 
                 // The lower bound for UpdatedMin is the last seen update time, but never more than
                 // 20 days back. For example, with a last upload 45 days ago, only events changed
@@ -82,20 +82,20 @@ namespace AgendaSync
                     // Up to three attempts per page, waiting 5 s, then 10 s, then 15 s. If all
                     // three fail, the page is abandoned with an exception and no partial events
                     // are used.
-                    for (int s = 1; s < 4; s++)
+                    for (int tentativo = 1; tentativo < 4; tentativo++)
                     {
                         try
                         {
                             events = request.Execute();
-                            onlineOk = false;
+                            erroreOnline = false;
                             break;
                         }
                         catch (Exception e)
                         {
-                            // The flag is named onlineOk, but true here means the last attempt
+                            // True here means the last attempt
                             // failed. A successful Execute resets it to false, so the check after
                             // the loop throws only when every attempt failed.
-                            onlineOk = true;
+                            erroreOnline = true;
                             // This clears the page token for any later retry, so a retry after a
                             // failure re-reads from the first page rather than the page that
                             // failed.
@@ -105,11 +105,11 @@ namespace AgendaSync
                             {
                                 bgWorker.ReportProgress(this.percentuale++, "Errore API google: " + e.Message);
                             }
-                            Thread.Sleep(5000 * s);
+                            Thread.Sleep(5000 * tentativo);
                         }
                     }
 
-                    if (onlineOk)
+                    if (erroreOnline)
                     {
                         // The whole synchronisation stops here. The outer catch logs the error and
                         // rethrows it to the caller.
