@@ -484,7 +484,7 @@ namespace AgendaSync
                 if (isNoteGiornaliere)
                 {
                     // Daily notes have no time range, so both hour columns are left empty.
-                    var mc = dataSetLog1.Controllo.AddControlloRow(ctrlDel.db_xxcode, ctrlDel.db_cadescr, ctrlDel.db_cadata.ToString("dd/MM/yyyy"), "", "", !nonCancellareInQuaderno);
+                    dataSetLog1.Controllo.AddControlloRow(ctrlDel.db_xxcode, ctrlDel.db_cadescr, ctrlDel.db_cadata.ToString("dd/MM/yyyy"), "", "", !nonCancellareInQuaderno);
                 }
                 else
                 {
@@ -492,7 +492,7 @@ namespace AgendaSync
                     // formats as "09.30". On a culture with a comma separator it becomes "09,30",
                     // and the Replace turns that into "09:30". On a dot culture the text stays
                     // "09.30".
-                    var mc = dataSetLog1.Controllo.AddControlloRow(ctrlDel.db_xxcode, ctrlDel.db_cadescr, ctrlDel.db_cadata.ToString("dd/MM/yyyy"), ctrlDel.db_caorein.ToString("00.00").Replace(",", ":"), ctrlDel.db_caoreou.ToString("00.00").Replace(",", ":"), !nonCancellareInQuaderno);
+                    dataSetLog1.Controllo.AddControlloRow(ctrlDel.db_xxcode, ctrlDel.db_cadescr, ctrlDel.db_cadata.ToString("dd/MM/yyyy"), ctrlDel.db_caorein.ToString("00.00").Replace(",", ":"), ctrlDel.db_caoreou.ToString("00.00").Replace(",", ":"), !nonCancellareInQuaderno);
                 }
             }
             if (dataSetLog1.Controllo.Count > 0)
