@@ -39,7 +39,7 @@ namespace AgendaSync
         private int calendariSync;
         private int calendariAttivi;
         private int gruppiContatti;
-        private int tempNum;
+        private int studioMedico;
         private int SyncIndex;
         private int percentuale;
         private int percPerCal;
@@ -109,7 +109,7 @@ namespace AgendaSync
         private bool esportaPrestazioniInAppuntamento;
 
 
-        private TimeZoneInfo cstZone;
+        private TimeZoneInfo fusoOrario;
         private bool riprendiTutto;
         private bool errorDatetime;
         /// <summary>

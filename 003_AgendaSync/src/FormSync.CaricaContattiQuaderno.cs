@@ -377,11 +377,11 @@ namespace AgendaSync
                                         };
                                     }
                                     updateReq = service.Events.Update(eventItem, uteRow.idcalendario, eventItem.Id);
-                                    var meventCancellato = updateReq.Execute();
+                                    var eventoCancellato = updateReq.Execute();
                                     // Only a non-null response from Update increases the count. A
                                     // failed update is logged and reported, and the loop moves on
                                     // to the next event.
-                                    if (meventCancellato != null)
+                                    if (eventoCancellato != null)
                                     {
                                         NEventi++;
                                         Program.logger.Debug("Cancellato su calendar appuntamento passato: " + eventItem.Summary);

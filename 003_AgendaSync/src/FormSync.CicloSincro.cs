@@ -26,10 +26,10 @@ namespace AgendaSync
                 // message.
                 if (Costanti.FileManutenzione || Costanti.FileAggiorna)
                     return;
-                // g is the 1-based position of the current calendar. It advances for skipped,
-                // failed and completed calendars alike, so percPerCal * g always marks the end of
-                // that calendar's slice.
-                int g = 1;
+                // posizioneCalendario is the 1-based position of the current calendar. It advances for
+                // skipped, failed and completed calendars alike, so percPerCal * posizioneCalendario
+                // always marks the end of that calendar's slice.
+                int posizioneCalendario = 1;
 
                 riprendiTutto = File.Exists(Program.pathCredenziali + "syncall.pix");
 
@@ -92,7 +92,7 @@ namespace AgendaSync
                         if (row.medico == 0 && row.studio != 0)
                         {
                             bgWorker.ReportProgress(percentuale, "Le note del giorno non possono essere sincronizzate su uno studio in particolare, correggere le configurazioni - " + DateTime.Now.ToString(dtFormat));
-                            g++;
+                            posizioneCalendario++;
                             continue;
                         }
 
@@ -188,7 +188,7 @@ namespace AgendaSync
                                     // Snap progress to the end of this calendar's slice, whatever
                                     // the per-step increments added. With a share of 33, the
                                     // second calendar ends at 66.
-                                    percentuale = percPerCal * g;
+                                    percentuale = percPerCal * posizioneCalendario;
 
                                     bgWorker.ReportProgress(percentuale, $"Completata sincronizzazione calendario: {row.calendario} " + DateTime.Now.ToString(dtFormat));
                                 }
@@ -231,14 +231,14 @@ namespace AgendaSync
                                     // deleted.
                                     row.appucalecount = 0;
 
-                                    percentuale = percPerCal * g;
+                                    percentuale = percPerCal * posizioneCalendario;
                                     bgWorker.ReportProgress(percentuale, "Azzeramento Concluso...");
                                 }
                             }
                             else
                             {
                                 syncError = true;
-                                percentuale = percPerCal * g;
+                                percentuale = percPerCal * posizioneCalendario;
                                 bgWorker.ReportProgress(percentuale, "Accesso al calendario fallito!!!");
                             }
                         }
@@ -251,11 +251,11 @@ namespace AgendaSync
                         catch (Exception exc)
                         {
                             syncError = true;
-                            percentuale = percPerCal * g;
+                            percentuale = percPerCal * posizioneCalendario;
                             bgWorker.ReportProgress(percentuale, String.Format("Errore calendario {0}: {1} - ", row.calendario, exc.Message));
                             Program.logger.Error(String.Format("Errore sync calendario {0}: {1} - ", row.calendario, exc.Message));
                         }
-                        g++;
+                        posizioneCalendario++;
                     }
 
                     // Out-of-sync doctors are checked only when the loop was not cancelled and

@@ -265,14 +265,14 @@ namespace AgendaSync
                         // the event is all-day (it has no times) or the lookup returns 0 or less.
                         if (string.IsNullOrEmpty(studio))
                         {
-                            tempNum = 0;
+                            studioMedico = 0;
                             if (uteRow.medico > 0 && eventItem.Start.DateTime != null)
                             {
                                 // This lookup reads Start.DateTime.Value and End.DateTime.Value,
                                 // which an all-day event does not have.
-                                tempNum = GUtils.GetStudioByMedico(_appuntaTableAdapter, _appantaTableAdapter, connStringUser, uteRow.medico, eventItem.Start.DateTime.Value, eventItem.End.DateTime.Value, uteRow.studio);
+                                studioMedico = GUtils.GetStudioByMedico(_appuntaTableAdapter, _appantaTableAdapter, connStringUser, uteRow.medico, eventItem.Start.DateTime.Value, eventItem.End.DateTime.Value, uteRow.studio);
                             }
-                            qry.Append((tempNum > 0 ? tempNum.ToString() : " -1 ") + " , "); //db_apstudi
+                            qry.Append((studioMedico > 0 ? studioMedico.ToString() : " -1 ") + " , "); //db_apstudi
                         }
                         else
                         {

@@ -36,10 +36,10 @@ namespace AgendaSync
                 // The lower bound for UpdatedMin is the last seen update time, but never more than
                 // 20 days back. For example, with a last upload 45 days ago, only events changed
                 // in the last 20 days are requested.
-                DateTime dataTMP = ultimoUpload;
-                if (DateTime.Compare(dataTMP, DateTime.Today.AddDays(-20)) < 0)
+                DateTime dataMinima = ultimoUpload;
+                if (DateTime.Compare(dataMinima, DateTime.Today.AddDays(-20)) < 0)
                 {
-                    dataTMP = DateTime.Today.AddDays(-20);
+                    dataMinima = DateTime.Today.AddDays(-20);
                 }
 
                 DataSetUser.appucaleRow appucaleRow = null;
@@ -52,7 +52,7 @@ namespace AgendaSync
                 {
                     EventsResource.ListRequest request = service.Events.List(uteRow.idcalendario);
                     // Four windows are possible. A full sync with an earlier sync reads either
-                    // future events or changes since dataTMP. A new-only sync reads future events.
+                    // future events or changes since dataMinima. A new-only sync reads future events.
                     // A full sync that has never run has no time filter at all.
                     if (!soloNuovi && !uteRow.IsultimosyncNull())
                     {
@@ -62,7 +62,7 @@ namespace AgendaSync
                         }
                         else
                         {
-                            request.UpdatedMin = dataTMP; //carica solo i nuovi
+                            request.UpdatedMin = dataMinima; //carica solo i nuovi
                         }
                     }
                     else if(soloNuovi)
@@ -127,7 +127,7 @@ namespace AgendaSync
                         }
                         else
                         {
-                            Program.logger.Debug(string.Format("PopolaArchivioDaCalendar {0} eventi online modificati dopo {1} (pagina {2})", qtt_online, dataTMP.ToString(dtFormat), pag));
+                            Program.logger.Debug(string.Format("PopolaArchivioDaCalendar {0} eventi online modificati dopo {1} (pagina {2})", qtt_online, dataMinima.ToString(dtFormat), pag));
                         }
 
                         if (!resetSingolo)
@@ -138,7 +138,7 @@ namespace AgendaSync
                             }
                             else
                             {
-                                bgWorker.ReportProgress(this.percentuale++, string.Format("Elaborazione {0} eventi online modificati dopo {1} (pagina {2})", qtt_online, dataTMP.ToString(dtFormat), pag));
+                                bgWorker.ReportProgress(this.percentuale++, string.Format("Elaborazione {0} eventi online modificati dopo {1} (pagina {2})", qtt_online, dataMinima.ToString(dtFormat), pag));
                             }
                         }
 
@@ -617,14 +617,14 @@ namespace AgendaSync
 
             // The file name is built from nome and cognome in lower case, with invalid file-name
             // characters replaced by '_'. For example, "Anna" and "Rossi" give "annarossi.PIX".
-            string pf = nuovoPaziente.nome.ToLower().Trim() + nuovoPaziente.cognome.ToLower().Trim() + ".PIX";
+            string filePaziente = nuovoPaziente.nome.ToLower().Trim() + nuovoPaziente.cognome.ToLower().Trim() + ".PIX";
             foreach (char c in Path.GetInvalidFileNameChars())
             {
-                pf = pf.Replace(c, '_');
+                filePaziente = filePaziente.Replace(c, '_');
             }
-            if (!File.Exists(percorsoQuaderno + "TEMP/IMPORTAPAZIENTI/" + pf))
+            if (!File.Exists(percorsoQuaderno + "TEMP/IMPORTAPAZIENTI/" + filePaziente))
             {
-                File.WriteAllLines(percorsoQuaderno + "TEMP/IMPORTAPAZIENTI/" + pf, nuovoPaziente.GetArray());
+                File.WriteAllLines(percorsoQuaderno + "TEMP/IMPORTAPAZIENTI/" + filePaziente, nuovoPaziente.GetArray());
             }                
         }
 

@@ -52,7 +52,7 @@ namespace AgendaSync
             WeldaTix.iCal.Calendar outputCalendar = WeldaTix.iCal.Calendar.LoadFromFile(IcsPath);
             // Stored start and end times are converted from UTC to this zone, so duplicate checks
             // and inserted hours use the local clock of this machine.
-            cstZone = TimeZoneInfo.Local;
+            fusoOrario = TimeZoneInfo.Local;
 
             foreach (Event evento in outputCalendar.Events)
             {
@@ -99,7 +99,7 @@ namespace AgendaSync
                             {
                                 if (evento.EndDateTime.Value.TimeOfDay != TimeSpan.Zero)
                                 {
-                                    trovato = dataSetUser1.appunta.Where(x => x.controllo != "D" && x.db_apmedic == uteRow.medico && x.db_apdata == TimeZoneInfo.ConvertTimeFromUtc(evento.StartDateTime.Value, cstZone) && x.db_apdataou == TimeZoneInfo.ConvertTimeFromUtc(evento.EndDateTime.Value, cstZone) && x.db_apdescr.Trim().ToLower() == GUtils.ComparaGoogleAppunta(evento.Summary)).Count() > 0;
+                                    trovato = dataSetUser1.appunta.Where(x => x.controllo != "D" && x.db_apmedic == uteRow.medico && x.db_apdata == TimeZoneInfo.ConvertTimeFromUtc(evento.StartDateTime.Value, fusoOrario) && x.db_apdataou == TimeZoneInfo.ConvertTimeFromUtc(evento.EndDateTime.Value, fusoOrario) && x.db_apdescr.Trim().ToLower() == GUtils.ComparaGoogleAppunta(evento.Summary)).Count() > 0;
                                     controllato = true;
                                 }
                             }
@@ -181,7 +181,7 @@ namespace AgendaSync
                     else
                     {
                         // solo per medico appucale
-                        dtStart = TimeZoneInfo.ConvertTimeFromUtc(evento.StartDateTime.Value, cstZone);
+                        dtStart = TimeZoneInfo.ConvertTimeFromUtc(evento.StartDateTime.Value, fusoOrario);
                         // The hour is written as a number such as 14.30 for 14:30, not as a time
                         // value.
                         qry.Append(dtStart.ToString("HH.mm") + " , ");
@@ -195,7 +195,7 @@ namespace AgendaSync
                     else
                     {
                         // solo per medico appucale
-                        dtEnd = TimeZoneInfo.ConvertTimeFromUtc(evento.EndDateTime.Value, cstZone);
+                        dtEnd = TimeZoneInfo.ConvertTimeFromUtc(evento.EndDateTime.Value, fusoOrario);
                         // dtStart must be set in the start branch above before this line; both
                         // branches test the same condition, so a timed row always sets it first.
                         qry.Append(GUtils.CalcoloOrarioFine(dtStart, dtEnd) + " , ");
@@ -547,7 +547,7 @@ namespace AgendaSync
                     int doppioni = 0;
                     try
                     {
-                        List<String> ldel = new List<String>();
+                        List<String> righeDaCancellare = new List<String>();
 
                         // Rows come ordered by code and then record number, so the first row of
                         // each code is kept and every later copy is marked for deletion.
@@ -563,7 +563,7 @@ namespace AgendaSync
                                 // deleted, which gives doppioni = 2.
                                 if (appchiave == reader.GetString(1).Trim())
                                 {
-                                    ldel.Add(reader[0].ToString().Trim());
+                                    righeDaCancellare.Add(reader[0].ToString().Trim());
                                 }
                                 else
                                 {
@@ -572,16 +572,16 @@ namespace AgendaSync
                             }
                         }
 
-                        if (ldel.Count > 0 && odbcConnectionUser.State != ConnectionState.Open)
+                        if (righeDaCancellare.Count > 0 && odbcConnectionUser.State != ConnectionState.Open)
                         {
                             odbcConnectionUser.Open();
                         }
 
                         // Each row is deleted by record number, which stays valid because pack is
                         // not run again in between.
-                        foreach (String st in ldel)
+                        foreach (String riga in righeDaCancellare)
                         {
-                            odbcCmd = new OdbcCommand("DELETE FROM APPUCALE WHERE recno() = " + st + " ;", odbcConnectionUser);
+                            odbcCmd = new OdbcCommand("DELETE FROM APPUCALE WHERE recno() = " + riga + " ;", odbcConnectionUser);
                             Program.logger.Debug(odbcCmd.CommandText);
                             odbcCmd.ExecuteNonQuery();
                             doppioni++;
