@@ -534,7 +534,7 @@ namespace AgendaSync
 
                                     if (abilitaInvitati && Program.isAutomatico && !StoResettando)
                                     {
-                                        qry.Append(string.Format(" db_apopzio = '{0}' ", (appucale.statoinvit == 3) ? GUtils.MettiConfermato(appuntaRow.db_apopzio) : appuntaRow.db_apopzio));
+                                        qry.Append(string.Format(" db_apopzio = '{0}' ", (appucale.statoinvit == (int)Modelli.Costanti.StatoInvito.accepted) ? GUtils.MettiConfermato(appuntaRow.db_apopzio) : appuntaRow.db_apopzio));
                                     }
                                     else
                                     {
