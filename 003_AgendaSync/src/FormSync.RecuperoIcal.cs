@@ -37,11 +37,11 @@ namespace AgendaSync
             // put back right after, so the load here reads all the data while the flag stays
             // unchanged for the normal sync. Without the book's data the duplicate checks below
             // would find nothing, so a failed load stops the recovery.
-            bool soloGuardia = riprendiTutto;
+            bool riprendiTuttoPrima = riprendiTutto;
             riprendiTutto = true;
-            bool esempi = CaricaDatiQuaderno();
-            riprendiTutto = soloGuardia;
-            if (!esempi)
+            bool datiCaricati = CaricaDatiQuaderno();
+            riprendiTutto = riprendiTuttoPrima;
+            if (!datiCaricati)
             {
                 throw new Exception("Recupero interrotto, impossibile caricare dati dal quaderno!");
             }
