@@ -496,8 +496,8 @@ namespace AgendaSync
             // here. Only the Start button restarts it.
             timerSync.Stop();
 
-            Config m = new Config(dataSetConfig1, dataSetConfigQuaderno1, dataSetConfigLocale1);
-            m.ShowDialog(this);
+            Config formConfig = new Config(dataSetConfig1, dataSetConfigQuaderno1, dataSetConfigLocale1);
+            formConfig.ShowDialog(this);
 
             RefreshContatori();
         }
@@ -556,7 +556,7 @@ namespace AgendaSync
             {
                 // The sharing rules are read before anything is changed, so they can be copied to
                 // the new calendar.
-                Google.Apis.Calendar.v3.Data.Acl a = service.Acl.List(ur.idcalendario).Execute();
+                Google.Apis.Calendar.v3.Data.Acl acl = service.Acl.List(ur.idcalendario).Execute();
 
                 // This entry is read before the rename, so cle.Summary still holds the original
                 // name that the new calendar reuses.
@@ -572,11 +572,11 @@ namespace AgendaSync
                     orgCal.Summary = orgCal.Summary + " BACKUP";
                     orgCal = service.Calendars.Update(orgCal, ur.idcalendario).Execute();
 
-                    Google.Apis.Calendar.v3.Data.Calendar c = new Google.Apis.Calendar.v3.Data.Calendar();
-                    c.Summary = cle.Summary;
-                    c.Description = cle.Description == null ? "" : cle.Description;
-                    c.TimeZone = "Europe/Rome";
-                    Google.Apis.Calendar.v3.Data.Calendar nuovo = service.Calendars.Insert(c).Execute();
+                    Google.Apis.Calendar.v3.Data.Calendar calendario = new Google.Apis.Calendar.v3.Data.Calendar();
+                    calendario.Summary = cle.Summary;
+                    calendario.Description = cle.Description == null ? "" : cle.Description;
+                    calendario.TimeZone = "Europe/Rome";
+                    Google.Apis.Calendar.v3.Data.Calendar nuovo = service.Calendars.Insert(calendario).Execute();
 
                     ur.idcalendario = nuovo.Id;
                     if (!string.IsNullOrEmpty(nuovo.Summary))
@@ -586,7 +586,7 @@ namespace AgendaSync
 
                     // Owner rules are skipped because the account creating the calendar already
                     // owns it.
-                    List<Google.Apis.Calendar.v3.Data.AclRule> lr = a.Items.Where(x => x.Role != "owner").ToList();
+                    List<Google.Apis.Calendar.v3.Data.AclRule> lr = acl.Items.Where(x => x.Role != "owner").ToList();
                     foreach (Google.Apis.Calendar.v3.Data.AclRule ar in lr)
                     {
                         Google.Apis.Calendar.v3.AclResource.InsertRequest iar = service.Acl.Insert(ar, nuovo.Id);
