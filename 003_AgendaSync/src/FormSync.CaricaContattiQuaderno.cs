@@ -299,9 +299,9 @@ namespace AgendaSync
                 int NEventi = 0;
                 bool errLocale = false;
                 DateTime dt = DateTime.Now;
-                // Despite its name, this is midnight at the start of today. TimeMax therefore
+                // This is midnight at the start of today. TimeMax therefore
                 // limits the listing to events starting before today.
-                DateTime yesterday = new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
+                DateTime inizioOggi = new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
                 EventsResource.ListRequest requestEvt;
                 Events eventsEvt = null;
@@ -310,7 +310,7 @@ namespace AgendaSync
                 do
                 {
                     requestEvt = service.Events.List(uteRow.idcalendario);
-                    requestEvt.TimeMax = yesterday;
+                    requestEvt.TimeMax = inizioOggi;
                     requestEvt.TimeZone = Program.timeZone;
                     // ShowDeleted is false, so events already cancelled are not listed again and
                     // counted a second time.
