@@ -437,7 +437,7 @@ namespace AgendaSync
 
                                     // Once the online side is handled, the sync row is deleted so
                                     // it is not processed again.
-                                    AzzeraOperazioniAppucale(row);
+                                    CancellaRigaAppucale(row);
                                 }
                                 else
                                 {
@@ -453,7 +453,7 @@ namespace AgendaSync
                                     // appuntamento non trovato sul google calendar, semplicemente lo elimino dalla tabella d'appoggio
                                     errCanc++;
                                     Program.logger.Error("Errore Google Api: " + gae.Message);
-                                    AzzeraOperazioniAppucale(row);
+                                    CancellaRigaAppucale(row);
                                 }
                                 else
                                 {
@@ -546,9 +546,9 @@ namespace AgendaSync
         }
 
         /// <summary>
-        /// Despite only clearing flags in memory, this deletes the sync row from the table.
+        /// Clears the row's flags in memory and deletes the sync row from the table.
         /// </summary>
-        private void AzzeraOperazioniAppucale(DataSetUser.appucaleRow row)
+        private void CancellaRigaAppucale(DataSetUser.appucaleRow row)
         {
             row.db_operaqu = 0;
             row.db_operaca = 0;
