@@ -40,7 +40,6 @@ namespace AgendaSync
             try
             {
                 bool errorGoogle = false;
-                DateTime t = DateTime.Now;
 
                 PeopleResource.ConnectionsResource.ListRequest request;
                 string pagetoken = null;
