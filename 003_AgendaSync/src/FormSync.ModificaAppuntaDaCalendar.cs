@@ -29,7 +29,7 @@ namespace AgendaSync
         /// exception, which .NET 4 would otherwise not deliver to managed catch blocks.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        private void ModificaStrana(DataSetConfig.UtentiRow uteRow, Event eventItem, DataSetUser.appucaleRow appucale)
+        private void ModificaSpostamento(DataSetConfig.UtentiRow uteRow, Event eventItem, DataSetUser.appucaleRow appucale)
         {
             try
             {

@@ -427,7 +427,7 @@ namespace AgendaSync
                                                 switch (act)
                                                 {
                                                     case "MOV":
-                                                        ModificaStrana(uteRow, eventItem, appucaleRow);
+                                                        ModificaSpostamento(uteRow, eventItem, appucaleRow);
                                                         break;
                                                     case "-1":
 
