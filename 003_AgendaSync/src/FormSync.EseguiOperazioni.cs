@@ -87,7 +87,7 @@ namespace AgendaSync
 
                                 odbcConnectionUser.Open();
 
-                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                odbcCmd.ExecuteNonQuery();
                             }
                         }
                     }
@@ -113,7 +113,7 @@ namespace AgendaSync
 
                                 odbcConnectionUser.Open();
 
-                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                odbcCmd.ExecuteNonQuery();
                             }
                         }
                     }
@@ -268,7 +268,7 @@ namespace AgendaSync
 
                                         odbcConnectionUser.Open();
 
-                                        int cRecord = odbcCmd.ExecuteNonQuery();
+                                        odbcCmd.ExecuteNonQuery();
                                     }
                                 }
                             }
@@ -432,7 +432,7 @@ namespace AgendaSync
 
                                         odbcConnectionUser.Open();
 
-                                        int cRecord = odbcCmd.ExecuteNonQuery();
+                                        odbcCmd.ExecuteNonQuery();
                                     }
                                 }
                                 if (isNonCancellare)
@@ -551,7 +551,7 @@ namespace AgendaSync
 
                                         odbcConnectionUser.Open();
 
-                                        int cRecord = odbcCmd.ExecuteNonQuery();
+                                        odbcCmd.ExecuteNonQuery();
                                     }
 
                                     Program.logger.Debug("Modificato su quaderno " + odbcCmd.CommandText);
@@ -605,7 +605,7 @@ namespace AgendaSync
                                             odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = appuntaRow.db_datatim;
                                             odbcConnectionUser.Open();
 
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                     }
                                 }
@@ -626,7 +626,7 @@ namespace AgendaSync
 
                                             odbcConnectionUser.Open();
 
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                     }
                                 }
@@ -666,7 +666,7 @@ namespace AgendaSync
 
                                         if (odbcConnectionUser.State != ConnectionState.Open) odbcConnectionUser.Open();
 
-                                        int cRecord = odbcCmd.ExecuteNonQuery();
+                                        odbcCmd.ExecuteNonQuery();
                                     }
                                 }
                                 if (isNonCancellare)
@@ -708,7 +708,7 @@ namespace AgendaSync
                                             odbcCmd = new OdbcCommand(qry.ToString(), odbcConnectionUser) { CommandType = CommandType.Text };
 
                                             odbcConnectionUser.Open();
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                         Program.logger.Debug("Cancellato su quaderno " + odbcCmd.CommandText);
                                         apCancellatiOff++;
@@ -757,7 +757,7 @@ namespace AgendaSync
                                                 odbcCmd.Parameters.Add("@p2", OdbcType.DateTime).Value = appuntaRow.db_datatim;
                                                 odbcConnectionUser.Open();
 
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                         }
                                     }
@@ -777,7 +777,7 @@ namespace AgendaSync
                                                 odbcCmd = new OdbcCommand(qry.ToString(), odbcConnectionUser) { CommandType = CommandType.Text };
 
                                                 odbcConnectionUser.Open();
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                         }
                                     }
@@ -817,7 +817,7 @@ namespace AgendaSync
 
                                             if (odbcConnectionUser.State != ConnectionState.Open) odbcConnectionUser.Open();
 
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                     }
                                     if (isNonCancellare)
@@ -911,7 +911,7 @@ namespace AgendaSync
                                                 odbcCmd.Parameters.Add("@p1", OdbcType.Date).Value = appucale.db_cadata.Date;
                                                 odbcConnectionUser.Open();
 
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                             Program.logger.Debug("Spostato su quaderno " + odbcCmd.CommandText);
                                             apModificatiOff++;
@@ -1059,7 +1059,7 @@ namespace AgendaSync
 
                                                 if (odbcConnectionUser.State != ConnectionState.Open) odbcConnectionUser.Open();
 
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                         }
                                         if (isNonCancellare)
@@ -1179,7 +1179,7 @@ namespace AgendaSync
 
                                                     odbcConnectionUser.Open();
 
-                                                    int cRecord = odbcCmd.ExecuteNonQuery();
+                                                    odbcCmd.ExecuteNonQuery();
                                                 }
                                             }
                                             if (isNonCancellare)
@@ -1307,7 +1307,7 @@ namespace AgendaSync
 
                                     odbcConnectionUser.Open();
 
-                                    int cRecord = odbcCmd.ExecuteNonQuery();
+                                    odbcCmd.ExecuteNonQuery();
                                 }
                             }
                             if (appucale.db_apmedic == decimal.Zero)
@@ -1536,7 +1536,7 @@ namespace AgendaSync
 
                                             odbcConnectionUser.Open();
 
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                     }
                                     if (isNonCancellare)
@@ -1588,7 +1588,7 @@ namespace AgendaSync
 
                                         odbcConnectionUser.Open();
 
-                                        int cRecord = odbcCmd.ExecuteNonQuery();
+                                        odbcCmd.ExecuteNonQuery();
                                     }
                                 }
                                 if (isNonCancellare)
@@ -1706,7 +1706,7 @@ namespace AgendaSync
 
                                                 odbcConnectionUser.Open();
 
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                         }
                                         apCancellatiOn++;
@@ -1764,7 +1764,7 @@ namespace AgendaSync
 
                                             odbcConnectionUser.Open();
 
-                                            int cRecord = odbcCmd.ExecuteNonQuery();
+                                            odbcCmd.ExecuteNonQuery();
                                         }
                                     }
                                     if (appucale.db_apmedic == decimal.Zero)
@@ -2069,7 +2069,7 @@ namespace AgendaSync
 
                                                     odbcConnectionUser.Open();
 
-                                                    int cRecord = odbcCmd.ExecuteNonQuery();
+                                                    odbcCmd.ExecuteNonQuery();
                                                 }
                                             }
                                         }
@@ -2110,7 +2110,7 @@ namespace AgendaSync
 
                                                 odbcConnectionUser.Open();
 
-                                                int cRecord = odbcCmd.ExecuteNonQuery();
+                                                odbcCmd.ExecuteNonQuery();
                                             }
                                         }
                                         if (isNonCancellare)
