@@ -383,8 +383,8 @@ namespace AgendaSync
 
         private void toolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            Espandi ff = new Espandi();
-            if (ff.ShowDialog() == DialogResult.OK)
+            Espandi formEspandi = new Espandi();
+            if (formEspandi.ShowDialog() == DialogResult.OK)
             {
                 this.Height = 504;
             }
@@ -406,8 +406,8 @@ namespace AgendaSync
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                FormReport ffr = new FormReport(dataSetLog1);
-                ffr.ShowDialog();
+                FormReport formReport = new FormReport(dataSetLog1);
+                formReport.ShowDialog();
             }
             catch (System.Exception ex)
             {
@@ -427,8 +427,8 @@ namespace AgendaSync
 
         private void btnEspandi_Click(object sender, EventArgs e)
         {
-            Espandi ff = new Espandi();
-            if (ff.ShowDialog() == DialogResult.OK)
+            Espandi formEspandi = new Espandi();
+            if (formEspandi.ShowDialog() == DialogResult.OK)
             {
                 this.Height = 504;
             }
