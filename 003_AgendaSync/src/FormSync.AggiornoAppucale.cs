@@ -186,10 +186,10 @@ namespace AgendaSync
           if (uteRow.iniziali)
           {
             this.iniziali = "";
-            foreach (string str in appu.db_apdescr.Trim().Split(' '))
+            foreach (string parola in appu.db_apdescr.Trim().Split(' '))
             {
-              if (!string.IsNullOrEmpty(str.Trim()))
-                this.iniziali = this.iniziali + str.Trim().Substring(0, 1).ToUpper() + ".";
+              if (!string.IsNullOrEmpty(parola.Trim()))
+                this.iniziali = this.iniziali + parola.Trim().Substring(0, 1).ToUpper() + ".";
             }
           }
           this.qry = new StringBuilder("UPDATE appucale SET ");

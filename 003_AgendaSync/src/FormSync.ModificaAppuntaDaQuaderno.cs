@@ -84,12 +84,12 @@ namespace AgendaSync
                         iniziali = "";
                         // Empty pieces from repeated spaces are skipped, so "  mario  rossi "
                         // gives "M.R.". An empty description gives "".
-                        string[] s = appu.db_apdescr.Trim().Split(' ');
-                        foreach (string str in s)
+                        string[] parole = appu.db_apdescr.Trim().Split(' ');
+                        foreach (string parola in parole)
                         {
-                            if (!string.IsNullOrEmpty(str.Trim()))
+                            if (!string.IsNullOrEmpty(parola.Trim()))
                             {
-                                iniziali = iniziali + str.Trim().Substring(0, 1).ToUpper() + ".";
+                                iniziali = iniziali + parola.Trim().Substring(0, 1).ToUpper() + ".";
                             }                                
                         }
                         
@@ -265,12 +265,12 @@ namespace AgendaSync
                     if (uteRow.iniziali)
                     {                        
                         iniziali = "";
-                        string[] s = appu.db_apdescr.Trim().Split(' ');
-                        foreach (string str in s)
+                        string[] parole = appu.db_apdescr.Trim().Split(' ');
+                        foreach (string parola in parole)
                         {
-                            if (!string.IsNullOrEmpty(str.Trim()))
+                            if (!string.IsNullOrEmpty(parola.Trim()))
                             {
-                                iniziali = iniziali + str.Trim().Substring(0, 1).ToUpper() + ".";
+                                iniziali = iniziali + parola.Trim().Substring(0, 1).ToUpper() + ".";
                             }                                
                         }                        
                     }
