@@ -518,16 +518,16 @@ namespace AgendaSync
                     // and the deletion goes ahead.
                     foreach (var ctrlDel in dataSetLog1.Controllo.Where(x => x.selezione == false))
                     {
-                        foreach (var calFor in dataSetUser1.appucale.Where(x => x.db_xxcode == ctrlDel.db_xxcode))
+                        foreach (var rigaAppucale in dataSetUser1.appucale.Where(x => x.db_xxcode == ctrlDel.db_xxcode))
                         {
                             // The in-memory row is reset as well as the stored one. Later steps on
                             // this dataset then see it as no longer pending deletion.
-                            calFor.db_operaca = 0;
+                            rigaAppucale.db_operaca = 0;
                             if (Program.config.dbsqlite)
                             {
                                 // The code is put into the SQL text as a literal, so any single
                                 // quote is doubled to keep the statement valid.
-                                string codice = "'" + calFor.db_xxcode.ToString().Replace("'", "''") + "'";
+                                string codice = "'" + rigaAppucale.db_xxcode.ToString().Replace("'", "''") + "'";
                                 SQLiteHelp.EseguiTransazione(Path.Combine(percorsoQuaderno, "USER", "appucale.db"), string.Format(qry.ToString(), codice), null);
                             }
                             else
@@ -539,7 +539,7 @@ namespace AgendaSync
                                     // parameter name added below is not used for matching.
                                     odbcCmd = new OdbcCommand(string.Format(qry.ToString(), "?"), odbcConnectionUser);
                                     odbcCmd.CommandType = CommandType.Text;
-                                    odbcCmd.Parameters.AddWithValue("@db_xxcode", calFor.db_xxcode);
+                                    odbcCmd.Parameters.AddWithValue("@db_xxcode", rigaAppucale.db_xxcode);
                                     odbcConnectionUser.Open();
                                     odbcCmd.ExecuteNonQuery();
                                 }
